@@ -1,0 +1,653 @@
+using System;
+using System.Collections;
+using System.DirectoryServices;
+using System.Runtime.CompilerServices;
+using System.Collections.Generic;
+
+namespace TORTEZA.ADExchangeManager
+{
+    internal static class Constants
+    {
+        public class UserProperties
+        {
+        }
+
+        public class CustomAttributesDataType
+        {
+        }
+
+        public class CustomAttributeProperties
+        {
+        }
+
+        public class General
+        {
+        }
+
+        public class Schema
+        {
+        }
+
+        public class LDAP
+        {
+        }
+    }
+
+    public class UserInfo
+    {
+        public string f_strUserName;
+        public string f_strUserPrincipalName;
+        public string f_strProxyAddresse;
+        public string f_strmsExchHomeServerName;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public UserInfo()
+        {
+            f_strUserName = (string)null;
+            f_strUserPrincipalName = (string)null;
+            f_strProxyAddresse = (string)null;
+            f_strmsExchHomeServerName = (string)null;
+        }
+    }
+
+    public class CreateExchangeMailBox
+    {
+        public const string CLASS_NAME = "CreateExchangeMailBox";
+        public static Logger.ExceptionLogger m_objFile;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private string GetRootDSEProperty(
+          string AdminUserName,
+          string AdminPassword,
+          string DomainName,
+          string propertyName)
+        {
+            string str = (string)null;
+            try
+            {
+                if (string.IsNullOrEmpty(DomainName))
+                    throw new Exception("Domain name is empty.");
+
+                if (!DomainName.Contains("."))
+                    throw new Exception("Please provide domain extension in domain name.");
+
+                if (string.IsNullOrEmpty(propertyName))
+                    throw new Exception("Property name is empty.");
+
+                DirectoryEntry directoryEntry = new DirectoryEntry()
+                {
+                    Path = "LDAP://" + DomainName + "/RootDSE",
+                    Username = AdminUserName,
+                    Password = AdminPassword
+                };
+                str = directoryEntry.Properties[propertyName][0].ToString();
+            }
+            catch (Exception ex)
+            {
+                CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(GetRootDSEProperty), "DomainName:'" + DomainName + "' PropertyName:'" + propertyName + "'", ex);
+            }
+            return str;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private SearchResultCollection GetExchangeServerPaths(
+          string AdminUserName,
+          string AdminPassword,
+          string DomainName)
+        {
+            string path = (string)null;
+            string[] Conditions = (string[])null;
+            DirectoryEntry directoryEntry = (DirectoryEntry)null;
+            try
+            {
+                if (string.IsNullOrEmpty(DomainName))
+                    throw new Exception("Domain name is empty.");
+
+                if (!DomainName.Contains("."))
+                    throw new Exception("Please provide domain extension in domain name.");
+
+                path = "LDAP://" + DomainName + "/" + this.GetRootDSEProperty(AdminUserName, AdminPassword, DomainName, "configurationNamingContext");
+                directoryEntry = new DirectoryEntry(path)
+                {
+                    Username = AdminUserName,
+                    Password = AdminPassword
+                };
+                Conditions = new string[1] { "objectCategory=msExchExchangeServer" };
+            }
+            catch (Exception ex)
+            {
+                CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(GetExchangeServerPaths), ex);
+            }
+            return this.FindDirectoryEntries(Conditions, SearchScope.Subtree, directoryEntry);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private SearchResultCollection RetrieveStorageGroupsForExchangeServer(
+          DirectoryEntry ExchangeServerDirectoryEntry)
+        {
+            string[] Conditions = (string[])null;
+            try
+            {
+                Conditions = new string[1] { "objectCategory=msExchStorageGroup" };
+            }
+            catch (Exception ex)
+            {
+                CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(RetrieveStorageGroupsForExchangeServer), ex);
+            }
+            return this.FindDirectoryEntries(Conditions, SearchScope.Subtree, ExchangeServerDirectoryEntry);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private SearchResultCollection RetrieveStoresOfExchangeServer(
+          DirectoryEntry ExchangeStorageGroupDirEntry)
+        {
+            string[] Conditions = (string[])null;
+            try
+            {
+                Conditions = new string[1] { "objectCategory=msExchPrivateMDB" };
+            }
+            catch (Exception ex)
+            {
+                CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(RetrieveStoresOfExchangeServer), ex);
+            }
+            return this.FindDirectoryEntries(Conditions, SearchScope.Subtree, ExchangeStorageGroupDirEntry);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private SearchResultCollection FindDirectoryEntries(
+          string[] Conditions,
+          SearchScope Scope,
+          DirectoryEntry FromDirectoryEntry)
+        {
+            string Filter = (string)null;
+            try
+            {
+                Filter = this.CreateFilterAND(Conditions, "");
+            }
+            catch (Exception ex)
+            {
+                CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(FindDirectoryEntries), ex);
+            }
+            return this.FindDirectoryEntries(Filter, Scope, FromDirectoryEntry);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private SearchResultCollection FindDirectoryEntries(
+          string Filter,
+          SearchScope Scope,
+          DirectoryEntry FromDirectoryEntry)
+        {
+            DirectorySearcher directorySearcher = new DirectorySearcher();
+            SearchResultCollection collection = (SearchResultCollection)null;
+            int PageSize = 0;
+            try
+            {
+                if (string.IsNullOrEmpty(Filter))
+                    throw new Exception("Filter is empty.");
+
+                if (FromDirectoryEntry == null)
+                    throw new Exception("From directory entry is null.");
+
+                directorySearcher.SearchRoot = FromDirectoryEntry;
+                directorySearcher.Filter = Filter;
+                directorySearcher.SearchScope = Scope;
+                if (PageSize > 0)
+                    directorySearcher.PageSize = PageSize;
+                collection = directorySearcher.FindAll();
+            }
+            catch (Exception ex)
+            {
+                CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(FindDirectoryEntries), ex);
+            }
+            return collection;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private string CreateFilterAND(string[] Conditions, string StringPreFilter)
+        {
+            string str = "(&";
+            try
+            {
+                str += this.CreateFilter(Conditions, StringPreFilter);
+                str += ")";
+            }
+            catch (Exception ex)
+            {
+                CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(CreateFilterAND), ex);
+            }
+            return str;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private string CreateFilter(string[] Conditions, string StringPreFilter)
+        {
+            string str = (string)null;
+            try
+            {
+                if (Conditions != null && Conditions.Length != 0)
+                {
+                    foreach (string condition in Conditions)
+                        str = str + "(" + condition + ")";
+                    str += StringPreFilter;
+                }
+                else
+                    throw new Exception("condition is empty.");
+            }
+            catch (Exception ex)
+            {
+                CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(CreateFilter), ex);
+            }
+            return str;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public string CreateMailBoxForUser(
+          string AdminUserName,
+          string AdminPassword,
+          string UserLDAPPath,
+          string MailNickName,
+          string MailID,
+          string pathOfMailStore,
+          string MSExchangeServerPath,
+          out bool Status)
+        {
+            string str = (string)null;
+            Status = true;
+            DirectoryEntry directoryEntry1 = (DirectoryEntry)null;
+            DirectoryEntry directoryEntry2 = (DirectoryEntry)null;
+            try
+            {
+                if (string.IsNullOrEmpty(MailID))
+                    throw new Exception("MailID is empty.");
+
+                if (!MailID.Contains(".") || !MailID.Contains("@"))
+                    throw new Exception("MailID is not proper");
+
+                if (string.IsNullOrEmpty(UserLDAPPath))
+                    throw new Exception("User LDAPPath is empty.");
+
+                if (string.IsNullOrEmpty(pathOfMailStore))
+                    throw new Exception("Path of mail store is empty.");
+
+                if (string.IsNullOrEmpty(MSExchangeServerPath))
+                    throw new Exception("MSExchange server path is null.");
+
+                directoryEntry1 = new DirectoryEntry(UserLDAPPath);
+                directoryEntry1.Username = AdminUserName;
+                directoryEntry1.Password = AdminPassword;
+                if (string.IsNullOrEmpty(MailNickName))
+                    throw new Exception("Mail nickname is empty.");
+
+                string str1 = (string)directoryEntry1.Properties["sAMAccountName"][0];
+                if (!directoryEntry1.Properties.Contains("msExchMailboxGuid"))
+                {
+                    if (!directoryEntry1.Properties.Contains("displayName"))
+                    {
+                        directoryEntry1.Properties["displayName"].Add((object)str1);
+                    }
+                    else
+                    {
+                        if (directoryEntry1.Properties["displayName"].Value == null)
+                            directoryEntry1.Properties["displayName"].Value = (object)str1;
+                    }
+                    directoryEntry2 = new DirectoryEntry(pathOfMailStore);
+                    directoryEntry2.Username = AdminUserName;
+                    directoryEntry2.Password = AdminPassword;
+                    string str2 = (string)directoryEntry2.Properties["distinguishedName"][0];
+                    string str3 = MSExchangeServerPath;
+                    string str4 = str3.Substring(0, str3.IndexOf("cn=")) + "cn=Recipients/cn=" + str1;
+                    directoryEntry1.Properties["homeMDB"].Value = (object)str2;
+                    directoryEntry1.Properties["proxyAddresses"].Value = (object)("SMTP:" + MailID);
+                    directoryEntry1.Properties["msExchHomeServerName"].Value = (object)str3;
+                    directoryEntry1.Properties["mailNickName"].Value = (object)MailNickName;
+                    directoryEntry1.Properties["legacyExchangeDN"].Value = (object)str4;
+                    directoryEntry1.Properties["mail"].Value = (object)MailID;
+                    directoryEntry1.Properties["mDBUseDefaults"].Value = (object)true;
+                    Guid guid = Guid.NewGuid();
+                    directoryEntry1.Properties["msExchMailboxGuid"].Add((object)guid.ToByteArray());
+                    directoryEntry1.CommitChanges();
+                }
+                else
+                    throw new Exception("Mailbox already exists.");
+            }
+            catch (Exception ex)
+            {
+                Status = false;
+                CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(CreateMailBoxForUser), "MailID:'" + MailID + "' UserLDAPPath:'" + UserLDAPPath + "' MSExchangeServerPath:'" + MSExchangeServerPath + "' PathOfMailStore:'" + pathOfMailStore + "'", ex);
+                str = "Error in CreateMailBoxForUser:: MailID:'" + MailID + "' UserLDAPPath:'" + UserLDAPPath + "' MSExchangeServerPath:'" + MSExchangeServerPath + "' PathOfMailStore:'" + pathOfMailStore + "' Due To:'" + ex.Message + "'";
+            }
+            finally
+            {
+                if (directoryEntry2 != null)
+                {
+                    directoryEntry2.Close();
+                    directoryEntry2 = (DirectoryEntry)null;
+                }
+                if (directoryEntry1 != null)
+                {
+                    directoryEntry1.Close();
+                    directoryEntry1 = (DirectoryEntry)null;
+                }
+            }
+            return str;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public Dictionary<string, ArrayList> GetExchangeServerPathsAndMailsStorePaths(
+          string AdminUserName,
+          string AdminPassword,
+          string DomainName)
+        {
+            Dictionary<string, ArrayList> dictionary = new Dictionary<string, ArrayList>();
+            string key = (string)null;
+            ArrayList arrayList = (ArrayList)null;
+            try
+            {
+                if (string.IsNullOrEmpty(DomainName))
+                    throw new Exception("Domain name is empty.");
+
+                if (!DomainName.Contains("."))
+                    throw new Exception("Please provide domain extension in domain name.");
+
+                SearchResultCollection exchangeServerPaths = this.GetExchangeServerPaths(AdminUserName, AdminPassword, DomainName);
+                if (exchangeServerPaths != null && exchangeServerPaths.Count > 0)
+                {
+                    IEnumerator enumerator1 = exchangeServerPaths.GetEnumerator();
+                    while (enumerator1.MoveNext())
+                    {
+                        object current1 = enumerator1.Current;
+                        if (current1 != null)
+                        {
+                            SearchResult searchResult = (SearchResult)current1;
+                            DirectoryEntry directoryEntry = searchResult.GetDirectoryEntry();
+                            if (directoryEntry != null)
+                            {
+                                directoryEntry.Username = AdminUserName;
+                                directoryEntry.Password = AdminPassword;
+                                key = Convert.ToString(directoryEntry.Properties["legacyExchangeDN"].Value);
+                                if (!string.IsNullOrEmpty(key))
+                                {
+                                    string versionFromDirectoryEntry = this.GetExchangeServerVersionFromDirectoryEntry(directoryEntry);
+                                    if (versionFromDirectoryEntry != "Exchange 2010")
+                                    {
+                                        SearchResultCollection directoryEntries1 = this.RetrieveStorageGroupsForExchangeServer(directoryEntry);
+                                        if (directoryEntries1 != null && directoryEntries1.Count > 0)
+                                        {
+                                            IEnumerator enumerator2 = directoryEntries1.GetEnumerator();
+                                            arrayList = new ArrayList();
+                                            while (enumerator2.MoveNext())
+                                            {
+                                                object current2 = enumerator2.Current;
+                                                if (current2 != null)
+                                                {
+                                                    SearchResult searchResult1 = (SearchResult)current2;
+                                                    DirectoryEntry directoryEntry1 = searchResult1.GetDirectoryEntry();
+                                                    if (directoryEntry1 != null)
+                                                    {
+                                                        directoryEntry1.Username = AdminUserName;
+                                                        directoryEntry1.Password = AdminPassword;
+                                                        SearchResultCollection directoryEntries2 = this.RetrieveStoresOfExchangeServer(directoryEntry1);
+                                                        if (directoryEntries2 != null && directoryEntries2.Count > 0)
+                                                        {
+                                                            IEnumerator enumerator3 = directoryEntries2.GetEnumerator();
+                                                            while (enumerator3.MoveNext())
+                                                            {
+                                                                object current3 = enumerator3.Current;
+                                                                if (current3 != null)
+                                                                {
+                                                                    SearchResult searchResult2 = (SearchResult)current3;
+                                                                    DirectoryEntry directoryEntry2 = searchResult2.GetDirectoryEntry();
+                                                                    if (directoryEntry2 != null)
+                                                                    {
+                                                                        directoryEntry2.Username = AdminUserName;
+                                                                        directoryEntry2.Password = AdminPassword;
+                                                                        arrayList.Add((object)directoryEntry2.Path);
+                                                                    }
+                                                                    else
+                                                                        CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(GetExchangeServerPathsAndMailsStorePaths), "Current store directory entry is null.");
+                                                                }
+                                                                else
+                                                                    CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(GetExchangeServerPathsAndMailsStorePaths), "Current store object is null.");
+                                                            }
+                                                        }
+                                                        else
+                                                            CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(GetExchangeServerPathsAndMailsStorePaths), "unable to retrieve mailstore path for ExchangeServer:'" + directoryEntry1.Path + "'");
+                                                    }
+                                                    else
+                                                        CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(GetExchangeServerPathsAndMailsStorePaths), "Current storage group directory entry is null.");
+                                                }
+                                                else
+                                                    CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(GetExchangeServerPathsAndMailsStorePaths), "Current storage group object is null.");
+                                            }
+                                            dictionary.Add(key, arrayList);
+                                        }
+                                        else
+                                            CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(GetExchangeServerPathsAndMailsStorePaths), "unable to get mailstore path for ExchangeServer:'" + directoryEntry.Properties["legacyExchangeDN"].Value.ToString());
+                                    }
+                                    else
+                                    {
+                                        object obj = directoryEntry.Properties["msExchHostServerBL"].Value;
+                                        if (obj != null)
+                                        {
+                                            int count = directoryEntry.Properties["msExchHostServerBL"].Count;
+                                            if (count > 0)
+                                            {
+                                                arrayList = new ArrayList();
+                                                for (int index = 0; index < count; ++index)
+                                                {
+                                                    object o = directoryEntry.Properties["msExchHostServerBL"][index];
+                                                    if (o != null)
+                                                    {
+                                                        string str = o.ToString();
+                                                        string s = str.Substring(str.IndexOf(',') + 1);
+                                                        string Val = "LDAP://" + DomainName + "/" + s;
+                                                        arrayList.Add((object)Val);
+                                                    }
+                                                }
+                                                dictionary.Add(key, arrayList);
+                                            }
+                                        }
+                                        else
+                                            CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(GetExchangeServerPathsAndMailsStorePaths), "unable to retrieve mailstore paths for Exchange 2010:: DomainName:'" + DomainName + "' ExchangeServer:'" + directoryEntry.Path + "'");
+                                    }
+                                }
+                                else
+                                    CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(GetExchangeServerPathsAndMailsStorePaths), "legacyExchangeDN is null for ExchangeServer:'" + directoryEntry.Path + "'");
+                            }
+                            else
+                                CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(GetExchangeServerPathsAndMailsStorePaths), "Exchange server directory entry is null.");
+                        }
+                        else
+                            CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(GetExchangeServerPathsAndMailsStorePaths), "Current exchange path object is null.");
+                    }
+                }
+                else
+                    throw new Exception("unable to get exchange server paths");
+            }
+            catch (Exception ex)
+            {
+                CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(GetExchangeServerPathsAndMailsStorePaths), "DomainName:'" + DomainName + "'", ex);
+            }
+            return dictionary;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public string GetExchangeServerVersionFromDirectoryEntry(
+          DirectoryEntry ExchangeServerDirEntry)
+        {
+            string str1 = (string)null;
+            try
+            {
+                if (ExchangeServerDirEntry != null)
+                {
+                    object obj = ExchangeServerDirEntry.Properties["SerialNumber"].Value;
+                    if (obj != null)
+                    {
+                        string str2 = obj.ToString();
+                        string str3 = str2.Substring(0, str2.IndexOf('.'));
+                        if (!string.IsNullOrEmpty(str3))
+                        {
+                            if (str3.Contains("14"))
+                            {
+                                str1 = "Exchange 2010";
+                            }
+                            else if (str3.Contains("8"))
+                            {
+                                str1 = "Exchange 2007";
+                            }
+                            else if (str3.Contains("6"))
+                            {
+                                str1 = "Exchange 2003";
+                            }
+                            else
+                                str1 = (string)null;
+                        }
+                    }
+                }
+                else
+                    throw new Exception("Exchange server directory entry is null.");
+            }
+            catch (Exception)
+            {
+            }
+            return str1;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void GetShortAndFullExchServPathAndMailStorePath(
+          Dictionary<string, ArrayList> ExchangeServerPathsAndMailsStorePaths,
+          string DomainName,
+          out Dictionary<string, string> ShortAndFullExchServerPath,
+          out Dictionary<string, Dictionary<string, string>> ExchServFullPathAndMailStoreShortAndFullPath)
+        {
+            ShortAndFullExchServerPath = new Dictionary<string, string>();
+            ExchServFullPathAndMailStoreShortAndFullPath = new Dictionary<string, Dictionary<string, string>>();
+            Dictionary<string, string> dictionary = (Dictionary<string, string>)null;
+
+            try
+            {
+                foreach (KeyValuePair<string, ArrayList> serverNameAndMailStorePath in ExchangeServerPathsAndMailsStorePaths)
+                {
+                    try
+                    {
+                        string key = serverNameAndMailStorePath.Key;
+                        string str1 = key;
+                        int num1 = str1.IndexOf("/o=");
+                        string str2 = str1.Substring(num1 + 3).Replace("/ou=", "/");
+                        string str3 = str2.Substring(0, str2.IndexOf('/'));
+                        string str4 = str2.Substring(str2.IndexOf('/') + 1);
+                        string str5 = str4.Substring(0, str4.IndexOf('/'));
+                        string str6 = str2.Substring(str2.LastIndexOf('/'));
+                        string Key1 = str3 + "/" + str5 + str6;
+                        ShortAndFullExchServerPath.Add(Key1, serverNameAndMailStorePath.Key);
+                        ArrayList array = serverNameAndMailStorePath.Value;
+                        if (array.Count > 0)
+                        {
+                            dictionary = new Dictionary<string, string>();
+                            for (int index = 0; index < array.Count; ++index)
+                            {
+                                try
+                                {
+                                    if (array[index] != null)
+                                    {
+                                        string str7 = Convert.ToString(array[index]);
+                                        string str8 = str7.Replace("LDAP://" + DomainName + "/", "").Replace("CN=", "");
+                                        int num2 = str8.IndexOf(',');
+                                        string str9 = str8.Substring(num2 + 1);
+                                        string str10 = str9.Substring(0, str9.IndexOf(','));
+                                        string str11 = str8.Substring(0, str8.IndexOf(','));
+                                        string Key2 = str10 + "/" + str11;
+                                        dictionary.Add(Key2, Convert.ToString(array[index]));
+                                        ExchServFullPathAndMailStoreShortAndFullPath[serverNameAndMailStorePath.Key] = dictionary;
+                                    }
+                                }
+                                catch (Exception ex)
+                                {
+                                    CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(GetShortAndFullExchServPathAndMailStorePath), "for->ExchangeServerPathsAndMailsStorePaths", ex);
+                                }
+                            }
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(GetShortAndFullExchServPathAndMailStorePath), "foreach->ServerNameAndMailStorePaths", ex);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(GetShortAndFullExchServPathAndMailStorePath), ex);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public string GetFullExchServerPathFromShortExchServerPath(
+          Dictionary<string, string> ShortAndFullExchServPath,
+          string ShortExchServerPath)
+        {
+            string str = (string)null;
+            try
+            {
+                if (string.IsNullOrEmpty(ShortExchServerPath))
+                    throw new Exception("ShortExchServerPath is empty.");
+
+                if (ShortAndFullExchServPath != null && ShortAndFullExchServPath.Count > 0)
+                    str = ShortAndFullExchServPath[ShortExchServerPath];
+                else
+                    throw new Exception("ShortAndFullExchServPath is null or empty.");
+            }
+            catch (Exception ex)
+            {
+                CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(GetFullExchServerPathFromShortExchServerPath), ex);
+            }
+            return str;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public string GetFullMailStorePathFromShortMailStorePath(
+          Dictionary<string, Dictionary<string, string>> ExchServFullPathAndMailStoreShortAndFullPath,
+          string ShortMailStorePath,
+          string FullExchServerPath)
+        {
+            string str = (string)null;
+            try
+            {
+                if (string.IsNullOrEmpty(FullExchServerPath))
+                    throw new Exception("FullExchServerPath is empty.");
+
+                if (string.IsNullOrEmpty(ShortMailStorePath))
+                    throw new Exception("ShortMailStorePath is empty.");
+
+                if (ExchServFullPathAndMailStoreShortAndFullPath != null && ExchServFullPathAndMailStoreShortAndFullPath.Count > 0)
+                {
+                    if (ExchServFullPathAndMailStoreShortAndFullPath.ContainsKey(FullExchServerPath))
+                    {
+                        Dictionary<string, string> dictionary = ExchServFullPathAndMailStoreShortAndFullPath[FullExchServerPath];
+                        if (dictionary != null && dictionary.Count > 0)
+                        {
+                            if (dictionary.ContainsKey(ShortMailStorePath))
+                                str = dictionary[ShortMailStorePath];
+                            else
+                                throw new Exception("ShortMailStorePath not found in MailStoreShortPathAndFullPath.");
+                        }
+                        else
+                            throw new Exception("MailStoreShortPathAndFullPath is null or empty.");
+                    }
+                }
+                else
+                    throw new Exception("ExchServFullPathAndMailStoreShortAndFullPath is null or empty.");
+            }
+            catch (Exception ex)
+            {
+                CreateExchangeMailBox.m_objFile.LogError(CLASS_NAME, nameof(GetFullMailStorePathFromShortMailStorePath), "FullExchServerPath:'" + FullExchServerPath + "'ShortMailStorePath:'" + ShortMailStorePath + "'", ex);
+            }
+            return str;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static CreateExchangeMailBox()
+        {
+            CreateExchangeMailBox.m_objFile = new Logger.ExceptionLogger(nameof(CreateExchangeMailBox));
+        }
+    }
+}

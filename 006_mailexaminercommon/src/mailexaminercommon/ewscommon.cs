@@ -1,0 +1,9 @@
+using Microsoft.Exchange.WebServices.Data;
+
+namespace TORTEZA.MailExaminerCommon
+{
+    public static class EWSCommon
+    {
+        public static ExchangeService ObjEWSService;
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace PrinoVex.Cloud.Authenticator
+{
+    public interface IAuthenticator
+    {
+        String Authenticate();
+        bool IsAdminUser();
+
+    }
+}
