@@ -551,7 +551,7 @@ namespace TORTEZA.ADExchangeManager
                                     if (array[index] != null)
                                     {
                                         string str7 = Convert.ToString(array[index]);
-                                        string str8 = str7.Replace("LDAP://" + DomainName + "/", "").Replace("CN=", "");
+                                        string str8 = System.Text.RegularExpressions.Regex.Replace(str7, System.Text.RegularExpressions.Regex.Escape("LDAP://" + DomainName + "/") + "|CN=", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                                         int num2 = str8.IndexOf(',');
                                         string str9 = str8.Substring(num2 + 1);
                                         string str10 = str9.Substring(0, str9.IndexOf(','));

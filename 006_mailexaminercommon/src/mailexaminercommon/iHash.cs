@@ -6,6 +6,7 @@ namespace TORTEZA.MailExaminerCommon
         {
            md5,
            SHA1,
-           SHA256
+           SHA256,
+           enum_hash_MD5 = md5, enum_hash_SHA = SHA1
         };
 }

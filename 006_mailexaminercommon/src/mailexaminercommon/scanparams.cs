@@ -7,12 +7,13 @@ namespace TORTEZA.MailExaminerCommon
 {
     public enum ScanType
     {
-        QuickScan, AdvanceScan, DeepScan
+        QuickScan, AdvanceScan, DeepScan, Get
     }
 
     public enum Mode
     {
-        Object, ObjectAndEmlFile
+        Object, ObjectAndEmlFile,
+        Normal = ObjectAndEmlFile, NormalMode = ObjectAndEmlFile, downloadAttachments = ObjectAndEmlFile, ExportMode = ObjectAndEmlFile, downloadMessages = ObjectAndEmlFile
     }
 
     public enum DateFilterType

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Linq;
-using System.Windows.Forms;
+using Application = System.Windows.Forms.Application;
 using System.Text;
 using System.Xml.Serialization;
 using System.Net.Mail;
@@ -14,7 +14,7 @@ using System.Runtime.CompilerServices;
 using System.Collections;
 using TORTEZA.SysMessagingItems;
 using TORTEZA.Writer;
-using MessagingHelper;
+using TORTEZA.MessagingHelper;
 
 namespace MSGWriter
 {
@@ -35,7 +35,7 @@ namespace MSGWriter
                 objMethods = new Methods();
                 objMethods.eDriveFullInfo += new Methods.ExportDriveFullInfo(objMethods_eDriveFullInfo);
                 m_dictPropertyDetails = new Dictionary<string, PropertyDetails>();
-                m_dictPropertyDetails = objMethods.GetPropertyDetailsFromXMLFile(objMethods.getApplicationPath() + "\\XML\\" + MessageClass.CalendarPropertiesXmlFileName);
+                m_dictPropertyDetails = objMethods.GetPropertyDetailsFromXMLFile(Path.Combine(objMethods.getApplicationPath(), "XML", MessageClass.CalendarPropertiesXmlFileName));
             }
             catch (Exception ex)
             {
@@ -168,7 +168,7 @@ namespace MSGWriter
                     //Check once more for short path available or not
                     ObjParams.DestinationFileNameWithoutExtension = objMethods.RemoveInvalidCharsFromFileName(ObjParams.DestinationFileNameWithoutExtension);
                     YesForlongPath = false;
-                    strDestMsgFilePath = objMethods.GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd(new char[] { '\\' }) + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension,false,out YesForlongPath);
+                    strDestMsgFilePath = objMethods.GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd(new char[] { Path.DirectorySeparatorChar }) + Path.DirectorySeparatorChar + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension,false,out YesForlongPath);
                     
                     blnSaved = objMethods.ConvertEmlToMSG(EmlFilePath, ref strDestMsgFilePath,m_DiskFullInfo);
                     SavedFilePath = strDestMsgFilePath;
@@ -176,8 +176,8 @@ namespace MSGWriter
                 if (YesForlongPath && blnSaved)
                 {
                     ExportFileInfo objExportFileInfo = new ExportFileInfo();
-                    objExportFileInfo.OriginalFileName = ObjParams.DestinationFolderPath.TrimEnd(new char[] { '\\' })
-                        + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension;
+                    objExportFileInfo.OriginalFileName = ObjParams.DestinationFolderPath.TrimEnd(new char[] { Path.DirectorySeparatorChar })
+                        + Path.DirectorySeparatorChar + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension;
                     objExportFileInfo.ChangedFileName = strDestMsgFilePath;
                     if (eOnLongPathToExport!=null)
                     {

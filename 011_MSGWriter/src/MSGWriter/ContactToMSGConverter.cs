@@ -64,7 +64,7 @@ namespace MSGWriter
                 objMethods = new Methods();
 
                 objMethods.eDriveFullInfo += new Methods.ExportDriveFullInfo(objMethods_eDriveFullInfo);
-                m_dictPropertyDetails = m_dictPropertyDetails = objMethods.GetPropertyDetailsFromXMLFile(objMethods.getApplicationPath() + "\\XML\\" + MessageClass.ContactPropertiesXmlFileName);
+                m_dictPropertyDetails = m_dictPropertyDetails = objMethods.GetPropertyDetailsFromXMLFile(Path.Combine(objMethods.getApplicationPath(), "XML", MessageClass.ContactPropertiesXmlFileName));
             }
             catch (Exception ex)
             {
@@ -187,7 +187,7 @@ namespace MSGWriter
                     return IsContactCreated;
                 }
                 IsFileNameChanged = false;
-                ChangedFilePath = objMethods.GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension, false, out IsFileNameChanged);
+                ChangedFilePath = objMethods.GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension, false, out IsFileNameChanged);
 
                 IsContactCreated = objMethods.CheckEmbededAttachment(TempEmlFilePath, ObjParams.TempStorageFolderPath, ChangedFilePath, m_DiskFullInfo);
 
@@ -197,7 +197,7 @@ namespace MSGWriter
                 if (IsFileNameChanged && IsContactCreated)
                 {
                     ExportFileInfo objFileInfo = new ExportFileInfo();
-                    objFileInfo.OriginalFileName = ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension;
+                    objFileInfo.OriginalFileName = Path.Combine(ObjParams.DestinationFolderPath, ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension);
                     objFileInfo.ChangedFileName = ChangedFilePath;
                     if (eOnLongPathToExport != null)
                     {

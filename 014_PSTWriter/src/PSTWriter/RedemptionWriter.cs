@@ -282,7 +282,7 @@ namespace PSTWriter
 						{
 							rDOTaskItem.DueDate = taskItem.DueDate;
 						}
-						rDOTaskItem.Status = taskItem.Status;
+						rDOTaskItem.Status = (int)taskItem.Status;
 						rDOTaskItem.StatusOnCompletionRecipients = taskItem.StatusOnCompletionRecipients;
 						rDOTaskItem.StatusUpdateRecipients = taskItem.StatusUpdateRecipients;
 						rDOTaskItem.TeamTask = taskItem.TeamTask;

@@ -28,7 +28,10 @@ namespace TORTEZA.Reader.Reader2.ICloudReader
         DownloadCompleted = 2,
         NetConnectionDisconnected = 3,
         LoginFailed = 4,
-		DownloadingStopExplicitly= 5
+		DownloadingStopExplicitly= 5,
+		ERR_NONE = Other, ERR_UNKNOWN = Other, UnKnownError = Other, ERR_NET_NOT_CONNECTED = NetworkNorAvaliable, ERR_CONNECT_NET_NOT_AVAILABLE = NetworkNorAvaliable, NetworkNotAvailable = NetworkNorAvaliable,
+		SUCCESS = DownloadCompleted, SUCCESS_MAILBOX_READ_COMPLETE = DownloadCompleted, ConnectSuccessfully = DownloadCompleted, ERR_SERVERCONNECTION = NetConnectionDisconnected, ERR_MB_READ_TIMEOUT = NetConnectionDisconnected, NetworkDisconnected = NetConnectionDisconnected, MESSAGE_EMAILDOWNLOADINGFAILED = NetConnectionDisconnected,
+		ERR_LOGIN_FAILED = LoginFailed, ERR_INVALID_UNAM_PASS = LoginFailed, InvalidCredential = LoginFailed, MESSAGE_WRONGCREDENTIAL = LoginFailed, ERR_USER_STOP = DownloadingStopExplicitly, ProcessCancelByUser = DownloadingStopExplicitly, SUCCESS_USER_NO_DATA = 6
     }
 
     #endregion

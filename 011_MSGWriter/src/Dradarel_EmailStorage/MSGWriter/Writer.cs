@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
-using System.Windows.Forms;
+using Application = System.Windows.Forms.Application;
 using MailBee.Outlook;
 using MSGWriter;
 using TORTEZA.Writer;
@@ -136,7 +136,7 @@ namespace MSGWriter
                     MessageClass.IsDemoVersion = ObjParams.demoLimitationDetails.IS_DEMO_VERSION;
                 }
                 //4. Final MSG file path
-                DestinationFilePath = ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension;
+                DestinationFilePath = Path.Combine(ObjParams.DestinationFolderPath, ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension);
                 OriginalPath = DestinationFilePath;
                 //5. If the file path is more than 256 characters, then need to handle 
                 DestinationFilePath = objMethods.GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, DestinationFilePath, false, out p_Ischanged);
@@ -156,7 +156,7 @@ namespace MSGWriter
                 {
                     //To Implement File Rename Event of Writer
                     ExportFileInfo objInfo = new ExportFileInfo();
-                    objInfo.OriginalFileName = ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension;
+                    objInfo.OriginalFileName = Path.Combine(ObjParams.DestinationFolderPath, ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension);
                     objInfo.ChangedFileName = DestinationFilePath;
                     if (eOnLongPathToExport != null)
                     {
@@ -188,7 +188,7 @@ namespace MSGWriter
                     //The problem is that the file name is "CON.msg" which is a reserved name so just use a different file name.
                     do
                     {
-                        DestinationFilePath = ObjParams.DestinationFolderPath + "\\" + ObjParams.DestinationFileNameWithoutExtension + "(" + iCounter.ToString() + ")" + MessageClass.FileExtension;
+                        DestinationFilePath = ObjParams.DestinationFolderPath + Path.DirectorySeparatorChar + ObjParams.DestinationFileNameWithoutExtension + "(" + iCounter.ToString() + ")" + MessageClass.FileExtension;
                         iCounter++;
 
                     } while (File.Exists(DestinationFilePath));
@@ -674,7 +674,7 @@ namespace MSGWriter
                     MessageClass.IsDemoVersion = ObjParams.demoLimitationDetails.IS_DEMO_VERSION;
                 }
                 //4. Final MSG file path
-                DestinationFilePath = ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension;
+                DestinationFilePath = Path.Combine(ObjParams.DestinationFolderPath, ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension);
 
                 //5. If the file path is more than 256 characters, then need to handle 
                 DestinationFilePath = objMethods.GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, DestinationFilePath, false, out p_Ischanged);
@@ -705,7 +705,7 @@ namespace MSGWriter
                 {
                     //To Implement File Rename Event of Writer
                     ExportFileInfo objInfo = new ExportFileInfo();
-                    objInfo.OriginalFileName = ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension;
+                    objInfo.OriginalFileName = Path.Combine(ObjParams.DestinationFolderPath, ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension);
                     objInfo.ChangedFileName = DestinationFilePath;
                     if (eOnLongPathToExport != null)
                     {

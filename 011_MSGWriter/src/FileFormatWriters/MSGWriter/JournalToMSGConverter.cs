@@ -34,7 +34,7 @@ namespace MSGWriter
                 objMethods.eDriveFullInfo += new Methods.ExportDriveFullInfo(objMethods_eDriveFullInfo);
                 m_dictPropertyDetails = new Dictionary<string, PropertyDetails>();
                 
-                m_dictPropertyDetails = objMethods.GetPropertyDetailsFromXMLFile(objMethods.getApplicationPath() + "\\XML\\" + MessageClass.JournalPropertiesXmlFileName);
+                m_dictPropertyDetails = objMethods.GetPropertyDetailsFromXMLFile(Path.Combine(objMethods.getApplicationPath(), "XML", MessageClass.JournalPropertiesXmlFileName));
             }
             catch (Exception ex)
             {
@@ -149,7 +149,7 @@ namespace MSGWriter
 
                 //5.Check file path length & create short path if crossed maximum file path length
                 boolIsFilenameChanged = false;
-                fileNameWithPath = objMethods.GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension, false, out boolIsFilenameChanged);
+                fileNameWithPath = objMethods.GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension, false, out boolIsFilenameChanged);
 
                 //6.Check are Attachments Embedded inside message body
                 boolResult = objMethods.CheckEmbededAttachment(emlFilePath, ObjParams.TempStorageFolderPath, fileNameWithPath, m_diskFullInfo);
@@ -162,7 +162,7 @@ namespace MSGWriter
                 if (boolIsFilenameChanged && boolResult)
                 {
                     ExportFileInfo ObjExportFileInfo = new ExportFileInfo();
-                    ObjExportFileInfo.OriginalFileName = ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension;
+                    ObjExportFileInfo.OriginalFileName = Path.Combine(ObjParams.DestinationFolderPath, ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension);
                     ObjExportFileInfo.ChangedFileName = fileNameWithPath;
 
                     if (null != eOnLongPathToExport)

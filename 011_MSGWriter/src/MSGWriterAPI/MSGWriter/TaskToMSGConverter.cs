@@ -35,7 +35,7 @@ namespace MSGWriter
                 objMethods = new Methods();
                 objMethods.eDriveFullInfo += new Methods.ExportDriveFullInfo(objMethods_eDriveFullInfo);
                 m_dictPropertyDetails = new Dictionary<string, PropertyDetails>();
-                m_dictPropertyDetails = objMethods.GetPropertyDetailsFromXMLFile(objMethods.getApplicationPath() + "\\XML\\" + MessageClass.TaskPropertiesXmlFileName);
+                m_dictPropertyDetails = objMethods.GetPropertyDetailsFromXMLFile(Path.Combine(objMethods.getApplicationPath(), "XML", MessageClass.TaskPropertiesXmlFileName));
             }
             catch (Exception objException)
             {
@@ -159,7 +159,7 @@ namespace MSGWriter
                 }
 
                 bIsShortFilePathChanged = false;
-                strShortFilePath = objMethods.GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension, false, out bIsShortFilePathChanged);
+                strShortFilePath = objMethods.GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension, false, out bIsShortFilePathChanged);
 
                 isSucess = objMethods.CheckEmbededAttachment(strEmlFilePath, ObjParams.TempStorageFolderPath, strShortFilePath, m_DiskFullInfo);
                 
@@ -169,7 +169,7 @@ namespace MSGWriter
                 if (bIsShortFilePathChanged & isSucess)
                 {
                     ExportFileInfo objExportFileInfo = new ExportFileInfo();
-                    objExportFileInfo.OriginalFileName = ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension;
+                    objExportFileInfo.OriginalFileName = Path.Combine(ObjParams.DestinationFolderPath, ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension);
                     objExportFileInfo.ChangedFileName = strShortFilePath;
                     if (eOnLongPathToExport != null)
                     {

@@ -1,6 +1,6 @@
 using System;
 using Aspose.Email.Mail;
-using MessagingHelper;
+using TORTEZA.MessagingHelper;
 using MailExaminerCommon;
 using System.Diagnostics;
 using log4net;

@@ -105,19 +105,19 @@ namespace MSGWriter
                 string _destFilePath = DestinationFilePath;
                 string _newFileNameIfExists = GetNewFileName(_destFilePath);
                 
-                _returnFilePath = _destFilePath.Substring(0, _destFilePath.LastIndexOf('\\'));
-                _returnFilePath = _returnFilePath + "\\" + _newFileNameIfExists;
+                _returnFilePath = _destFilePath.Substring(0, _destFilePath.LastIndexOf(Path.DirectorySeparatorChar));
+                _returnFilePath = _returnFilePath + Path.DirectorySeparatorChar + _newFileNameIfExists;
                 
                 bool _longFilePathFound = IsLongFilePath(_returnFilePath);
                 
                 if (_longFilePathFound)
                 {
                     _newFileNameIfExists = TrimNCharsInFileName(_newFileNameIfExists,_returnFilePath.Length - _destFilePath.Length);
-                    _returnFilePath = _destFilePath.Substring(0, _destFilePath.LastIndexOf('\\'));
-                    _returnFilePath = _returnFilePath + "\\" + _newFileNameIfExists;
+                    _returnFilePath = _destFilePath.Substring(0, _destFilePath.LastIndexOf(Path.DirectorySeparatorChar));
+                    _returnFilePath = _returnFilePath + Path.DirectorySeparatorChar + _newFileNameIfExists;
                     _newFileNameIfExists = GetNewFileName(_returnFilePath);
-                    _returnFilePath = _destFilePath.Substring(0, _destFilePath.LastIndexOf('\\'));
-                    _returnFilePath = _returnFilePath + "\\" + _newFileNameIfExists;
+                    _returnFilePath = _destFilePath.Substring(0, _destFilePath.LastIndexOf(Path.DirectorySeparatorChar));
+                    _returnFilePath = _returnFilePath + Path.DirectorySeparatorChar + _newFileNameIfExists;
                 }
             }
             catch (Exception Ex)
@@ -141,21 +141,21 @@ namespace MSGWriter
             {
                 if (string.IsNullOrEmpty(ShortFolderPath))
                 {
-                    ShortFolderPath = DestinationFilePath.Substring(0, DestinationFilePath.LastIndexOf('\\'));
+                    ShortFolderPath = DestinationFilePath.Substring(0, DestinationFilePath.LastIndexOf(Path.DirectorySeparatorChar));
                 }
                 else
                 {
                     //Code to check if folder named as FileWithOtherNameFolder is already available or not
                     //If not then create a new folder
-                    if (!Directory.Exists(ShortFolderPath.TrimEnd('\\') + "\\" + MessageClass.IssueFileFolderName))
+                    if (!Directory.Exists(ShortFolderPath.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar + MessageClass.IssueFileFolderName))
                     {
-                        Directory.CreateDirectory(ShortFolderPath.TrimEnd('\\') + "\\" + MessageClass.IssueFileFolderName);
-                        ShortFolderPath = ShortFolderPath.TrimEnd('\\') + "\\" + MessageClass.IssueFileFolderName;
+                        Directory.CreateDirectory(ShortFolderPath.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar + MessageClass.IssueFileFolderName);
+                        ShortFolderPath = Path.Combine(ShortFolderPath, MessageClass.IssueFileFolderName);
                     }
                     else
                     {
                         //If FileWithOtherNameFolder is already available.
-                        ShortFolderPath = ShortFolderPath.TrimEnd('\\') + "\\" + MessageClass.IssueFileFolderName;
+                        ShortFolderPath = Path.Combine(ShortFolderPath, MessageClass.IssueFileFolderName);
                     }
 
                 }
@@ -202,13 +202,13 @@ namespace MSGWriter
                 ShortFolderPath = CreateIssueFileFolder(ShortFolderPath, _origFilePath);
 
                 //Get file name.
-                string msgFileName = FilePath.Substring(FilePath.LastIndexOf("\\") + 1).Trim();
+                string msgFileName = FilePath.Substring(FilePath.LastIndexOf(Path.DirectorySeparatorChar) + 1).Trim();
                 //Combining ShortFolderName with message file name that is to be saved.
-                MessageClass.IssueFilePath = ShortFolderPath + "\\" + msgFileName;
+                MessageClass.IssueFilePath = ShortFolderPath + Path.DirectorySeparatorChar + msgFileName;
 
                 String newMsgFileName = GetNewFileName(MessageClass.IssueFilePath);
 
-                MessageClass.IssueFilePath = ShortFolderPath + "\\" + newMsgFileName;
+                MessageClass.IssueFilePath = ShortFolderPath + Path.DirectorySeparatorChar + newMsgFileName;
                 String msgFileName_wthout_ext = GetFileNameWithoutExtension(newMsgFileName);
 
                 _origFilePath = GetShortFilePath(ShortFolderPath, msgFileName_wthout_ext, Extension);
@@ -234,7 +234,7 @@ namespace MSGWriter
             {
                 if (!string.IsNullOrEmpty(FilePath))
                 {
-                    _fileName = FilePath.Substring(FilePath.LastIndexOf('\\') + 1);
+                    _fileName = FilePath.Substring(FilePath.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                     if (_fileName.Contains("."))
                     {
                         _fileName = _fileName.Substring(0, _fileName.LastIndexOf('.'));
@@ -261,8 +261,8 @@ namespace MSGWriter
             string _shortFilePath = null;
             try
             {
-                String _tempFilePath = ShortFolderPath.TrimEnd('\\') + "\\"+FileNameWithoutExtension + FileExtension;
-                _shortFilePath = ShortFolderPath.TrimEnd('\\') + "\\" + FileNameWithoutExtension;
+                String _tempFilePath = Path.Combine(ShortFolderPath, FileNameWithoutExtension + FileExtension);
+                _shortFilePath = Path.Combine(ShortFolderPath, FileNameWithoutExtension);
 
                 int _nameLength = FileNameWithoutExtension.Length;
                 
@@ -276,7 +276,7 @@ namespace MSGWriter
                         {
                             break;
                         }
-                        _shortFilePath = ShortFolderPath.TrimEnd('\\') + "\\" + FileNameWithoutExtension.Substring(0,(_nameLength-1));
+                        _shortFilePath = Path.Combine(ShortFolderPath, FileNameWithoutExtension.Substring(0,(_nameLength-1)));
                         _nameLength = _nameLength - 1;
                     }
                 }
@@ -329,9 +329,9 @@ namespace MSGWriter
                         //if complete folder hierarchy is valid.
                         if (CheckIfFolderIsPresent(ref DestinationFilePath))
                         {
-                            _origFolderPath = DestinationFilePath.Substring(0, DestinationFilePath.LastIndexOf('\\'));
+                            _origFolderPath = DestinationFilePath.Substring(0, DestinationFilePath.LastIndexOf(Path.DirectorySeparatorChar));
 
-                            _fileName = DestinationFilePath.Substring(DestinationFilePath.LastIndexOf('\\') + 1);
+                            _fileName = DestinationFilePath.Substring(DestinationFilePath.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                             _fileName = _fileName.Substring(0, _fileName.LastIndexOf('.'));
 
                             _extension = DestinationFilePath.Substring(DestinationFilePath.LastIndexOf('.'));
@@ -400,8 +400,8 @@ namespace MSGWriter
                 if (!string.IsNullOrEmpty(DestinationFilePath))
                 {
                     //if file name path does somewhow contains '\' at last postion.
-                    string _folderpath = DestinationFilePath.Substring(0, DestinationFilePath.LastIndexOf("\\"));
-                    string[] folders = DestinationFilePath.Split('\\');
+                    string _folderpath = DestinationFilePath.Substring(0, DestinationFilePath.LastIndexOf(Path.DirectorySeparatorChar));
+                    string[] folders = DestinationFilePath.Split(Path.DirectorySeparatorChar);
                     int index = 0;
                     string FullPathFolder = "";
                     foreach (string s in folders)
@@ -409,13 +409,13 @@ namespace MSGWriter
                         if (index + 1 == folders.Length)
                             break;
                         else if (index++ != 0)
-                            FullPathFolder = FullPathFolder + "\\" + RemoveInvalidCharsFromFileName(s);
+                            FullPathFolder = FullPathFolder + Path.DirectorySeparatorChar + RemoveInvalidCharsFromFileName(s);
                         else
                             FullPathFolder = s;
                     }
                     if (!string.IsNullOrEmpty(FullPathFolder))
                     {
-                        DestinationFilePath = FullPathFolder + "\\" + folders[folders.Length - 1];
+                        DestinationFilePath = FullPathFolder + Path.DirectorySeparatorChar + folders[folders.Length - 1];
                     }
                     //if folder present
                     if (Directory.Exists(FullPathFolder))//check for present folder
@@ -681,21 +681,21 @@ namespace MSGWriter
                                     Guid uniqueID = Guid.NewGuid();
                                     if (_objAttach.Filename.EndsWith(".eml"))
                                     {
-                                        _tempFilePath = _tempFilePath + "\\" + uniqueID.ToString() + ".eml";
+                                        _tempFilePath = _tempFilePath + Path.DirectorySeparatorChar + uniqueID.ToString() + ".eml";
                                     }
                                     else
                                     {
-                                        _tempFilePath = _tempFilePath + "\\" + uniqueID.ToString() + ".msg";
+                                        _tempFilePath = _tempFilePath + Path.DirectorySeparatorChar + uniqueID.ToString() + ".msg";
                                         if (!File.Exists(_tempFilePath))
                                             File.WriteAllBytes(_tempFilePath, _byteAttachment);
                                     }
                                     //make a msg path of the content read
                                     string _outPutPath = _tempFilePath;
-                                    _outPutPath = _outPutPath.Remove(_outPutPath.LastIndexOf("\\"));//Remove previous file name
+                                    _outPutPath = _outPutPath.Remove(_outPutPath.LastIndexOf(Path.DirectorySeparatorChar));//Remove previous file name
                                     //if attach name is with the destination path of EMlE file.
                                     if (!string.IsNullOrEmpty(_objAttach.Filename))
                                     {
-                                        _outPutPath = _outPutPath + "\\" + RemoveInvalidCharsFromFileName(_objAttach.Filename);
+                                        _outPutPath = _outPutPath + Path.DirectorySeparatorChar + RemoveInvalidCharsFromFileName(_objAttach.Filename);
                                     }
 
                                     if (!string.IsNullOrEmpty(_outPutPath))
@@ -1205,10 +1205,10 @@ namespace MSGWriter
             {
                 lock (m_Lock)
                 {
-                    if (!string.IsNullOrEmpty(FilePath) && FilePath.Contains("\\"))
+                    if (!string.IsNullOrEmpty(FilePath) && FilePath.Contains(Path.DirectorySeparatorChar.ToString()))
                     {
-                        _folderPath = FilePath.Substring(0, FilePath.LastIndexOf('\\'));
-                        _folderPath = _folderPath.TrimEnd(new char[] { '\\' });
+                        _folderPath = FilePath.Substring(0, FilePath.LastIndexOf(Path.DirectorySeparatorChar));
+                        _folderPath = _folderPath.TrimEnd(new char[] { Path.DirectorySeparatorChar });
 
                         string _fileNameWithoutExtension = Path.GetFileNameWithoutExtension(FilePath);
                         string _fileExtension = Path.GetExtension(FilePath);
@@ -1223,7 +1223,7 @@ namespace MSGWriter
 
                         string _tempFilename = _fileNameWithoutExtension;
                         _returnValue = _fileNameWithoutExtension;
-                        while (File.Exists(_folderPath.TrimEnd(new char[] { '\\' }) + "\\" + _tempFilename + _fileExtension))
+                        while (File.Exists(_folderPath.TrimEnd(new char[] { Path.DirectorySeparatorChar }) + Path.DirectorySeparatorChar + _tempFilename + _fileExtension))
                         {
                             count++;
 
@@ -1269,7 +1269,7 @@ namespace MSGWriter
 
                   //if Create folder hierarchy option was false else method call.
                 _longPath = false;
-                _tempMSGFilePath = GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" +
+                _tempMSGFilePath = GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar +
                                         ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension, false, out _longPath);
 
                 _fileCreated = CheckEmbededAttachment(EmlFilePath, ObjParams.TempStorageFolderPath, _tempMSGFilePath, p_TakDiaskFull);
@@ -1284,7 +1284,7 @@ namespace MSGWriter
                     if (!string.IsNullOrEmpty(ObjParams.ShortFolderPath))
                     {
                         _longPath = false;
-                        _tempMSGFilePath = GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" +
+                        _tempMSGFilePath = GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar +
                                                 ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension, true, out _longPath);
 
                         _fileCreated = CheckEmbededAttachment(EmlFilePath, ObjParams.TempStorageFolderPath, _tempMSGFilePath, p_TakDiaskFull);
@@ -1305,7 +1305,7 @@ namespace MSGWriter
                 {
                     //Fire an event stating file name is changed.
                     MailWriter.ExportFileInfo objFileInfo = new MailWriter.ExportFileInfo();
-                    objFileInfo.OriginalFileName = ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension;
+                    objFileInfo.OriginalFileName = Path.Combine(ObjParams.DestinationFolderPath, ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension);
                     objFileInfo.ChangedFileName = _tempMSGFilePath;
                     if (eOnLongPathToExport != null)
                     {
@@ -1350,14 +1350,14 @@ namespace MSGWriter
                     return _fileCreated;
                 }
                 _longPath = false;
-                _tempMSGFilePath = GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" +
+                _tempMSGFilePath = GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar +
                                         ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension, false, out _longPath);
 
                 _fileCreated = ConvertEmlToMSG(EmlFilePath, ref _tempMSGFilePath,_DiskFullinfo);
                 if (!_fileCreated)
                 {
                     _longPath = false;
-                    _tempMSGFilePath = GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" +
+                    _tempMSGFilePath = GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar +
                                             ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension, true, out _longPath);
 
                     _fileCreated = ConvertEmlToMSG(EmlFilePath, ref _tempMSGFilePath, _DiskFullinfo);
@@ -1429,7 +1429,7 @@ namespace MSGWriter
 
                 AddAttachments(ref _objEmail, Attachments, TempStorageFolderPath);
 
-                _returnEmlFilePath = TemporaryEmlStorageFolderPath.TrimEnd('\\') + "\\" + Guid.NewGuid().ToString() + ".eml";
+                _returnEmlFilePath = Path.Combine(TemporaryEmlStorageFolderPath, Guid.NewGuid().ToString() + ".eml");
                 _objEmail.SaveEml(_returnEmlFilePath);
                 FileCreated = true;
             }
@@ -1540,7 +1540,7 @@ namespace MSGWriter
                     if (string.IsNullOrEmpty(_objMail.m_strEMLFilePath))
                     {
                         string uniqueName = Guid.NewGuid().ToString();
-                        _emlFilePath = TempStorageFolderPath.TrimEnd('\\') + "\\" + uniqueName + ".eml";
+                        _emlFilePath = Path.Combine(TempStorageFolderPath, uniqueName + ".eml");
                         _emlCreated = _objMailManipulator.convertEmailItemToEml(ref _objMail, _emlFilePath, TempStorageFolderPath);
                     }
                     else
@@ -1566,7 +1566,7 @@ namespace MSGWriter
                         else
                             msgName = _objMail.Subject;
                         msgName = RemoveInvalidCharsFromFileName(msgName);
-                        string msgFile = TempStorageFolderPath.TrimEnd('\\') + "\\" + msgName + ".eml";
+                        string msgFile = Path.Combine(TempStorageFolderPath, msgName + ".eml");
                         _objMsgConverter.EmlToMsg(_finalEmlFilePath, msgFile);
 
                         objEmail.Attachments.Add(msgFile);
@@ -1630,7 +1630,7 @@ namespace MSGWriter
                 _objEmail.BodyHtmlText = HtmlString;
                 AddAttachments(ref _objEmail, Attachments, TempStorageFolderPath);
                 
-                _returnEmlFilePath = TemporaryEmlStorageFolderPath.TrimEnd('\\') + "\\" + Guid.NewGuid().ToString() + ".eml";
+                _returnEmlFilePath = Path.Combine(TemporaryEmlStorageFolderPath, Guid.NewGuid().ToString() + ".eml");
                 _objEmail.SaveMessage(_returnEmlFilePath);
                 FileCreated = true;
                 if (_objEmail != null)
@@ -1739,7 +1739,7 @@ namespace MSGWriter
                     _objMailManipulator = new MessagingHelper.MailManipulator();
                     if (string.IsNullOrEmpty(_objMail.m_strEMLFilePath))
                     {
-                        _emlFilePath = TempStorageFolderPath.TrimEnd('\\') + "\\" + Guid.NewGuid().ToString() + ".eml";
+                        _emlFilePath = Path.Combine(TempStorageFolderPath, Guid.NewGuid().ToString() + ".eml");
                         _emlCreated = _objMailManipulator.convertEmailItemToEml(ref _objMail, _emlFilePath, TempStorageFolderPath);
                     }
                     else
@@ -1754,7 +1754,7 @@ namespace MSGWriter
                         msgName = RemoveInvalidCharsFromFileName(msgName);
 
                         //convert the embedded mail to msg and attach it
-                        string msgFile = TempStorageFolderPath.TrimEnd('\\') + "\\" + msgName + ".msg";
+                        string msgFile = Path.Combine(TempStorageFolderPath, msgName + ".msg");
                         _objMsgConverter.EmlToMsg(_sourceEmlFilePath, msgFile);
                         objEmail.AddFileAttachment(msgFile);
                         try
@@ -1778,7 +1778,7 @@ namespace MSGWriter
                     //no embedded message, so attach the raw content as a file
                     string _extension = RemoveInvalidCharsFromFileName(objAttachment.Extension);
                     string _fileName = RemoveInvalidCharsFromFileName(GetFileNameWithoutExtension(objAttachment.FileName));
-                    string _attachmentFile = TempStorageFolderPath.TrimEnd('\\') + "\\" + _fileName + _extension;
+                    string _attachmentFile = Path.Combine(TempStorageFolderPath, _fileName + _extension);
                     if (objAttachment.AsArray != null)
                         File.WriteAllBytes(_attachmentFile, objAttachment.AsArray);
                     else
@@ -1836,7 +1836,7 @@ namespace MSGWriter
                         if (string.IsNullOrEmpty(_objMail.m_strEMLFilePath))
                         {
                             string uniqueName = Guid.NewGuid().ToString();
-                            _emlFilePath = TempStorageFolderPath.TrimEnd('\\') + "\\" + uniqueName + ".eml";
+                            _emlFilePath = Path.Combine(TempStorageFolderPath, uniqueName + ".eml");
                             _emlCreated = _objMailManipulator.convertEmailItemToEml(ref _objMail, _emlFilePath, TempStorageFolderPath);
                         }
                         else

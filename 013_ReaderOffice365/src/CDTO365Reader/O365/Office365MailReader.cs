@@ -443,7 +443,7 @@ namespace TORTEZA.Office365Reader
                 if (!Directory.Exists(tmppath))
                     Directory.CreateDirectory(tmppath);
 
-                tmppath = tmppath + @"\" + PSTAttachmentFullName;
+                tmppath = Path.Combine(tmppath, PSTAttachmentFullName);
 
                 if (File.Exists(tmppath))
                 {
@@ -456,9 +456,9 @@ namespace TORTEZA.Office365Reader
 
                         tmpname_without_extentsion = tmpname_without_extentsion + "_" + i;
 
-                        string tmpoldfilename = tmpname.Substring(0, tmpname.LastIndexOf('\\'));
+                        string tmpoldfilename = Path.GetDirectoryName(tmpname);
 
-                        tmpname = tmpoldfilename + @"\" + tmpname_without_extentsion + FileExtension;
+                        tmpname = Path.Combine(tmpoldfilename, tmpname_without_extentsion + FileExtension);
                         i++;
                     }
 

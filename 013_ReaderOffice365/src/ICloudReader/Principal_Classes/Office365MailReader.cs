@@ -145,12 +145,12 @@ namespace TORTEZA.Office365Reader
                 {
                     try
                     {
-                        if (!Directory.Exists(m_DestinationTempPath + "\\Mails"))
+                        if (!Directory.Exists(Path.Combine(m_DestinationTempPath, "Mails")))
                         {
-                            Directory.CreateDirectory(m_DestinationTempPath + "\\Mails");
+                            Directory.CreateDirectory(Path.Combine(m_DestinationTempPath, "Mails"));
                         }
 
-                        mail.m_strEMLFilePath = m_DestinationTempPath + "\\Mails\\" + System.Guid.NewGuid().ToString() + ".eml";
+                        mail.m_strEMLFilePath = Path.Combine(m_DestinationTempPath, "Mails", System.Guid.NewGuid().ToString() + ".eml");
 
                         using (FileStream objFileStream = new FileStream(mail.m_strEMLFilePath, FileMode.CreateNew))
                         {

@@ -800,7 +800,7 @@ namespace TORTEZA.Office365Reader
                                     else
                                         relyearly.NoEndDate = true;
                                     relyearly.WeekDaysEnum = getWeekDays(recType.DayOfTheWeek);
-                                    relyearly.WeekEnum = recType.DayOfTheWeekIndex;
+                                    relyearly.WeekEnum = (Weeks)recType.DayOfTheWeekIndex;
                                     relyearly.MonthOfYearEnum = recType.Month;
                                     relyearly.RecSubType = RecSubType.Day_of_The_Week;
                                 }

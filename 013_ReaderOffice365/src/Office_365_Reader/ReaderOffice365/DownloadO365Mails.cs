@@ -13,6 +13,7 @@ using Office365MailReader;
 using TORTEZA.MessagingHelper;
 using Attachment = TORTEZA.SysMessagingItems.Attachment;
 using Recurrence = TORTEZA.SysMessagingItems.Recurrence;
+using TheradAttachmentData = TORTEZA.Office365Reader.Office365MailReader.TheradAttachmentData;
 
 
 namespace TORTEZA.Office365Reader
@@ -828,8 +829,8 @@ namespace TORTEZA.Office365Reader
                                         objYearly1.EndBy = true;
                                     else
                                         objYearly1.EndAfter = true;
-                                    objYearly1.WeekDaysEnum = objYearlyPattern.DayOfTheWeek;
-                                    objYearly1.WeekEnum = objYearlyPattern.DayOfTheWeekIndex;
+                                    objYearly1.WeekDaysEnum = (WeekDays)objYearlyPattern.DayOfTheWeek;
+                                    objYearly1.WeekEnum = (Weeks)objYearlyPattern.DayOfTheWeekIndex;
                                     objYearly1.MonthOfYearEnum = objYearlyPattern.Month;
                                     objYearly1.RecSubType = RecSubType.Week_Day;
                                 }
@@ -3176,8 +3177,8 @@ namespace TORTEZA.Office365Reader
                                         objYearly1.EndBy = true;
                                     else
                                         objYearly1.EndAfter = true;
-                                    objYearly1.WeekDaysEnum = objYearlyPattern.DayOfTheWeek;
-                                    objYearly1.WeekEnum = objYearlyPattern.DayOfTheWeekIndex;
+                                    objYearly1.WeekDaysEnum = (WeekDays)objYearlyPattern.DayOfTheWeek;
+                                    objYearly1.WeekEnum = (Weeks)objYearlyPattern.DayOfTheWeekIndex;
                                     objYearly1.MonthOfYearEnum = objYearlyPattern.Month;
                                     objYearly1.RecSubType = RecSubType.Week_Day;
                                 }

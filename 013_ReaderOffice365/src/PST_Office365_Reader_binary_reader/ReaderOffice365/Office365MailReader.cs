@@ -450,7 +450,7 @@ namespace TORTEZA.Office365Reader
                                         objYearly1.NoEndDate = true;
 
                                     objYearly1.WeekDaysEnum = getWeekDays(objYearlyPattern.DayOfTheWeek);
-                                    objYearly1.WeekEnum = objYearlyPattern.DayOfTheWeekIndex;
+                                    objYearly1.WeekEnum = (Weeks)objYearlyPattern.DayOfTheWeekIndex;
                                     objYearly1.MonthOfYearEnum = objYearlyPattern.Month;
                                     objYearly1.RecSubType = RecSubType.Week_day_of_month;
                                 }

@@ -677,6 +677,7 @@ namespace TORTEZA.Office365Reader
             }
         }
 
+#if O365_FOREIGN_EWS2PROVIDER // ReadContacts/ReadCalendars/ReadTasks below come from another product (EWS2Provider); the reader uses its own (see src/ReaderOffice365)
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ReadContacts(List<Item> ItemResults, SysMessagingItems.FolderID folderId, string p_FolderPath)
         {
@@ -1312,5 +1313,6 @@ namespace TORTEZA.Office365Reader
 
             }
         }
+#endif
     }
 }

@@ -285,6 +285,7 @@ namespace TORTEZA.Office365Reader
 
                         try
                         {
+                            System.Threading.Interlocked.Increment(ref m_intThreadCounter);
                             if (ItemResults[i].GetType().ToString().Contains("Event"))
                             {
                                 System.Threading.Tasks.Task task = new System.Threading.Tasks.Task(() => FetchCalendars(new TheradData() { p_obj_Item = ItemResults[i], p_FolderPath = p_FolderPath, folderId = folderId, MailId = null, UserID = UserProStore.NickName }));

@@ -92,11 +92,10 @@ namespace PSTWriter
            
             try
             {
-                int lastIndex = p_fileName.LastIndexOf('\\');
-                string path = p_fileName.Substring(0, lastIndex);
-                string strName = p_fileName.Substring(lastIndex, p_fileName.Length - lastIndex);
+                string path = Path.GetDirectoryName(p_fileName);
+                string strName = Path.GetFileName(p_fileName);
                 p_fileName = RemoveInvalidCharsForPST(strName);
-                p_fileName = path + "\\" + p_fileName;
+                p_fileName = Path.Combine(path, p_fileName);
 
                 //Below code block deals with appending the data to the existing pst file.
                 if (p_pstFileMode == Mode.APPEND)
@@ -142,7 +141,7 @@ namespace PSTWriter
                         {
                             return;
                         }
-                        string DisplayName = pstFilePath.Substring(pstFilePath.LastIndexOf('\\') + 1);
+                        string DisplayName = Path.GetFileName(pstFilePath);
                         if (DisplayName.EndsWith(".pst"))
                         {
                             DisplayName = DisplayName.Remove(DisplayName.IndexOf(".pst"), 4);

@@ -15,8 +15,6 @@ namespace PSTWriter
     public partial class RedemptionWriter : PSTWriter
     {
         #region Data Members
-        public static Logger.ExceptionLogger m_objLogFile;
-        private string m_strTempFolderPath = null;
         #endregion Data Members
 
         #region private methods

@@ -204,7 +204,7 @@ namespace PSTWriter
                         note.FlagDueBy = noteItem.FlagDueBy;
                     }
                     note.FlagIcon = noteItem.FlagIcon;
-                    Boolean isFlagRequest = noteItem.FlagRequest;//[FlagRequest]
+                    String isFlagRequest = noteItem.FlagRequest;//[FlagRequest]
                     note.FlagStatus = noteItem.FlagStatus;
                     note.Height = noteItem.Height;
                     note.HidePaperClip = noteItem.HidePaperClip;
@@ -334,7 +334,7 @@ namespace PSTWriter
                                         this.MapToRDOEmbeddedAttachmentObject("torteza.sysmessagingitems.noteitem", ref note2, ref reddoatch, tortezaAttachment);
                                         if (reddoatch != null)
                                         {
-                                            System.Runtime.InteropServices.Marshal.ReleaseComObject(reddoatch);
+                                            Marshal.ReleaseComObject(reddoatch);
                                             reddoatch = null;
                                         }
                                         note2 = null;
@@ -386,13 +386,13 @@ namespace PSTWriter
             {
                 if (folder != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(folder);
+                    Marshal.ReleaseComObject(folder);
                     folder = null;
                 }
 
                 if (note != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(note);
+                    Marshal.ReleaseComObject(note);
                     note = null;
                 }
 
@@ -484,7 +484,7 @@ namespace PSTWriter
                         rdoJournalItem.FlagDueBy = journalItem.FlagDueBy;
                     }
                     rdoJournalItem.FlagIcon = journalItem.FlagIcon;
-                    Boolean isFlagRequest = journalItem.FlagRequest;//[FlagRequest]
+                    String isFlagRequest = journalItem.FlagRequest;//[FlagRequest]
                     rdoJournalItem.FlagStatus = journalItem.FlagStatus;
                     rdoJournalItem.HidePaperClip = journalItem.HidePaperClip;
                     if (!String.IsNullOrEmpty(journalItem.HTMLBody))
@@ -650,7 +650,7 @@ namespace PSTWriter
                                 {
                                     if ( rdoAttachment != null )
                                     {
-                                        System.Runtime.InteropServices.Marshal.ReleaseComObject(rdoAttachment);
+                                        Marshal.ReleaseComObject(rdoAttachment);
                                         rdoAttachment = null;
                                     }
                                 }
@@ -741,13 +741,13 @@ namespace PSTWriter
             {
                 if (folder != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(folder);
+                    Marshal.ReleaseComObject(folder);
                     folder = null;
                 }
 
                 if (rdoJournalItem != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(rdoJournalItem);
+                    Marshal.ReleaseComObject(rdoJournalItem);
                     rdoJournalItem = null;
                 }
 

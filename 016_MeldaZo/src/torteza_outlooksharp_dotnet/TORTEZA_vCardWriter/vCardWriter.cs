@@ -121,7 +121,7 @@ namespace TORTEZA.VcardWriter
                         try
                         {
                             string folderName = RemoveInvalidCharsFromFileName(Folders[i]);
-                            string path1 = _destinationPath + "\\" + folderName;
+                            string path1 = Path.Combine(_destinationPath, folderName);
                             if (i == (Folders.Length - 1))
                             {
                                 if (System.IO.Directory.Exists(path1))
@@ -172,7 +172,7 @@ namespace TORTEZA.VcardWriter
             FolderCreated = false;
             try
             {
-                string path1 = PathToCreateFolderIn + "\\" + FolderName;
+                string path1 = Path.Combine(PathToCreateFolderIn, FolderName);
                 if (!System.IO.Directory.Exists(path1))
                 {
                     System.IO.Directory.CreateDirectory(path1);
@@ -291,7 +291,7 @@ namespace TORTEZA.VcardWriter
                                 if (m_ExportFilePath.TryGetValue(p_objFolder.m_parentFolderID, out VcfPath))
                                 {
                                     p_objFolder.m_strFolderName = RemoveInvalidCharsFromFileName(p_objFolder.m_strFolderName);
-                                    destinationFolder = VcfPath + "\\" + p_objFolder.m_strFolderName;
+                                    destinationFolder = Path.Combine(VcfPath, p_objFolder.m_strFolderName);
                                     if (Directory.Exists(destinationFolder))
                                     {
                                         int counter = 0;
@@ -706,13 +706,13 @@ namespace TORTEZA.VcardWriter
                             Attributes = contact.Profession.ToString().TrimEnd('\0').Replace(";", "\\;") ;
                             vCard += System.Environment.NewLine + "URL;ROLE;CHARSET=utf-8:" + Attributes;
                         }
-                        if (!contact.Birthday.ToString().Equals("1/1/0001 12:00:00 AM"))
+                        if (contact.Birthday != DateTime.MinValue)
                         {
                             Attributes = contact.Birthday.Year.ToString() + (contact.Birthday.Month < 10  ? "0" + contact.Birthday.Month.ToString() : contact.Birthday.Month.ToString()) + (contact.Birthday.Day < 10 ? "0" + contact.Birthday.Day.ToString() : contact.Birthday.Day.ToString());
                             vCard += System.Environment.NewLine + "BDAY:" + Attributes;
                         }
 
-                        if (!contact.Anniversary.ToString().Equals("1/1/0001 12:00:00 AM"))
+                        if (contact.Anniversary != DateTime.MinValue)
                         {
                             Attributes = contact.Anniversary.Year.ToString() + (contact.Anniversary.Month < 10  ? "0" + contact.Anniversary.Month.ToString() : contact.Anniversary.Month.ToString()) + (contact.Anniversary.Day < 10 ? "0" + contact.Anniversary.Day.ToString() : contact.Anniversary.Day.ToString());
                             vCard += System.Environment.NewLine + "X-MS-ANNIVERSARY:" + Attributes;
@@ -819,7 +819,7 @@ namespace TORTEZA.VcardWriter
                                 m_DestinationFolderPath = objParams.m_DestinationPath;
                             }
                             p_objParams.DestinationFileNameWithoutExtension = RemoveInvalidCharsFromFileName(p_objParams.DestinationFileNameWithoutExtension);
-                            SavevCard(m_DestinationFolderPath + @"\" + p_objParams.DestinationFileNameWithoutExtension + ".vcf", vCard, true);
+                            SavevCard(Path.Combine(m_DestinationFolderPath, p_objParams.DestinationFileNameWithoutExtension + ".vcf"), vCard, true);
                             
                             #endregion
 
@@ -828,7 +828,7 @@ namespace TORTEZA.VcardWriter
                         {
                             #region each contact in a seperate vcf file
                             p_objParams.DestinationFileNameWithoutExtension = RemoveInvalidCharsFromFileName(p_objParams.DestinationFileNameWithoutExtension);
-                            SavevCard(m_DestinationFolderPath + @"\" + p_objParams.DestinationFileNameWithoutExtension + ".vcf", vCard, false);
+                            SavevCard(Path.Combine(m_DestinationFolderPath, p_objParams.DestinationFileNameWithoutExtension + ".vcf"), vCard, false);
                             #endregion
                         }
 
@@ -903,7 +903,7 @@ namespace TORTEZA.VcardWriter
                                     m_DestinationFolderPath = objParams.m_DestinationPath;
                                 }
 
-                                SavevCard(m_DestinationFolderPath + @"\" + RemoveInvalidCharsFromFileName(group.FileAs) + ".vcf", vCard, true);
+                                SavevCard(Path.Combine(m_DestinationFolderPath, RemoveInvalidCharsFromFileName(group.FileAs) + ".vcf"), vCard, true);
                                 
 
                                 #endregion
@@ -913,7 +913,7 @@ namespace TORTEZA.VcardWriter
                             {
                                 #region each contact in a seperate vcf file
 
-                                SavevCard(m_DestinationFolderPath + @"\" + RemoveInvalidCharsFromFileName(group.FileAs) + ".vcf", vCard, false);
+                                SavevCard(Path.Combine(m_DestinationFolderPath, RemoveInvalidCharsFromFileName(group.FileAs) + ".vcf"), vCard, false);
                                 
                                 #endregion
 
@@ -984,17 +984,17 @@ namespace TORTEZA.VcardWriter
                     {
                         string extension = Path.GetExtension(p_DestinationbPath);
                         string actualFileName = Path.GetFileNameWithoutExtension(p_DestinationbPath);
-                        string stringpath = p_DestinationbPath.Replace(p_DestinationbPath.Substring(p_DestinationbPath.LastIndexOf(@"\")), "");
+                        string stringpath = p_DestinationbPath.Replace(p_DestinationbPath.Substring(p_DestinationbPath.LastIndexOf(Path.DirectorySeparatorChar)), "");
                         if (actualFileName.Length > lengthDifference)
                         {
                             actualFileName = actualFileName.Substring(0, (actualFileName.Length - lengthDifference));
 
-                            p_DestinationbPath = stringpath + "\\" + actualFileName + extension;
+                            p_DestinationbPath = Path.Combine(stringpath, actualFileName + extension);
 
                         }
                         else
                         {
-                            p_DestinationbPath = m_ShortFilePath + @"\" + actualFileName + extension;
+                            p_DestinationbPath = Path.Combine(m_ShortFilePath, actualFileName + extension);
                         }
                     }
                     catch
@@ -1050,7 +1050,7 @@ namespace TORTEZA.VcardWriter
                         string Directoryname = Path.GetDirectoryName(fileNameOnly);
                         while (File.Exists(fileNameOnly))
                         {
-                            fileNameOnly = Directoryname + @"\" + p_DestinationbPath + "(" + (++counter) + ")" + extension;
+                            fileNameOnly = Path.Combine(Directoryname, p_DestinationbPath + "(" + (++counter) + ")" + extension);
                         }
 
                         fileStream = File.Create(fileNameOnly);

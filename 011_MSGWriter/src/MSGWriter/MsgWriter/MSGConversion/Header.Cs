@@ -22,7 +22,7 @@ namespace MSGWriter
     #endregion
 
     #region Class MSGManager
-    class MSGManager : TORTEZA.Writer.MSGWriter
+    partial class MSGManager : MSGWriter
     {
         
         #region Methods
@@ -272,7 +272,7 @@ namespace MSGWriter
 
             try
             {
-
+                DestinationDefaults.Fill(m_DestinationFolderPath, p_objFolder, p_Params, m_objMethods);
                 Add(p_Params, ref created, ref f_bIterCreated, ref f_InfoObj);
                 
                 if (created == true)
@@ -322,7 +322,7 @@ namespace MSGWriter
                         f_InfoObj = new TORTEZA.Writer.ItemInfo();
                         if (p_Params[i].objGenericMsgItem != null)
                         {
-                            
+                            DestinationDefaults.Fill(m_DestinationFolderPath, p_objFolder, p_Params[i], m_objMethods);
                             Add(p_Params[i], ref is_created, ref retVal, ref f_InfoObj);                            
                         }
                         else
@@ -381,7 +381,7 @@ namespace MSGWriter
             TORTEZA.SysMessagingItems.TaskItem f_objTaskItem = null;
             TORTEZA.SysMessagingItems.AppointmentItem f_objAppointmentItem = null;
             TORTEZA.SysMessagingItems.NoteItem f_objNoteItem = null;
-
+            DiskFullContinue = true;
             bool flag_Cance_l_Conversion = DiskFullContinue;
                 
             string f_FilePath;
@@ -393,7 +393,7 @@ namespace MSGWriter
                         f_FilePath = null;
                     if (p_Params != null && !string.IsNullOrEmpty(p_Params.DestinationFolderPath) && !string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension))
                         {
-                            f_FilePath = p_Params.DestinationFolderPath.TrimEnd(new char[] { '\\' }) + "\\" + p_Params.DestinationFileNameWithoutExtension + MessageClass.FileExtension;
+                            f_FilePath = System.IO.Path.Combine(p_Params.DestinationFolderPath, p_Params.DestinationFileNameWithoutExtension + MessageClass.FileExtension);
                         }
                     bool isFileNameChanged;
                     itemCreated = m_objMailToMSGConverter.SaveMail(p_Params, out path,out isFileNameChanged, flag_Cance_l_Conversion);

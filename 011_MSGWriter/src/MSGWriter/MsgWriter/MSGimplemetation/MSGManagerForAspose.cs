@@ -5,7 +5,7 @@ namespace MSGWriter
 	using System.Collections;
 	using System.Text;
 	using System.IO;
-	using System.Windows.Forms;
+	using Application = System.Windows.Forms.Application;
 
 	using Aspose.Email.Mapi;
 
@@ -14,7 +14,7 @@ namespace MSGWriter
 	using TORTEZA.MessagingHelper;
 	using TORTEZA.MailExaminerCommon;
 
-	internal class MSGManagerForAspose : MSGWriter
+	internal partial class MSGManagerForAspose : MSGWriter
 	{
 		private Methods m_objMethods = null;
 		private MailToMSGConverter m_objMailToMSGConverter = null;
@@ -314,6 +314,7 @@ namespace MSGWriter
                         itemAdded = false;
                         if (p_objParams[nFileCnt].objGenericMsgItem != null)
                         {
+                            DestinationDefaults.Fill(m_DestinationFolderPath, p_objFolder, p_objParams[nFileCnt], m_objMethods);
                             Add(p_objParams[nFileCnt], ref itemAdded, ref fSuccess, ref f_Info);
                         }
                         else
@@ -359,6 +360,7 @@ namespace MSGWriter
 			bool success = false;
             ItemInfo f_objInfo = new ItemInfo();
             bool itemAdded = false;
+            DestinationDefaults.Fill(m_DestinationFolderPath, p_objFolder, p_objParams, m_objMethods);
             m_tempStoragePath = p_objParams.TempStorageFolderPath;
 			try
 			{
@@ -403,6 +405,7 @@ namespace MSGWriter
             DistListItem objDistListItem;
             TaskItem objTaskItem;
             NoteItem objNoteItem;
+            DiskFullContinue = true;
             bool bDiskFullContinue=DiskFullContinue;
             int nRetryCount = 0;
             bool isFileNameChanged=false;
@@ -438,14 +441,14 @@ namespace MSGWriter
                     p_Params.DestinationFileNameWithoutExtension = contactItemObj.FileAs;
                     string validFileName = string.Join("", p_Params.DestinationFileNameWithoutExtension.Split(System.IO.Path.GetInvalidFileNameChars()));
                     p_Params.DestinationFileNameWithoutExtension = validFileName;
-                    string path = p_Params.DestinationFolderPath + "\\" + p_Params.DestinationFileNameWithoutExtension + ".msg";
+                    string path = Path.Combine(p_Params.DestinationFolderPath, p_Params.DestinationFileNameWithoutExtension + ".msg");
                     while (File.Exists(path))
                     {
                         p_Params.DestinationFileNameWithoutExtension = validFileName + "(" + (++nRetryCount).ToString() + ")";
-                        path = p_Params.DestinationFolderPath + "\\" + p_Params.DestinationFileNameWithoutExtension + ".msg";
+                        path = Path.Combine(p_Params.DestinationFolderPath, p_Params.DestinationFileNameWithoutExtension + ".msg");
                     }
 
-                    mapiContact.Save(p_Params.DestinationFolderPath + "\\" + p_Params.DestinationFileNameWithoutExtension + ".msg", (ContactSaveFormat)2);
+                    mapiContact.Save(Path.Combine(p_Params.DestinationFolderPath, p_Params.DestinationFileNameWithoutExtension + ".msg"), (ContactSaveFormat)2);
                     mapiContact.Dispose();
                     break;
 
@@ -454,8 +457,8 @@ namespace MSGWriter
                     itemCreated = saveDestListItemMSGContact(distlistitemObj, p_Params.ShortFolderPath);
                     try
                     {
-                        string dlFileName = string.Join("", f_objDistLstItem.DisplayName.Split(System.IO.Path.GetInvalidFileNameChars()));
-                        f_objDistLstItem.Save(p_Params.DestinationFolderPath + "\\" + dlFileName + ".msg");
+                        string dlFileName = string.Join("", m_objDistList.DisplayName.Split(System.IO.Path.GetInvalidFileNameChars()));
+                        m_objDistList.Save(Path.Combine(p_Params.DestinationFolderPath, dlFileName + ".msg"));
                     }
                     catch (Exception)
                     {
@@ -727,9 +730,9 @@ namespace MSGWriter
                 if (!string.IsNullOrEmpty(p_ContactItemObj.PersonalHomePage)) mapiContact.PersonalInfo.PersonalHomePage = p_ContactItemObj.PersonalHomePage;
                 if (!string.IsNullOrEmpty(p_ContactItemObj.ReferredBy)) mapiContact.PersonalInfo.ReferredByName = p_ContactItemObj.ReferredBy;
                 if (!string.IsNullOrEmpty(p_ContactItemObj.Spouse)) mapiContact.PersonalInfo.SpouseName = p_ContactItemObj.Spouse;
-                if (p_ContactItemObj.Birthday.HasValue)
+                if (p_ContactItemObj.Birthday != DateTime.MinValue)
                 {
-                    if (!string.IsNullOrEmpty(p_ContactItemObj.Birthday.ToString())) mapiContact.Events.Birthday = p_ContactItemObj.Birthday.Value;
+                    if (!string.IsNullOrEmpty(p_ContactItemObj.Birthday.ToString())) mapiContact.Events.Birthday = p_ContactItemObj.Birthday;
                 }
                 if (!string.IsNullOrEmpty(p_ContactItemObj.Anniversary.ToString())) mapiContact.Events.WeddingAnniversary = p_ContactItemObj.Anniversary;
             }
@@ -823,7 +826,7 @@ namespace MSGWriter
             string sDLEmailID = null;
 
             DistListItem m_objDistListItem = p_ContactItemObj;
-            Members m_objMembers;
+            ArrayList m_objMembers;
             if (p_ContactItemObj == null)
             {
                 return false;
@@ -861,7 +864,7 @@ namespace MSGWriter
                     m_objDistListEntry = null;
                     if (!string.IsNullOrEmpty(m_objDistListItem.DLName))
                     {
-                        f_objDistLstItem = new Aspose.Email.Mapi.MapiDistributionList(m_objDistListItem.DLName, m_objTempMemberCollection);
+                        f_objDistLstItem = m_objDistList = new Aspose.Email.Mapi.MapiDistributionList(m_objDistListItem.DLName, m_objTempMemberCollection);
                     }
                     else
                     {

@@ -32,7 +32,7 @@ namespace MSGWriter
                 objMethods.eDriveFullInfo += new Methods.ExportDriveFullInfo(objMethods_eDriveFullInfo);
 
                 m_dictPropertyDetails = new Dictionary<string, PropertyDetails>();
-                m_dictPropertyDetails = objMethods.GetPropertyDetailsFromXMLFile(objMethods.getApplicationPath() + "\\XML\\" + MessageClass.StickyNotePropertiesXmlFileName);
+                m_dictPropertyDetails = objMethods.GetPropertyDetailsFromXMLFile(Path.Combine(objMethods.getApplicationPath(), "XML", MessageClass.StickyNotePropertiesXmlFileName));
             }
             catch (Exception ex)
             {
@@ -168,7 +168,7 @@ namespace MSGWriter
                     //Get long/short file path if required
                     blLongFilePathFlag = false;
                     strShortEmlPathName = objMethods.GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath,
-                        ObjParams.DestinationFolderPath.TrimEnd(new char[] { '\\' }) + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension, false, out blLongFilePathFlag);
+                        ObjParams.DestinationFolderPath.TrimEnd(new char[] { Path.DirectorySeparatorChar }) + Path.DirectorySeparatorChar + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension, false, out blLongFilePathFlag);
                     //Create MSG
                     CreateMSGStatus = objMethods.CheckEmbededAttachment(TempEmlFilderPathName, ObjParams.TempStorageFolderPath, strShortEmlPathName, m_DiskFullInfo);
                     if (!CreateMSGStatus)
@@ -177,7 +177,7 @@ namespace MSGWriter
                     if (blLongFilePathFlag && CreateMSGStatus)
                     {
                         TORTEZA.Writer.ExportFileInfo objEptFileInfo = new TORTEZA.Writer.ExportFileInfo();
-                        objEptFileInfo.OriginalFileName = ObjParams.DestinationFolderPath.TrimEnd(new char[] { '\\' }) + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension;
+                        objEptFileInfo.OriginalFileName = Path.Combine(ObjParams.DestinationFolderPath, ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension);
                         objEptFileInfo.ChangedFileName = strShortEmlPathName;
                         if (eOnLongPathToExport != null)
                         {

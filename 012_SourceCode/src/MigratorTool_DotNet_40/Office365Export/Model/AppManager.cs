@@ -131,10 +131,10 @@ namespace Office365Export.Model
             string METHOD_NAME = "RegisterReaderMgrEvents";
             try
             {
-                m_objReaderMgr.eveFolderCompletion += new TORTEZA.READERMANAGER.ReaderManager.ReaderManager.FolderCompletion(m_objReaderMgr_eveFolderCompletion);
-                m_objReaderMgr.eveFolderFound += new TORTEZA.READERMANAGER.ReaderManager.ReaderManager.FolderFound(m_objReaderMgr_eveFolderFound);
-                m_objReaderMgr.eveItemFound += new TORTEZA.READERMANAGER.ReaderManager.ReaderManager.ItemFound(m_objReaderMgr_eveItemFound);
-                m_objReaderMgr.eveUpdatePercentage += new TORTEZA.READERMANAGER.ReaderManager.ReaderManager.UpdatePercentage(m_objReaderMgr_eveUpdatePercentage);
+                m_objReaderMgr.eveFolderCompletion += new ReaderManager.FolderCompletion(m_objReaderMgr_eveFolderCompletion);
+                m_objReaderMgr.eveFolderFound += new ReaderManager.FolderFound(m_objReaderMgr_eveFolderFound);
+                m_objReaderMgr.eveItemFound += new ReaderManager.ItemFound(m_objReaderMgr_eveItemFound);
+                m_objReaderMgr.eveUpdatePercentage += new ReaderManager.UpdatePercentage(m_objReaderMgr_eveUpdatePercentage);
             }
             catch (Exception ex)
             {
@@ -151,8 +151,8 @@ namespace Office365Export.Model
 
             try
             {
-                m_objWriterMgr.eveExportDriveFull += new TORTEZA.WRITERMAANGER.WriterManager.WriterManager.ExportDriveFull(m_objWriterMgr_eveExportDriveFull);
-                m_objWriterMgr.eveExportFailure += new TORTEZA.WRITERMAANGER.WriterManager.WriterManager.ExportFailure(m_objWriterMgr_eveExportFailure);
+                m_objWriterMgr.eveExportDriveFull += new WriterManager.ExportDriveFull(m_objWriterMgr_eveExportDriveFull);
+                m_objWriterMgr.eveExportFailure += new WriterManager.ExportFailure(m_objWriterMgr_eveExportFailure);
             }
             catch (Exception ex)
             {

@@ -262,7 +262,7 @@ namespace PSTWriter
                     rdoTaskObj.DueDate = taskItem.DueDate;
 
                 if (taskItem.Status > 0)
-                    rdoTaskObj.Status = taskItem.Status;
+                    rdoTaskObj.Status = (int)taskItem.Status;
 
                 if (!string.IsNullOrEmpty(taskItem.StatusOnCompletionRecipients))
                     rdoTaskObj.StatusOnCompletionRecipients = taskItem.StatusOnCompletionRecipients;

@@ -429,6 +429,7 @@ Maker Note	Some cameras implement their own extended MetaData for their own purp
             {
                 p_MetaDataProperties = new JpegImageProperties();
                 ReadBasicFileMetaData(p_Filepath, ref  p_MetaDataProperties);
+                p_MetaDataProperties.AttchmentType = FileType.Jpeg;
                 // Custom Exif library to read exif properties
                 // Get collection of exif tags of all the metadata from jpegs file.
                 LevDan.Exif.ExifTagCollection l_tags = new LevDan.Exif.ExifTagCollection(p_Filepath);

@@ -8,7 +8,7 @@ using Redemption;
 
 namespace PSTWriter
 {
-    public partial class RedemptionWriter : TORTEZA.SysWriterCommon.PSTWriter
+    public partial class RedemptionWriter : PSTWriter
     {
         #region Helper Functions
 

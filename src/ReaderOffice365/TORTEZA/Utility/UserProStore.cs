@@ -1,0 +1,17 @@
+// Missing class of 013 (TORTEZA/TORTEZA_Office365Reader/Office365MailReader.cs: UserProStore.NickName is
+// handed to the Fetch* methods as the id of the user who runs the export).
+using System;
+
+namespace TORTEZA.Utility
+{
+    public static class UserProStore
+    {
+        private static string m_strNickName = Environment.UserName;
+
+        public static string NickName
+        {
+            get { return m_strNickName; }
+            set { m_strNickName = value; }
+        }
+    }
+}
