@@ -159,52 +159,33 @@ namespace Office365Export.Tests.UI
         [Fact]
         public void MainForm_AboutUsBuyHelpAndClose()
         {
-            string strMarker = Path.Combine(Path.GetTempPath(), "ui-links-" + Guid.NewGuid().ToString("N"));
-            string strScript = strMarker + ".sh";
-            File.WriteAllText(strScript, "#!/bin/sh\necho \"$0\" >> \"" + strMarker + "\"\n");
+            // the links come from the program's config: the form runs in a domain that reads a config of the test's own
+            string strDir = Path.Combine(Path.GetTempPath(), "ui-links-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(strDir);
+            string strScript = Path.Combine(strDir, "open.sh");
+            File.WriteAllText(strScript, "#!/bin/sh\necho \"$1\" >> \"" + Path.Combine(strDir, "opened.txt") + "\"\n");
             System.Diagnostics.Process.Start("chmod", "+x \"" + strScript + "\"").WaitForExit();
-            SetAppSettings("BuyLink", strScript, "HelpLink", strScript, "ProductLink", "https://www.prinovex.com/office365-export/");
+            string strConfig = Path.Combine(strDir, "links.config");
+            File.WriteAllText(strConfig, "<?xml version=\"1.0\"?><configuration><appSettings>"
+                + "<add key=\"BuyLink\" value=\"" + strScript + "\" /><add key=\"HelpLink\" value=\"" + strScript + "\" />"
+                + "<add key=\"ProductLink\" value=\"https://www.prinovex.com/office365-export/\" /></appSettings></configuration>");
+            AppDomainSetup objSetup = new AppDomainSetup();
+            objSetup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory;
+            objSetup.ConfigurationFile = strConfig;
+            AppDomain objDomain = AppDomain.CreateDomain("links", null, objSetup);
             try
             {
-                using (AlertAnswerer objAlerts = new AlertAnswerer("btnNo"))
-                using (MainForm objMain = new MainForm("DEMO", "101"))
-                {
-                    objMain.Show();
-                    Application.DoEvents();
-
-                    string strAbout = null;
-                    UiHelper.After(300, delegate
-                    {
-                        foreach (Form objForm in new System.Collections.Generic.List<Form>(System.Linq.Enumerable.Cast<Form>(Application.OpenForms)))
-                        {
-                            AboutUs objAbout = objForm as AboutUs;
-                            if (objAbout != null)
-                            {
-                                strAbout = objAbout.lblProductName.Text + "|" + objAbout.lblVersion.Text + "|" + objAbout.lnkLblWebSite.Text;
-                                objAbout.btnOK.PerformClick();
-                            }
-                        }
-                    });
-                    UiHelper.Find<Button>(objMain, "btnMetroSettings").PerformClick();
-                    Assert.Equal("PrinoVex Office 365 Export|Version 3.0.0.0|https://www.prinovex.com/office365-export/", strAbout);
-
-                    UiHelper.Find<Button>(objMain, "btnMetroHelp").PerformClick();        // Buy
-                    UiHelper.Find<Button>(objMain, "btnMetroHelpQuery").PerformClick();   // Help
-                    UiHelper.WaitFor(() => File.Exists(strMarker) && File.ReadAllLines(strMarker).Length == 2, 5000);
-                    Assert.Equal(new[] { strScript, strScript }, File.Exists(strMarker) ? File.ReadAllLines(strMarker) : new string[0]);
-
-                    objMain.Close();                                                       // asks; "No" keeps it open
-                    Assert.Equal(new[] { ResourceFile.CLOSE_APPLICATION_WARNING }, objAlerts.Messages);
-                    Assert.True(objMain.Visible);
-                    Defuse(objMain);
-                }
+                MainFormRunner objRunner = (MainFormRunner)objDomain.CreateInstanceAndUnwrap(typeof(MainFormRunner).Assembly.FullName, typeof(MainFormRunner).FullName);
+                string[] arrResult = objRunner.AboutBuyHelpClose();
+                Assert.Equal("PrinoVex Office 365 Export|Version 3.0.0.0|https://www.prinovex.com/office365-export/", arrResult[0]);
+                Assert.Equal(ResourceFile.CLOSE_APPLICATION_WARNING, arrResult[1]);
+                Assert.Equal("True", arrResult[2]);   // "No" keeps the window open
+                Assert.True(UiHelper.WaitFor(() => File.Exists(Path.Combine(strDir, "opened.txt")) && File.ReadAllLines(Path.Combine(strDir, "opened.txt")).Length == 2, 5000));
             }
             finally
             {
-                SetAppSettings("BuyLink", null, "HelpLink", null, "ProductLink", null);
-                File.Delete(strScript);
-                if (File.Exists(strMarker))
-                    File.Delete(strMarker);
+                AppDomain.Unload(objDomain);
+                Directory.Delete(strDir, true);
             }
         }
 
@@ -227,28 +208,48 @@ namespace Office365Export.Tests.UI
         /// Takes MainForm's FormClosing handler off and hides the form: once a close is not cancelled, the handler
         /// ends the whole process (Process.Kill), the test run with it.
         /// </summary>
-        private static void Defuse(MainForm p_objMain)
+        internal static void Defuse(MainForm p_objMain)
         {
             p_objMain.FormClosing -= (FormClosingEventHandler)Delegate.CreateDelegate(typeof(FormClosingEventHandler), p_objMain, "MainForm_FormClosing");
             p_objMain.Hide();
         }
 
-        /// <summary>Sets (or, with null, removes) keys of the appSettings the program reads, in the test run's own config file.</summary>
-        private static void SetAppSettings(params string[] p_arrKeysAndValues)
-        {
-            ExeConfigurationFileMap objMap = new ExeConfigurationFileMap();
-            objMap.ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
-            Configuration objConfig = ConfigurationManager.OpenMappedExeConfiguration(objMap, ConfigurationUserLevel.None);
-            for (int i = 0; i < p_arrKeysAndValues.Length; i += 2)
-            {
-                objConfig.AppSettings.Settings.Remove(p_arrKeysAndValues[i]);
-                if (p_arrKeysAndValues[i + 1] != null)
-                    objConfig.AppSettings.Settings.Add(p_arrKeysAndValues[i], p_arrKeysAndValues[i + 1]);
-            }
-            objConfig.Save(ConfigurationSaveMode.Modified);
-            ConfigurationManager.RefreshSection("appSettings");
-        }
-
         #endregion
+    }
+
+    /// <summary>Runs MainForm's About Us, Buy, Help and Close in the domain it is created in.</summary>
+    public class MainFormRunner : MarshalByRefObject
+    {
+        public string[] AboutBuyHelpClose()
+        {
+            UiHelper.Prepare();
+            string[] arrResult = new string[3];
+            using (AlertAnswerer objAlerts = new AlertAnswerer("btnNo"))
+            {
+                MainForm objMain = new MainForm("DEMO", "101");
+                objMain.Show();
+                Application.DoEvents();
+                UiHelper.After(300, delegate
+                {
+                    foreach (Form objForm in new List<Form>(System.Linq.Enumerable.Cast<Form>(Application.OpenForms)))
+                    {
+                        AboutUs objAbout = objForm as AboutUs;
+                        if (objAbout != null)
+                        {
+                            arrResult[0] = objAbout.lblProductName.Text + "|" + objAbout.lblVersion.Text + "|" + objAbout.lnkLblWebSite.Text;
+                            objAbout.btnOK.PerformClick();
+                        }
+                    }
+                });
+                UiHelper.Find<Button>(objMain, "btnMetroSettings").PerformClick();   // About Us
+                UiHelper.Find<Button>(objMain, "btnMetroHelp").PerformClick();       // Buy
+                UiHelper.Find<Button>(objMain, "btnMetroHelpQuery").PerformClick();  // Help
+                objMain.Close();                                                      // asks first
+                arrResult[1] = objAlerts.Messages.Count == 1 ? objAlerts.Messages[0] : string.Join(" / ", objAlerts.Messages.ToArray());
+                arrResult[2] = objMain.Visible.ToString();
+                WizardTests.Defuse(objMain);
+            }
+            return arrResult;
+        }
     }
 }
