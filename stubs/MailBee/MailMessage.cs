@@ -76,6 +76,7 @@ namespace MailBee.Mime
                 objBuilder.Attachments.Add(objAttach.Entity);
 
             MimeMessage objResult = new MimeMessage();
+            objResult.Headers.Clear();   // a new MimeMessage has its own empty From/Subject and Date, Message-Id: the original's replace them
             foreach (Header objHeader in m_objMessage.Headers)
             {
                 if (objHeader.Id != HeaderId.ContentType && objHeader.Id != HeaderId.ContentTransferEncoding && objHeader.Id != HeaderId.MimeVersion)

@@ -79,7 +79,7 @@ namespace Office365Export.Model
                 readManager = new TORTEZA.ReaderManager.ReaderManager();
 
                 GetClassNameFromReaderXMLFile(p_ReaderName, out factoryClassName, out dllName);
-                readerDllPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + dllName;
+                readerDllPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), dllName);
                 m_Reader2Obj = (ICloudReader)readManager.GetReader(readerDllPath, factoryClassName, p_ObjArr);
 
                 if (m_Reader2Obj != null)
@@ -109,7 +109,7 @@ namespace Office365Export.Model
 
             try
             {
-                string xmlPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\XML\" + ResourceFile.READER_XML_NAME;
+                string xmlPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "XML", ResourceFile.READER_XML_NAME);
 
                 if (File.Exists(xmlPath))
                 {
@@ -392,8 +392,8 @@ namespace Office365Export.Model
             {
                 if (string.IsNullOrEmpty(m_SerializeFilePath))
                 {
-                    serializeFolderPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + ResourceFile.TEMP_FOLDER_NAME;
-                    m_SerializeFilePath = serializeFolderPath + @"\" + Guid.NewGuid().ToString() + ".dat";
+                    serializeFolderPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), ResourceFile.TEMP_FOLDER_NAME);
+                    m_SerializeFilePath = Path.Combine(serializeFolderPath, Guid.NewGuid().ToString() + ".dat");
                 }
 
                 if (m_Reader2Obj != null)

@@ -76,7 +76,7 @@ namespace Office365Export.Classes
                 {
                     filenamewithoutext = Path.GetFileNameWithoutExtension(DestinationFilePath);
                     filenameextension = Path.GetExtension(DestinationFilePath);
-                    folderpath = DestinationFilePath.Substring(0, DestinationFilePath.LastIndexOf('\\'));
+                    folderpath = Path.GetDirectoryName(DestinationFilePath);
 
                     if (DestinationFilePath.Length >= 254)
                     {
@@ -87,11 +87,11 @@ namespace Office365Export.Classes
                     {
                         if (folderpath.Length >= 246)
                         {
-                            folderpath = m_strDestFolderPath + "\\" + Common.LONGFOLDERPATH + "\\" + folderpath.Substring(folderpath.LastIndexOf('\\') + 1);
+                            folderpath = Path.Combine(m_strDestFolderPath, Common.LONGFOLDERPATH, Path.GetFileName(folderpath));
                             if (!Directory.Exists(folderpath)) Directory.CreateDirectory(folderpath);
                         }
 
-                        EMLFilePath = folderpath + "\\" + filenamewithoutext + filenameextension;
+                        EMLFilePath = Path.Combine(folderpath, filenamewithoutext + filenameextension);
 
                         if (EMLFilePath.Length >= 254)
                         {
@@ -104,7 +104,7 @@ namespace Office365Export.Classes
                                     break;
                                 }
 
-                                EMLFilePath = folderpath + "\\" + filenamewithoutext.Substring(0, length - 1) + filenameextension;
+                                EMLFilePath = Path.Combine(folderpath, filenamewithoutext.Substring(0, length - 1) + filenameextension);
                                 length -= 1;
                             }
                         }
@@ -113,7 +113,7 @@ namespace Office365Export.Classes
                         filenamewithoutext = Path.GetFileNameWithoutExtension(EMLFilePath);
                         while (File.Exists(EMLFilePath))
                         {
-                            EMLFilePath = folderpath + "\\" + filenamewithoutext + "(" + count.ToString() + ")" + filenameextension;
+                            EMLFilePath = Path.Combine(folderpath, filenamewithoutext + "(" + count.ToString() + ")" + filenameextension);
                             count += 1;
                         }
                     }
@@ -123,7 +123,7 @@ namespace Office365Export.Classes
                         int count = 1;
                         while (File.Exists(EMLFilePath))
                         {
-                            EMLFilePath = folderpath + "\\" + filenamewithoutext + "(" + count.ToString() + ")" + filenameextension;
+                            EMLFilePath = Path.Combine(folderpath, filenamewithoutext + "(" + count.ToString() + ")" + filenameextension);
                             count += 1;
                         }
                     }

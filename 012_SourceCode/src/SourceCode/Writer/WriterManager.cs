@@ -91,7 +91,7 @@ namespace Office365Export.Model
             try
             {
                 GetClassNameFromWriterXMLFile(p_TargetType, out m_strFactoryClass, out m_strDllName, p_Version);
-                m_strDllPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\" + m_strDllName;
+                m_strDllPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), m_strDllName);
                 m_WriterObj = CreateWriter(m_strFactoryClass, m_strDllPath, p_objParams);
 
                 if (m_WriterObj != null)
@@ -117,7 +117,7 @@ namespace Office365Export.Model
             try
             {
                 GetClassNameFromWriterXMLFile(p_TargetType, out m_strFactoryClass, out m_strDllName, p_Version);
-                m_strDllPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\" + m_strDllName;
+                m_strDllPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), m_strDllName);
                 m_vCardWriterObj = CreateWriter(m_strFactoryClass, m_strDllPath, p_objParams);
 
                 if (m_vCardWriterObj != null)
@@ -214,7 +214,7 @@ namespace Office365Export.Model
             XmlNodeList m_objNodeList = null;
             try
             {
-                string m_strXMLFilepath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\XML\\" + ResourceFile.WRITER_XML_NAME;
+                string m_strXMLFilepath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "XML", ResourceFile.WRITER_XML_NAME);
                 if (File.Exists(m_strXMLFilepath))
                 {
                     m_objFileProtection = new FileProtection();
@@ -254,7 +254,7 @@ namespace Office365Export.Model
             XmlNodeList m_objNodeList = null;
             try
             {
-                string m_strXMLFilepath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\XML\\" + ResourceFile.WRITER_XML_NAME;
+                string m_strXMLFilepath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "XML", ResourceFile.WRITER_XML_NAME);
                 if (File.Exists(m_strXMLFilepath))
                 {
                     m_objFileProtection = new FileProtection();
@@ -454,7 +454,7 @@ namespace Office365Export.Model
             try
             {
                 p_strFileNameWithoutExt = Common.RemoveInvalidCharsFromFileName(p_strFileNameWithoutExt);
-                m_fileToMove = p_strDestFolderPath + "\\" + p_strFileNameWithoutExt + ".eml";
+                m_fileToMove = Path.Combine(p_strDestFolderPath, p_strFileNameWithoutExt + ".eml");
                 // FOR LONG FILE PATH
                 m_fileToMove = Common.GetShortFilePathIfExceedsLongPath(m_fileToMove);
                 File.Move(p_objMail.m_strEMLFilePath, m_fileToMove);

@@ -137,6 +137,7 @@ namespace Office365Export.Presenter
         {
             try
             {
+                if (m_objSourceView.m_objExportReport.InvokeRequired) { m_objSourceView.m_objExportReport.Invoke(new AppManager.UpdateFileRecord(f_objAppManager_eUpdateFileRecord), p_UserID, p_TimeInSeconds, p_SizeInMB); return; }
                 foreach (DataGridViewRow row in m_objSourceView.m_objExportReport.dtGrdVwReport.Rows)
                 {
                     if (row.Cells["Office365UserID"].Value.Equals(p_UserID))
@@ -250,6 +251,7 @@ namespace Office365Export.Presenter
         {
             try
             {
+                if (m_objSourceView.m_objExportReport.InvokeRequired) { m_objSourceView.m_objExportReport.Invoke(new AppManager.UpdatePercentageDel(f_objAppManager_eUpdatePercentage), p_Percentage, p_UserID, p_TimeInSeconds); return; }
                 foreach (DataGridViewRow row in m_objSourceView.m_objExportReport.dtGrdVwReport.Rows)
                 {
                     if (row.Cells["Office365UserID"].Value.Equals(p_UserID))
@@ -273,6 +275,7 @@ namespace Office365Export.Presenter
         {
             try
             {
+                if (m_objSourceView.m_objExportReport.InvokeRequired) { m_objSourceView.m_objExportReport.Invoke(new AppManager.UpdateCountDelegate(f_objAppManager_eUpdateCount), p_MailCount, p_ItemColName, p_UserID, p_TimeInSeconds); return; }
                 foreach (DataGridViewRow row in m_objSourceView.m_objExportReport.dtGrdVwReport.Rows)
                 {
                     if (row.Cells["Office365UserID"].Value.Equals(p_UserID))

@@ -110,6 +110,7 @@ namespace Office365Export.Model
 
         //to know whrther the file is paused or not
         private bool m_IsPause = false;
+        private volatile bool m_blScanRunning = false;   //the first scan has not returned yet (a Resume must wait for it)
 
         private DownloadParams m_objScanParams = null;
 
@@ -248,7 +249,9 @@ namespace Office365Export.Model
                         trdWriteFolderItemsInQueue.Start();
                     }
 
+                    m_blScanRunning = true;
                     m_objReaderMgr.StartScan(m_objScanParams);
+                    m_blScanRunning = false;
                 }
 
                 //wait until thread is finished
@@ -441,7 +444,7 @@ namespace Office365Export.Model
                 m_CurrentFilePath = m_objExpThrdParams.m_objOffice365Credentials.Office365UserID;
                 m_strMailboxName = Path.GetFileName(m_CurrentFilePath);
 
-                o365Parms.m_strDestinationPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + ResourceFile.TEMP_FOLDER_NAME;
+                o365Parms.m_strDestinationPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), ResourceFile.TEMP_FOLDER_NAME);
                 o365Parms.m_IsDemoVersion = m_IsDemoVersion;
 
                 if (!Directory.Exists(o365Parms.m_strDestinationPath))
@@ -486,12 +489,12 @@ namespace Office365Export.Model
 
                 if (m_WriterType == Office365Export.Classes.Common.Writer.PST)
                 {
-                    strDestPath = m_objExpThrdParams.m_strDestFoldPath + "\\" + Path.GetFileNameWithoutExtension(m_objExpThrdParams.SourceFilePath) + ".pst";
+                    strDestPath = Path.Combine(m_objExpThrdParams.m_strDestFoldPath, Path.GetFileNameWithoutExtension(m_objExpThrdParams.SourceFilePath) + ".pst");
 
                     int i = 1;
 
                     while (File.Exists(strDestPath))
-                        strDestPath = (m_objExpThrdParams.m_strDestFoldPath + "\\" + Path.GetFileNameWithoutExtension(m_objExpThrdParams.SourceFilePath) + "(" + i++.ToString() + ").pst");
+                        strDestPath = Path.Combine(m_objExpThrdParams.m_strDestFoldPath, Path.GetFileNameWithoutExtension(m_objExpThrdParams.SourceFilePath) + "(" + i++.ToString() + ").pst");
 
                     objCreateWriterParam.p_strPath = strDestPath;
                     objCreateWriterParam.objMode = TORTEZA.Writer.SysWriterCommon.Mode.Normal;
@@ -589,7 +592,7 @@ namespace Office365Export.Model
                 if (!string.IsNullOrEmpty(m_objExpThrdParams.m_strDestFoldPath))
                     strDestPath = m_objExpThrdParams.m_strDestFoldPath;
                 else
-                    strDestPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + ResourceFile.EXPORTREPORT_FOLDER_NAME;
+                    strDestPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), ResourceFile.EXPORTREPORT_FOLDER_NAME);
 
 
                 if (!Directory.Exists(strDestPath))
@@ -597,7 +600,7 @@ namespace Office365Export.Model
                     Directory.CreateDirectory(strDestPath);
                 }
 
-                strFilePath = strDestPath + "\\" + m_strMailboxName;
+                strFilePath = Path.Combine(strDestPath, m_strMailboxName);
                 strFilePath += "_" + System.DateTime.Now.Day.ToString() + "-" + System.DateTime.Now.Month.ToString() + "-" + System.DateTime.Now.Year.ToString() + "_" + System.DateTime.Now.Hour.ToString() + "-" + System.DateTime.Now.Minute.ToString() + "-" + System.DateTime.Now.Second.ToString();
 
                 strFailFilePath = strFilePath;
@@ -628,7 +631,7 @@ namespace Office365Export.Model
                 if (!string.IsNullOrEmpty(m_objExpThrdParams.m_strDestFoldPath))
                     strDestPath = m_objExpThrdParams.m_strDestFoldPath;
                 else
-                    strDestPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + ResourceFile.EXPORTREPORT_FOLDER_NAME;
+                    strDestPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), ResourceFile.EXPORTREPORT_FOLDER_NAME);
 
 
                 if (!Directory.Exists(strDestPath))
@@ -636,7 +639,7 @@ namespace Office365Export.Model
                     Directory.CreateDirectory(strDestPath);
                 }
 
-                strFilePath = strDestPath + "\\" + m_strMailboxName;
+                strFilePath = Path.Combine(strDestPath, m_strMailboxName);
                 strFilePath += "_" + System.DateTime.Now.Day.ToString() + "-" + System.DateTime.Now.Month.ToString() + "-" + System.DateTime.Now.Year.ToString() + "_" + System.DateTime.Now.Hour.ToString() + "-" + System.DateTime.Now.Minute.ToString() + "-" + System.DateTime.Now.Second.ToString();
 
                 strFailFilePath = strFilePath;
@@ -869,7 +872,7 @@ namespace Office365Export.Model
                     if (m_objBlockingColl.Count == 0)
                     {
                         m_objWriterTrdResetEvent.Reset();
-                        m_objWriterTrdResetEvent.WaitOne(); //wait until an item is added in the blocking collection
+                        m_objWriterTrdResetEvent.WaitOne(500); //wait until an item is added in the blocking collection (or look again: a Set may come between the Count check and Reset)
                     }
                     else
                     {
@@ -990,8 +993,8 @@ namespace Office365Export.Model
                     long lngExportedCnt = m_objFoldExportReport.GetItemCount(p_objFolder.m_objFolderID.m_strFolderID);
                     objCreateParams.DestinationFileNameWithoutExtension = (lngExportedCnt + 1).ToString();
 
-                    objCreateParams.DestinationFolderPath = this.m_objExpThrdParams.m_strDestFoldPath + "\\" + RemoveInvalidCharsFromFileName(p_objFolder.m_folderPath.TrimStart(new char[] { '\\' }));
-                    strDestPath = Common.GetShortFilePathIfExceedsLongPath(objCreateParams.DestinationFolderPath + "\\" + objCreateParams.DestinationFileNameWithoutExtension + ".vcf");
+                    objCreateParams.DestinationFolderPath = Path.Combine(this.m_objExpThrdParams.m_strDestFoldPath, RemoveInvalidCharsFromFileName(p_objFolder.m_folderPath.Trim(new char[] { '\\' })).Replace('\\', Path.DirectorySeparatorChar));
+                    strDestPath = Common.GetShortFilePathIfExceedsLongPath(Path.Combine(objCreateParams.DestinationFolderPath, objCreateParams.DestinationFileNameWithoutExtension + ".vcf"));
                     objCreateParams.DestinationFileNameWithoutExtension = Path.GetFileNameWithoutExtension(strDestPath);
                     objCreateParams.DestinationFolderPath = Path.GetDirectoryName(strDestPath).TrimEnd(new char[] { '\\' });
 
@@ -1107,6 +1110,7 @@ namespace Office365Export.Model
                         fSize = GetFileSize(m_CurrentFilePath);
                         eUpdateStatus(m_CurrentFilePath, ResourceFile.INPROGRESS, fSize);
                     }
+                    while (m_blScanRunning) Thread.Sleep(100);
                     m_objReaderMgr.ResetReader();
 
                     m_IsPause = false;
@@ -1186,8 +1190,8 @@ namespace Office365Export.Model
                         objCreateParams.DestinationFileNameWithoutExtension = strMsgFileName;
                     else
                         objCreateParams.DestinationFileNameWithoutExtension = (m_iFolderExportCount + 1).ToString();
-                    objCreateParams.DestinationFolderPath = this.m_objExpThrdParams.m_strDestFoldPath + "\\" + RemoveInvalidCharsFromFileName(p_objFolder.m_folderPath.TrimStart(new char[] { '\\' }));
-                    strDestPath = Common.GetShortFilePathIfExceedsLongPath(objCreateParams.DestinationFolderPath + "\\" + objCreateParams.DestinationFileNameWithoutExtension + ".ics");
+                    objCreateParams.DestinationFolderPath = Path.Combine(this.m_objExpThrdParams.m_strDestFoldPath, RemoveInvalidCharsFromFileName(p_objFolder.m_folderPath.Trim(new char[] { '\\' })).Replace('\\', Path.DirectorySeparatorChar));
+                    strDestPath = Common.GetShortFilePathIfExceedsLongPath(Path.Combine(objCreateParams.DestinationFolderPath, objCreateParams.DestinationFileNameWithoutExtension + ".ics"));
                     objCreateParams.DestinationFileNameWithoutExtension = Path.GetFileNameWithoutExtension(strDestPath);
                     objCreateParams.DestinationFolderPath = Path.GetDirectoryName(strDestPath).TrimEnd(new char[] { '\\' });
 
@@ -1314,12 +1318,12 @@ namespace Office365Export.Model
                     else
                         objCreateParams.DestinationFileNameWithoutExtension = (m_iFolderExportCount + 1).ToString();
 
-                    objCreateParams.DestinationFolderPath = this.m_objExpThrdParams.m_strDestFoldPath + "\\" + RemoveInvalidCharsFromFileName(p_objFolder.m_folderPath.TrimStart(new char[] { '\\' }));
+                    objCreateParams.DestinationFolderPath = Path.Combine(this.m_objExpThrdParams.m_strDestFoldPath, RemoveInvalidCharsFromFileName(p_objFolder.m_folderPath.Trim(new char[] { '\\' })).Replace('\\', Path.DirectorySeparatorChar));
 
                     if (this.m_WriterType == Office365Export.Classes.Common.Writer.MSG)
-                        strDestPath = Common.GetShortFilePathIfExceedsLongPath(objCreateParams.DestinationFolderPath + "\\" + objCreateParams.DestinationFileNameWithoutExtension + ".msg");
+                        strDestPath = Common.GetShortFilePathIfExceedsLongPath(Path.Combine(objCreateParams.DestinationFolderPath, objCreateParams.DestinationFileNameWithoutExtension + ".msg"));
                     else
-                        strDestPath = Common.GetShortFilePathIfExceedsLongPath(objCreateParams.DestinationFolderPath + "\\" + objCreateParams.DestinationFileNameWithoutExtension + ".eml");
+                        strDestPath = Common.GetShortFilePathIfExceedsLongPath(Path.Combine(objCreateParams.DestinationFolderPath, objCreateParams.DestinationFileNameWithoutExtension + ".eml"));
                     
                     objCreateParams.DestinationFileNameWithoutExtension = Path.GetFileNameWithoutExtension(strDestPath);
                     objCreateParams.DestinationFolderPath = Path.GetDirectoryName(strDestPath).TrimEnd(new char[] { '\\' });
@@ -1401,8 +1405,8 @@ namespace Office365Export.Model
 
                     objCreateParams.DestinationFileNameWithoutExtension = (lngExportedCnt + 1).ToString();
 
-                    objCreateParams.DestinationFolderPath = this.m_objExpThrdParams.m_strDestFoldPath + "\\" + RemoveInvalidCharsFromFileName(p_objFolder.m_folderPath.TrimStart(new char[] { '\\' }));
-                    strDestPath = Common.GetShortFilePathIfExceedsLongPath(objCreateParams.DestinationFolderPath + "\\" + objCreateParams.DestinationFileNameWithoutExtension + ".vcf");
+                    objCreateParams.DestinationFolderPath = Path.Combine(this.m_objExpThrdParams.m_strDestFoldPath, RemoveInvalidCharsFromFileName(p_objFolder.m_folderPath.Trim(new char[] { '\\' })).Replace('\\', Path.DirectorySeparatorChar));
+                    strDestPath = Common.GetShortFilePathIfExceedsLongPath(Path.Combine(objCreateParams.DestinationFolderPath, objCreateParams.DestinationFileNameWithoutExtension + ".vcf"));
                     objCreateParams.DestinationFileNameWithoutExtension = Path.GetFileNameWithoutExtension(strDestPath);
                     objCreateParams.DestinationFolderPath = Path.GetDirectoryName(strDestPath).TrimEnd(new char[] { '\\' });
 

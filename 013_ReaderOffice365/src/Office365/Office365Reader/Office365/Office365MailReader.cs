@@ -313,7 +313,7 @@ namespace TORTEZA.Office365Reader
 
                 try
                 {
-                    objAppItem.m_objIPMClassType = IPMClassType.enmTask;
+                    objAppItem.m_objIPMClassType = IPMClassType.ipmDistList;
                 }
                 catch (Exception) { }
 
