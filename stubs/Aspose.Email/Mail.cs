@@ -31,7 +31,6 @@ namespace Aspose.Email
 
         public static SaveOptions DefaultMsg { get { return new SaveOptions(true, false); } }
         public static SaveOptions DefaultMsgUnicode { get { return new SaveOptions(true, true); } }
-        public static SaveOptions DefaultEml { get { return new SaveOptions(false, false); } }
     }
 
     /// <summary>An e-mail address with an optional display name.</summary>

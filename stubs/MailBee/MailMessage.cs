@@ -13,7 +13,6 @@ namespace MailBee.Mime
         private MimeMessage m_objMessage;
         private string m_strBodyHtmlText;
         private AttachmentCollection m_objAttachments;
-        private readonly Dictionary<string, string> m_dictHeaders = new Dictionary<string, string>();
 
         public MailMessage()
         {

@@ -42,7 +42,6 @@ namespace Microsoft.Exchange.WebServices.Data
         }
 
         public string FileName { get; private set; }
-        public bool IsContactPhoto { get; internal set; }
 
         /// <summary>The content; set once the attachment has been loaded.</summary>
         public byte[] Content { get { return m_arrContent; } }

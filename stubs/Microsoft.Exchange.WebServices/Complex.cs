@@ -85,7 +85,6 @@ namespace Microsoft.Exchange.WebServices.Data
         public Attendee(string name, string smtpAddress) : base(name, smtpAddress) { }
 
         public MeetingResponseType? ResponseType { get; set; }
-        public DateTime? LastResponseTime { get; set; }
     }
 
     public abstract partial class ComplexPropertyCollection<TComplexProperty> : ComplexProperty, IEnumerable<TComplexProperty>
@@ -373,7 +372,6 @@ namespace Microsoft.Exchange.WebServices.Data
     public sealed partial class GroupMemberCollection : ComplexPropertyCollection<GroupMember>
     {
         public void Add(GroupMember member) { InternalAdd(member); }
-        public void AddOneOff(string displayName, string address) { InternalAdd(new GroupMember(new EmailAddress(displayName, address, "SMTP", MailboxType.OneOff))); }
         public GroupMember Find(string key) { return m_objItems.FirstOrDefault(m => m.Key == key); }
     }
 

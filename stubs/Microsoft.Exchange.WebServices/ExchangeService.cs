@@ -82,8 +82,6 @@ namespace Microsoft.Exchange.WebServices.Data
         public ExchangeCredentials Credentials { get; set; }
         public bool TraceEnabled { get; set; }
         public bool KeepAlive { get; set; } = true;
-        public bool PreAuthenticate { get; set; }
-        public string UserAgent { get; set; } = "ExchangeServicesClient/15.00.0847.030";
         public ExchangeVersion RequestedServerVersion { get; protected set; }
         public TimeZoneInfo TimeZone { get; protected set; } = TimeZoneInfo.Local;
 

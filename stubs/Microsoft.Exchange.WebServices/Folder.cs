@@ -35,7 +35,6 @@ namespace Microsoft.Exchange.WebServices.Data
         }
 
         public string UniqueId { get; private set; }
-        public string ChangeKey { get; internal set; }
 
         public bool IsValid { get { return !string.IsNullOrEmpty(UniqueId); } }
 

@@ -58,12 +58,6 @@ namespace Microsoft.Exchange.WebServices.Data
 
         public bool HasEnd { get { return m_objEndDate.HasValue || m_iNumberOfOccurrences.HasValue; } }
 
-        public void NeverEnds()
-        {
-            m_objEndDate = null;
-            m_iNumberOfOccurrences = null;
-        }
-
         public abstract partial class IntervalPattern : Recurrence
         {
             private int m_iInterval = 1;
@@ -101,7 +95,6 @@ namespace Microsoft.Exchange.WebServices.Data
             }
 
             public DayOfTheWeekCollection DaysOfTheWeek { get { return m_objDays; } }
-            public DayOfWeek FirstDayOfWeek { get; set; } = DayOfWeek.Sunday;
         }
 
         public sealed partial class MonthlyPattern : IntervalPattern

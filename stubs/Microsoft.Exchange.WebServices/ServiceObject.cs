@@ -31,8 +31,6 @@ namespace Microsoft.Exchange.WebServices.Data
         /// <summary>Nothing is ever changed locally by the callers, so no object is dirty.</summary>
         public bool IsDirty { get { return false; } }
 
-        public bool IsNew { get { return false; } }
-
         public object this[PropertyDefinitionBase propertyDefinition]
         {
             get

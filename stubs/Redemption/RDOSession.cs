@@ -161,13 +161,17 @@ namespace Redemption
                 throw new IOException("MAPI_E_NOT_FOUND: store file " + m_strPath + " is gone");
         }
 
-        internal int NextItemNo() { return ++m_iLastItemNo; }
+        internal int NextItemNo() { lock (m_objLock) return ++m_iLastItemNo; }
+
+        // a COM store is called one caller at a time; the exporter adds folders and saves items from two threads
+        private readonly object m_objLock = new object();
 
         internal void Append(string p_strText)
         {
             try
             {
-                File.AppendAllText(m_strPath, p_strText, new UTF8Encoding(false));
+                lock (m_objLock)
+                    File.AppendAllText(m_strPath, p_strText, new UTF8Encoding(false));
             }
             catch (IOException ex)
             {

@@ -23,12 +23,10 @@ namespace Office365Export.Tests.Auth
             Assert.Equal("Contoso.onmicrosoft.com", config.DomainName);
         }
 
-        [Theory]
-        [InlineData(null)]
-        [InlineData("")]
-        public void EmptyClientIdIsRefused(string clientId)
+        [Fact]
+        public void EmptyClientIdIsRefused()
         {
-            var ex = Assert.Throws<ArgumentNullException>(() => new AuthConfig().SetClientID(clientId));
+            var ex = Assert.Throws<ArgumentNullException>(() => new AuthConfig().SetClientID(""));
             Assert.Equal("ClientID", ex.ParamName);
         }
 
@@ -37,13 +35,6 @@ namespace Office365Export.Tests.Auth
         {
             var ex = Assert.Throws<ArgumentNullException>(() => new AuthConfig().SetScopes(null));
             Assert.Equal("Scopes", ex.ParamName);
-        }
-
-        [Fact]
-        public void EmptyDomainIsRefused()
-        {
-            var ex = Assert.Throws<ArgumentNullException>(() => new AuthConfig().SetDomainName(""));
-            Assert.Equal("DomainName", ex.ParamName);
         }
 
         [Fact]

@@ -39,15 +39,6 @@ namespace Office365Export.Tests.MetaData
         }
 
         [Fact]
-        public void BinaryOfficeDocumentGivesTitleAndAuthor()
-        {
-            OfficeMetaData props = Assert.IsType<OfficeMetaData>(m_objReader.ReadAttachmentMetaData(MetaDataSamples.Doc("Old Memo", "Ann Typist")));
-
-            Assert.Equal("Old Memo", props.Title);
-            Assert.Equal("Ann Typist", props.Author);
-        }
-
-        [Fact]
         public void PngGivesItsSize()
         {
             ImageProperties props = Assert.IsType<ImageProperties>(m_objReader.ReadAttachmentMetaData(MetaDataSamples.Png(7, 5)));

@@ -43,39 +43,6 @@ namespace Office365Export.Tests.MetaData
             return path;
         }
 
-        // A binary (OLE2) Word file holding only a SummaryInformation property set: code page, title, author.
-        public static string Doc(string title, string author)
-        {
-            string path = NewPath("sample.doc");
-            MemoryStream set = new MemoryStream();
-            BinaryWriter w = new BinaryWriter(set);
-            byte[][] values = { new byte[] { 2, 0, 0, 0, 0xE4, 0x04, 0, 0 }, Lpstr(title), Lpstr(author) };
-            uint[] ids = { 1, 2, 4 };
-            w.Write((ushort)0xFFFE); w.Write((ushort)0); w.Write(0x00020006u); w.Write(new byte[16]); w.Write(1u);
-            w.Write(new Guid("F29F85E0-4FF9-1068-AB91-08002B27B3D9").ToByteArray()); w.Write(48u);
-            int size = 8 + 8 * values.Length, offset = size;
-            foreach (byte[] v in values) size += v.Length;
-            w.Write((uint)size); w.Write((uint)values.Length);
-            for (int i = 0; i < values.Length; i++) { w.Write(ids[i]); w.Write((uint)offset); offset += values[i].Length; }
-            foreach (byte[] v in values) w.Write(v);
-            using (OpenMcdf.RootStorage root = OpenMcdf.RootStorage.Create(path))
-            {
-                using (OpenMcdf.CfbStream s = root.CreateStream("WordDocument")) s.Write(new byte[16], 0, 16);
-                using (OpenMcdf.CfbStream s = root.CreateStream("\u0005SummaryInformation")) s.Write(set.ToArray(), 0, (int)set.Length);
-            }
-            return path;
-        }
-
-        private static byte[] Lpstr(string text)
-        {
-            byte[] chars = Encoding.ASCII.GetBytes(text + "\0");
-            byte[] value = new byte[8 + (chars.Length + 3) / 4 * 4];
-            value[0] = 30;
-            BitConverter.GetBytes(chars.Length).CopyTo(value, 4);
-            chars.CopyTo(value, 8);
-            return value;
-        }
-
         public static string Png(int width, int height)
         {
             string path = NewPath("sample.png");

@@ -33,33 +33,10 @@ namespace MSGWriter
         #endregion
 
         #region AddFolderItems
-        /// <summary>
-        /// Writes the items of a folder: each item goes the way AddFolderItems(Folder, CreateParams[]) takes it.
-        /// </summary>
+        /// <summary>Writes the items of a folder the way AddFolderItems(Folder, CreateParams[]) does.</summary>
         public override bool AddFolderItems(Folder p_objFolder, GenericMessageItem[] p_objItems)
         {
-            bool retVal = false;
-            try
-            {
-                if (p_objItems == null)
-                {
-                    MessageClass.ObjLogger.Error("MSGManager->AddFolderItems :: " + MessageClass.ErrMsg_GenericItemObj_Is_Null);
-                    return retVal;
-                }
-                CreateParams[] objParams = new CreateParams[p_objItems.Length];
-                for (int i = 0; i < p_objItems.Length; i++)
-                {
-                    objParams[i] = new CreateParams();
-                    objParams[i].objGenericMsgItem = p_objItems[i];
-                }
-                retVal = AddFolderItems(p_objFolder, objParams);
-            }
-            catch (Exception ex)
-            {
-                MessageClass.ObjLogger.Error("MSGManager->AddFolderItems :: " + ex.Message);
-                MessageClass.ObjLogger.Error("StackTrace :: " + ex.StackTrace);
-            }
-            return retVal;
+            return AddGenericFolderItems(p_objFolder, p_objItems, "MSGManager");
         }
         #endregion
     }

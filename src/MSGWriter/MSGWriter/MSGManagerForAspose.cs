@@ -35,28 +35,7 @@ namespace MSGWriter
         /// <summary>Writes the items of a folder the way AddFolderItems(Folder, CreateParams[]) does.</summary>
         public override bool AddFolderItems(Folder p_objFolder, GenericMessageItem[] p_objItems)
         {
-            bool fSuccess = false;
-            try
-            {
-                if (p_objItems == null)
-                {
-                    MessageClass.ObjLogger.Error("MSGManagerForAspose->AddFolderItems :: " + MessageClass.ErrMsg_GenericItemObj_Is_Null);
-                    return fSuccess;
-                }
-                CreateParams[] objParams = new CreateParams[p_objItems.Length];
-                for (int i = 0; i < p_objItems.Length; i++)
-                {
-                    objParams[i] = new CreateParams();
-                    objParams[i].objGenericMsgItem = p_objItems[i];
-                }
-                fSuccess = AddFolderItems(p_objFolder, objParams);
-            }
-            catch (Exception ex)
-            {
-                MessageClass.ObjLogger.Error("MSGManagerForAspose->AddFolderItems :: " + ex.Message);
-                MessageClass.ObjLogger.Error("StackTrace :: " + ex.StackTrace);
-            }
-            return fSuccess;
+            return AddGenericFolderItems(p_objFolder, p_objItems, "MSGManagerForAspose");
         }
         #endregion
     }

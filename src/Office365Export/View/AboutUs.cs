@@ -67,7 +67,7 @@ namespace Office365Export.View
             this.lblVersion = new Label();
             this.lnkLblWebSite = new LinkLabel();
             this.lblCopyright = new Label();
-            this.btnOK = new Button();
+            this.btnOK = ViewStyle.NewButton("btnOK", "&OK", 305, 220);
             this.SuspendLayout();
             this.panelHeader.BackgroundImage = Office365Export.Properties.Resources.header_office365_export_big;
             this.panelHeader.Dock = DockStyle.Top;
@@ -87,16 +87,7 @@ namespace Office365Export.View
             this.lblCopyright.Location = new System.Drawing.Point(20, 188);
             this.lblCopyright.Name = "lblCopyright";
             this.lblCopyright.Size = new System.Drawing.Size(380, 20);
-            this.btnOK.BackColor = SystemColors.Window;
             this.btnOK.DialogResult = DialogResult.OK;
-            this.btnOK.FlatStyle = FlatStyle.Flat;
-            this.btnOK.Font = new System.Drawing.Font("Segoe UI", 9f, FontStyle.Bold, GraphicsUnit.Point, 0);
-            this.btnOK.ForeColor = System.Drawing.Color.FromArgb(0xff, 0x80, 0);
-            this.btnOK.Location = new System.Drawing.Point(305, 220);
-            this.btnOK.Name = "btnOK";
-            this.btnOK.Size = new System.Drawing.Size(0x5f, 0x1e);
-            this.btnOK.Text = "&OK";
-            this.btnOK.UseVisualStyleBackColor = false;
             this.AcceptButton = this.btnOK;
             this.BackColor = System.Drawing.Color.White;
             this.ClientSize = new System.Drawing.Size(420, 232);

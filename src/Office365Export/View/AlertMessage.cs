@@ -86,16 +86,8 @@ namespace Office365Export.View
 
         private Button NewButton(string p_strName, string p_strText, DialogResult p_objResult)
         {
-            Button btn = new Button();
-            btn.Name = p_strName;
-            btn.Text = p_strText;
+            Button btn = ViewStyle.NewButton(p_strName, p_strText, 0, 0);
             btn.DialogResult = p_objResult;
-            btn.BackColor = SystemColors.Window;
-            btn.FlatStyle = FlatStyle.Flat;
-            btn.Font = new System.Drawing.Font("Segoe UI", 9f, FontStyle.Bold, GraphicsUnit.Point, 0);
-            btn.ForeColor = System.Drawing.Color.FromArgb(0xff, 0x80, 0);
-            btn.Size = new System.Drawing.Size(0x5f, 0x1e);
-            btn.UseVisualStyleBackColor = false;
             return btn;
         }
 

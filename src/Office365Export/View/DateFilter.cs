@@ -63,21 +63,6 @@ namespace Office365Export.View
             this.Close();
         }
 
-        private Button NewButton(string p_strName, string p_strText, int p_iX)
-        {
-            Button btn = new Button();
-            btn.BackColor = SystemColors.Window;
-            btn.FlatStyle = FlatStyle.Flat;
-            btn.Font = new System.Drawing.Font("Segoe UI", 9f, FontStyle.Bold, GraphicsUnit.Point, 0);
-            btn.ForeColor = System.Drawing.Color.FromArgb(0xff, 0x80, 0);
-            btn.Location = new System.Drawing.Point(p_iX, 120);
-            btn.Name = p_strName;
-            btn.Size = new System.Drawing.Size(0x5f, 0x1e);
-            btn.Text = p_strText;
-            btn.UseVisualStyleBackColor = false;
-            return btn;
-        }
-
         private void InitializeComponent()
         {
             this.lblFrom = new Label();
@@ -85,8 +70,8 @@ namespace Office365Export.View
             this.dtPickerFrom = new DateTimePicker();
             this.dtPickerTo = new DateTimePicker();
             this.lblNotes = new Label();
-            this.btnOK = NewButton("btnOK", "&OK", 150);
-            this.btnCancel = NewButton("btnCancel", "&Cancel", 255);
+            this.btnOK = ViewStyle.NewButton("btnOK", "&OK", 150, 120);
+            this.btnCancel = ViewStyle.NewButton("btnCancel", "&Cancel", 255, 120);
             this.SuspendLayout();
             this.lblFrom.Location = new System.Drawing.Point(20, 44);
             this.lblFrom.Name = "lblFrom";

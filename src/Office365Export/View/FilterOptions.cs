@@ -204,21 +204,6 @@ namespace Office365Export.View
             return chk;
         }
 
-        private Button NewButton(string p_strName, string p_strText, int p_iX, int p_iY)
-        {
-            Button btn = new Button();
-            btn.BackColor = SystemColors.Window;
-            btn.FlatStyle = FlatStyle.Flat;
-            btn.Font = new System.Drawing.Font("Segoe UI", 9f, FontStyle.Bold, GraphicsUnit.Point, 0);
-            btn.ForeColor = System.Drawing.Color.FromArgb(0xff, 0x80, 0);
-            btn.Location = new System.Drawing.Point(p_iX, p_iY);
-            btn.Name = p_strName;
-            btn.Size = new System.Drawing.Size(0x5f, 0x1e);
-            btn.Text = p_strText;
-            btn.UseVisualStyleBackColor = false;
-            return btn;
-        }
-
         private void InitializeComponent()
         {
             this.panelHeader = new Panel();
@@ -241,11 +226,11 @@ namespace Office365Export.View
             this.chkBoxArchiveDtFilter = NewCheckBox("chkBoxArchiveDtFilter", "Date filter", 180, 133, 120, false);
             this.lblDestFoldPath = new Label();
             this.txtBoxDestFoldPath = new TextBox();
-            this.btnBrowse = NewButton("btnBrowse", "B&rowse", 0x2a5, 0x15e);
+            this.btnBrowse = ViewStyle.NewButton("btnBrowse", "B&rowse", 0x2a5, 0x15e);
             this.lblNamingConventions = new Label();
             this.cmbNamingConventions = new ComboBox();
-            this.btnBack = NewButton("btnBack", "&Back", 0x23f, 0x1f0);
-            this.btnNext = NewButton("btnNext", "&Next", 0x2a5, 0x1f0);
+            this.btnBack = ViewStyle.NewButton("btnBack", "&Back", 0x23f, 0x1f0);
+            this.btnNext = ViewStyle.NewButton("btnNext", "&Next", 0x2a5, 0x1f0);
             this.grpBoxFormat.SuspendLayout();
             this.grpBoxCategories.SuspendLayout();
             this.SuspendLayout();

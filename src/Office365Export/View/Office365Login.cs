@@ -136,7 +136,7 @@ namespace Office365Export.View
             this.rdBtnUser = new RadioButton();
             this.rdBtnAdmin = new RadioButton();
             this.lblMsg = new Label();
-            this.btnNext = new Button();
+            this.btnNext = ViewStyle.NewButton("btnNext", "&Next", 0x2a5, 0x1f0);
             this.SuspendLayout();
             this.panelHeader.BackgroundImage = Office365Export.Properties.Resources.header_office365_export_big;
             this.panelHeader.Dock = DockStyle.Top;
@@ -180,16 +180,7 @@ namespace Office365Export.View
             this.lblMsg.Location = new System.Drawing.Point(0xa0, 250);
             this.lblMsg.Name = "lblMsg";
             this.lblMsg.Size = new System.Drawing.Size(380, 20);
-            this.btnNext.BackColor = SystemColors.Window;
-            this.btnNext.FlatStyle = FlatStyle.Flat;
-            this.btnNext.Font = new System.Drawing.Font("Segoe UI", 9f, FontStyle.Bold, GraphicsUnit.Point, 0);
-            this.btnNext.ForeColor = System.Drawing.Color.FromArgb(0xff, 0x80, 0);
-            this.btnNext.Location = new System.Drawing.Point(0x2a5, 0x1f0);
-            this.btnNext.Name = "btnNext";
-            this.btnNext.Size = new System.Drawing.Size(0x5f, 0x1e);
             this.btnNext.TabIndex = 2;
-            this.btnNext.Text = "&Next";
-            this.btnNext.UseVisualStyleBackColor = false;
             this.btnNext.Click += new EventHandler(this.btnNext_Click);
             this.BackColor = System.Drawing.Color.White;
             this.Controls.Add(this.btnNext);

@@ -97,29 +97,14 @@ namespace Office365Export.View
 
         #endregion
 
-        private Button NewButton(string p_strName, string p_strText, int p_iX)
-        {
-            Button btn = new Button();
-            btn.BackColor = SystemColors.Window;
-            btn.FlatStyle = FlatStyle.Flat;
-            btn.Font = new System.Drawing.Font("Segoe UI", 9f, FontStyle.Bold, GraphicsUnit.Point, 0);
-            btn.ForeColor = System.Drawing.Color.FromArgb(0xff, 0x80, 0);
-            btn.Location = new System.Drawing.Point(p_iX, 0x1f0);
-            btn.Name = p_strName;
-            btn.Size = new System.Drawing.Size(0x5f, 0x1e);
-            btn.Text = p_strText;
-            btn.UseVisualStyleBackColor = false;
-            return btn;
-        }
-
         private void InitializeComponent()
         {
             this.panelHeader = new Panel();
             this.lblTitle = new Label();
             this.chkBoxSelectAll = new CheckBox();
             this.chkLstBoxUsers = new CheckedListBox();
-            this.btnBack = NewButton("btnBack", "&Back", 0x23f);
-            this.btnNext = NewButton("btnNext", "&Next", 0x2a5);
+            this.btnBack = ViewStyle.NewButton("btnBack", "&Back", 0x23f, 0x1f0);
+            this.btnNext = ViewStyle.NewButton("btnNext", "&Next", 0x2a5, 0x1f0);
             this.SuspendLayout();
             this.panelHeader.BackgroundImage = Office365Export.Properties.Resources.header_office365_export_big;
             this.panelHeader.Dock = DockStyle.Top;

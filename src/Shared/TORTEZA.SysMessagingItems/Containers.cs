@@ -26,7 +26,6 @@ namespace TORTEZA.SysMessagingItems
     public partial class Folder
     {
         public FolderID m_objFolderID;
-        public string m_strOwner;
         public string m_parentFolderID;
         public string m_strFolderName;
         public string m_strMailboxName;
@@ -40,7 +39,6 @@ namespace TORTEZA.SysMessagingItems
         public Folder(FolderID p_objFolderID, string p_strOwner, string p_strParentFolderID, string p_strFolderName)
         {
             m_objFolderID = p_objFolderID;
-            m_strOwner = p_strOwner;
             m_strMailboxName = p_strOwner;
             m_parentFolderID = p_strParentFolderID;
             m_strFolderName = p_strFolderName;

@@ -4,7 +4,7 @@ using TORTEZA.Writer;
 
 namespace MSGWriter
 {
-    public abstract class MSGWriter : IWriter
+    public abstract partial class MSGWriter : IWriter
     {
         public event ExportSuccess OnExportSuccess;
         public event ExportFailure OnExportFailure;
