@@ -18,6 +18,7 @@ namespace Office365Export.Tests.Reader
     /// from the reader XML list, 002's ReaderManager.GetReader, the reader as ICloudReader, Scan/StopProcess/Reset/Resume,
     /// over the sample mailbox store (stubs/mailbox) served by the EWS stand-in.
     /// </summary>
+    [Collection("UI")]   // O365_STUB_STORE is process-wide: the export tests point it at stores of their own
     public class ReaderOffice365Tests : IDisposable
     {
         private const string USER = "user@prinovex-demo.onmicrosoft.com";
