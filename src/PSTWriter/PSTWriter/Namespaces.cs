@@ -1,4 +1,5 @@
-// Namespaces that 014's files name in using directives but take no type from (pst-writer-014.md §2.3, §5.4).
+// Namespaces that 014's files name in using directives but take no type from; declaring them lets those
+// using lines stand as written.
 namespace TORTEZA.Logger { }
 namespace SysConvertItems { }
 namespace TORTEZA.PSTWriter.PSTLib { }

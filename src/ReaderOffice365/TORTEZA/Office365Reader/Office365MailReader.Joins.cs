@@ -1,4 +1,4 @@
-// The members of Office365MailReader that none of the 13 pieces of 013 declares (reader-013.md 3.2):
+// The members of Office365MailReader that the pieces of 013 call but none of them declares:
 // the obfuscated callback names au/ar, GetDateFilter, the ICloudReader methods, the stand-ins of the
 // foreign ReadContacts/ReadCalendars/ReadTasks.
 using System;
