@@ -1,6 +1,7 @@
 // Example for PrinoVex.Cloud.Authenticator (015): shows AuthConfig's rules, then runs
-// O365Authenticator.Authenticate, which signs in through MSAL. The sign-in service can't be reached here,
-// so the program prints MSAL's own failure.
+// O365Authenticator.Authenticate, which signs in through MSAL; MSAL can't reach a token under Mono, so the
+// program prints MSAL's own failure. Then it asks Graph whether the address is an administrator
+// (IsAdminUser; the Graph stand-in: stubs/graph/start-graph.sh).
 // Usage: mono bin/Authenticator.Example.exe [user@domain] [client-id]
 using System;
 using System.Collections.Generic;
@@ -30,16 +31,16 @@ namespace Authenticator.Example
                               " DomainName=" + l_objConfig.DomainName + " Scopes=" + string.Join(",", l_objConfig.Scopes));
 
             Console.WriteLine("Authenticate (MSAL, interactive):");
+            O365Authenticator l_objAuthenticator = new O365Authenticator(l_objConfig);
+            int l_intResult = 0;
             try
             {
-                string l_strToken = new O365Authenticator(l_objConfig).Authenticate();
+                string l_strToken = l_objAuthenticator.Authenticate();
                 Console.WriteLine("  token received (" + (l_strToken ?? "").Length + " chars)");
-                return 0;
             }
             catch (Exception ex)
             {
-                Exception l_objInner = ex is AggregateException ? ((AggregateException)ex).Flatten().InnerException : ex;
-                while (l_objInner is AggregateException) l_objInner = l_objInner.InnerException;
+                Exception l_objInner = Innermost(ex);
                 Console.WriteLine("  failed: " + l_objInner.GetType().FullName + ": " + l_objInner.Message);
                 foreach (string l_strLine in (l_objInner.StackTrace ?? "").Split('\n'))
                 {
@@ -50,8 +51,28 @@ namespace Authenticator.Example
                         break;
                     }
                 }
-                return 1;
+                l_intResult = 1;
             }
+
+            Console.WriteLine("IsAdminUser (Graph, users/{upn}/memberOf):");
+            try
+            {
+                Console.WriteLine("  IsAdminUser(" + l_strUser + ") = " + l_objAuthenticator.IsAdminUser(l_strUser));
+            }
+            catch (Exception ex)
+            {
+                Exception l_objInner = Innermost(ex);
+                Console.WriteLine("  failed: " + l_objInner.GetType().FullName + ": " + l_objInner.Message);
+                l_intResult = 1;
+            }
+            return l_intResult;
+        }
+
+        private static Exception Innermost(Exception p_objError)
+        {
+            while (p_objError is AggregateException && p_objError.InnerException != null)
+                p_objError = p_objError.InnerException;
+            return p_objError;
         }
 
         private static void Try(string p_strWhat, Func<AuthConfig> p_objCall)
