@@ -65,7 +65,16 @@ namespace TORTEZA.ReaderManager
             {
                 return null;
             }
-            Type[] types = reader.GetTypes();
+            Type[] types = null;
+            try
+            {
+                types = reader.GetTypes();
+            }
+            catch (Exception exc2)
+            {
+                m_objLogFile.Error(exc2.Message + "\n" + exc2.StackTrace);
+                return null;
+            }
             foreach (Type type in types)
             {
                 try
