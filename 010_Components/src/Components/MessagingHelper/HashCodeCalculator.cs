@@ -1615,7 +1615,7 @@ namespace TORTEZA.MessagingHelper
                 if (!string.IsNullOrEmpty(input))
                 {
                     MD5 md5Hasher = MD5.Create();
-                    byte[] data = System.Text.Encoding.ASCII.GetBytes(input);
+                    byte[] data = System.Text.Encoding.UTF8.GetBytes(input);
                     byte[] hash = md5Hasher.ComputeHash(data);
                     for (int i = 0; i < hash.Length; i++)
                     {
@@ -1642,7 +1642,7 @@ namespace TORTEZA.MessagingHelper
                 if (!string.IsNullOrEmpty(input))
                 {
                     sha1Hasher = SHA1.Create();
-                    data = System.Text.Encoding.ASCII.GetBytes(input);
+                    data = System.Text.Encoding.UTF8.GetBytes(input);
                     hash = sha1Hasher.ComputeHash(data);
                     for (int i = 0; i < hash.Length; i++)
                     {
