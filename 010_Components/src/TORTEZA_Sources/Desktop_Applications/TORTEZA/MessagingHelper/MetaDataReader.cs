@@ -379,7 +379,8 @@ namespace TORTEZA.MessagingHelper
                 ReadBasicFileMetaData(p_Filepath, ref  p_MetaDataProperties);
                 if (p_MetaDataProperties.Size > 0)
                 {
-                    Image l_Image = System.Drawing.Image.FromFile(p_Filepath);
+                    using (Image l_Image = System.Drawing.Image.FromFile(p_Filepath))
+                    {
                     p_MetaDataProperties.AttchmentType = FileType.Image;
                     ImageProperties l_ImageProperty = p_MetaDataProperties as ImageProperties;
                     l_ImageProperty.BitDepth = Image.GetPixelFormatSize(l_Image.PixelFormat);
@@ -392,6 +393,7 @@ namespace TORTEZA.MessagingHelper
                     //total resolution
                     l_ImageProperty.Resolution = l_Image.VerticalResolution * l_Image.HorizontalResolution;
                     p_MetaDataProperties = l_ImageProperty;
+                    }
                 }
             }
             catch (System.Exception Ex)
