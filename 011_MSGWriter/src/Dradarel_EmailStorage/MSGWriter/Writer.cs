@@ -174,10 +174,10 @@ namespace MSGWriter
                     if (eDriveFullInfo != null)
                         eDriveFullInfo();
                     Thread.Sleep(30000);
-                    convertMailToMSG_2(ObjParams, out SavedFilePath, out FileNameChanged, out OriginalPath);
+                    isSaved = convertMailToMSG_2(ObjParams, out SavedFilePath, out FileNameChanged, out OriginalPath);
                     isFirstException = false;
                 }
-                if (!isFirstException)
+                if (!isFirstException && !isSaved)
                     isSaved = RetryIfIOError(DestinationFilePath, (Mail)ObjParams.objGenericMsgItem, out SavedFilePath);
             }
             catch (Exception ex)
@@ -449,7 +449,8 @@ namespace MSGWriter
                                 if (splitInternetHeader[i].ToLower().Contains(ReplyTo.ToLower()) && !splitInternetHeader[i].ToLower().Contains(InreplyTo.ToLower()))
                                 {
                                     mailMsg.ReplyToList.Clear();
-                                    mailMsg.ReplyToList.Add(splitInternetHeader[i]);
+                                    int replyToIndex = splitInternetHeader[i].ToLower().IndexOf(ReplyTo.ToLower());
+                                    mailMsg.ReplyToList.Add(splitInternetHeader[i].Substring(replyToIndex + ReplyTo.Length).Trim());
                                 }
                             }
                     }
