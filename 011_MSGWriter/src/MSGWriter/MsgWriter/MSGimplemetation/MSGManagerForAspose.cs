@@ -438,7 +438,7 @@ namespace MSGWriter
                     ContactItem contactItemObj = (ContactItem)(p_Params.objGenericMsgItem);
                     itemCreated = saveContactItemMSGContact(contactItemObj, p_Params.ShortFolderPath);
 
-                    p_Params.DestinationFileNameWithoutExtension = contactItemObj.FileAs;
+                    p_Params.DestinationFileNameWithoutExtension = string.IsNullOrEmpty(contactItemObj.FileAs) ? (p_Params.DestinationFileNameWithoutExtension ?? string.Empty) : contactItemObj.FileAs;
                     string validFileName = string.Join("", p_Params.DestinationFileNameWithoutExtension.Split(System.IO.Path.GetInvalidFileNameChars()));
                     p_Params.DestinationFileNameWithoutExtension = validFileName;
                     string path = Path.Combine(p_Params.DestinationFolderPath, p_Params.DestinationFileNameWithoutExtension + ".msg");
@@ -460,8 +460,11 @@ namespace MSGWriter
                         string dlFileName = string.Join("", m_objDistList.DisplayName.Split(System.IO.Path.GetInvalidFileNameChars()));
                         m_objDistList.Save(Path.Combine(p_Params.DestinationFolderPath, dlFileName + ".msg"));
                     }
-                    catch (Exception)
+                    catch (Exception exp)
                     {
+                        itemCreated = false;
+                        created = false;
+                        MessageClass.ObjLogger.Error("MSGManagerForAspose->Add :: " + exp.Message);
                     }
                     break;
 
