@@ -1566,7 +1566,7 @@ namespace MSGWriter
                         else
                             msgName = _objMail.Subject;
                         msgName = RemoveInvalidCharsFromFileName(msgName);
-                        string msgFile = Path.Combine(TempStorageFolderPath, msgName + ".eml");
+                        string msgFile = Path.Combine(TempStorageFolderPath, msgName + ".msg");
                         _objMsgConverter.EmlToMsg(_finalEmlFilePath, msgFile);
 
                         objEmail.Attachments.Add(msgFile);
