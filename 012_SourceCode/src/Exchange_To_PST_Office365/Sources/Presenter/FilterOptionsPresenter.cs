@@ -213,6 +213,7 @@ namespace Office365Export.Presenter
             catch (Exception ex)
             {
                 m_objLogFile.Error(CLASS_NAME + "->GetSelectedFilters: " + ex.Message);
+                objReadEMailThread = null;
                 m_objLogFile.Error("StackTrace: " + ex.StackTrace);
             }
             return objReadEMailThread;
