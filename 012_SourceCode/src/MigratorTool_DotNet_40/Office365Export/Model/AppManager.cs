@@ -747,6 +747,7 @@ namespace Office365Export.Model
                     string strFolderID = p_objItemInfo.ExportedEntryID.Substring(p_objItemInfo.ReaderID.Length + 1);
                     strFolderID = strFolderID.Substring(strFolderID.IndexOf('_') + 1);
                     strFolderID = strFolderID.Substring(0, strFolderID.IndexOf('_'));
+                    lock (m_objFolderDictionary)
                     strPath = m_objFolderDictionary[strFolderID].m_folderPath;
                 }
 
@@ -888,12 +889,14 @@ namespace Office365Export.Model
 
                         objItem = (GenericMessageItem)objTemp;
                         strItemType = objItem.GetType().ToString().ToUpperInvariant();
+                        objFolder = null;
 
                         switch (strItemType)
                         {
                             //-------Mail Item-------
                             case "TORTEZA.SYSMESSAGINGITEMS.MAIL":
                                 var objMail = (Mail)objTemp;
+                                lock (m_objFolderDictionary)
                                 if (m_objFolderDictionary.ContainsKey(objMail.m_objMail_ID.m_objFolderID.m_strFolderID))
                                 {
                                     objFolder = m_objFolderDictionary[objMail.m_objMail_ID.m_objFolderID.m_strFolderID];
@@ -904,6 +907,7 @@ namespace Office365Export.Model
                             //-------Calendar Item -------
                             case "TORTEZA.SYSMESSAGINGITEMS.APPOINTMENTITEM":
                                 var objCal = (AppointmentItem)objTemp;
+                                lock (m_objFolderDictionary)
                                 if (m_objFolderDictionary.ContainsKey(objCal.Appointment_ID.m_objFolderID.m_strFolderID))
                                 {
                                     objFolder = m_objFolderDictionary[objCal.Appointment_ID.m_objFolderID.m_strFolderID];
@@ -914,6 +918,7 @@ namespace Office365Export.Model
                             //-------Contact Item-------
                             case "TORTEZA.SYSMESSAGINGITEMS.CONTACTITEM":
                                 var objContact = (ContactItem)objTemp;
+                                lock (m_objFolderDictionary)
                                 if (m_objFolderDictionary.ContainsKey(objContact.Contact_ID.m_objFolderID.m_strFolderID))
                                 {
                                     objFolder = m_objFolderDictionary[objContact.Contact_ID.m_objFolderID.m_strFolderID];
@@ -924,6 +929,7 @@ namespace Office365Export.Model
                             //-------Task Item-------
                             case "TORTEZA.SYSMESSAGINGITEMS.TASKITEM":
                                 var objTask = (TaskItem)objTemp;
+                                lock (m_objFolderDictionary)
                                 if (m_objFolderDictionary.ContainsKey(objTask.Task_ID.m_objFolderID.m_strFolderID))
                                 {
                                     objFolder = m_objFolderDictionary[objTask.Task_ID.m_objFolderID.m_strFolderID];
@@ -934,6 +940,7 @@ namespace Office365Export.Model
                             //-------Journal Item-------
                             case "TORTEZA.SYSMESSAGINGITEMS.JOURNALITEM":
                                 var objJournal = (JournalItem)objTemp;
+                                lock (m_objFolderDictionary)
                                 if (m_objFolderDictionary.ContainsKey(objJournal.Journal_ID.m_objFolderID.m_strFolderID))
                                 {
                                     objFolder = m_objFolderDictionary[objJournal.Journal_ID.m_objFolderID.m_strFolderID];
@@ -944,6 +951,7 @@ namespace Office365Export.Model
                             //-------Distribution Item-------
                             case "TORTEZA.SYSMESSAGINGITEMS.DISTLISTITEM":
                                 var objDisList = (DistListItem)objTemp;
+                                lock (m_objFolderDictionary)
                                 if (m_objFolderDictionary.ContainsKey(objDisList.DistList_ID.m_objFolderID.m_strFolderID))
                                 {
                                     objFolder = m_objFolderDictionary[objDisList.DistList_ID.m_objFolderID.m_strFolderID];
@@ -1148,6 +1156,12 @@ namespace Office365Export.Model
                         m_IsStopWriterThread = true;
 
                         m_objWriterTrdResetEvent.Set();
+
+                        while (!m_blDoneWriter)
+                        {
+                            qIsDone.Reset();
+                            qIsDone.WaitOne(2000);
+                        }
 
                         m_objCompletedEvent.Set();
                         updateFinalProgressbar(m_CurrentFilePath, 0, fSize);
@@ -1609,6 +1623,7 @@ namespace Office365Export.Model
                     objFolder.m_folderPath = objFolder.m_folderPath.Substring(strBaseNaming.Length);
                 }
 
+                lock (m_objFolderDictionary)
                 if (!m_objFolderDictionary.ContainsKey(objFolder.m_objFolderID.m_strFolderID))
                 {
                     m_objFolderDictionary.Add(objFolder.m_objFolderID.m_strFolderID, objFolder);
