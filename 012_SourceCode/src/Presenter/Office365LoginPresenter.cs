@@ -127,8 +127,10 @@ namespace Office365Export.Presenter
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                m_objLogFile.Error(CLASS_NAME + "->ValidateOffice365Credentials: " + ex.Message);
+                m_objLogFile.Error("StackTrace: " + ex.StackTrace);
             }
             return blnValidated;
         }
