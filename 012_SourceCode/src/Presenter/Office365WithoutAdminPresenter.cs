@@ -400,6 +400,8 @@ namespace Office365Export.Presenter
                         break;
                     }
                     objTreeNode = GetParentNode(node, p_strParentID);
+                    if (objTreeNode != null)
+                        break;
                 }
             }
             catch (Exception Ex)
