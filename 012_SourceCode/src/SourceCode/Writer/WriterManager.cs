@@ -356,7 +356,7 @@ namespace Office365Export.Model
                         p_FolderList = p_objFolder.m_folderPath.Trim(new Char[] { '\\' });
                         m_strDirList = p_FolderList.Split(m_delimitersInFolder, StringSplitOptions.RemoveEmptyEntries);
 
-                        p_strDestFolderPath = p_strDestFolderPath.Trim(new Char[] { '\\' });
+                        p_strDestFolderPath = p_strDestFolderPath.TrimEnd(new Char[] { '\\' }) + Path.DirectorySeparatorChar;
 
                         for (int i = 0; i < m_strDirList.Length; i++)
                         {
@@ -411,7 +411,10 @@ namespace Office365Export.Model
                     {
                         if (ex.Message.Contains("There is not enough space on the disk"))
                         {
+                            RaiseDriveFullException();
                         }
+                        m_objLogFile.Error(CLASS_NAME + "->" + FUNCTION_NAME + ": " + ex.Message);
+                        m_objLogFile.Error("Stack Trace : " + ex.StackTrace);
                     }
                 }
                 else
