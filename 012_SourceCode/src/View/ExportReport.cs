@@ -313,6 +313,7 @@ namespace Office365Export.View
             {
                 m_objLogFile.Error(CLASS_NAME + "->btnSaveReport_Click: " + ex.Message);
                 m_objLogFile.Error("StackTrace: " + ex.StackTrace);
+                throw;
             }
         }
 
