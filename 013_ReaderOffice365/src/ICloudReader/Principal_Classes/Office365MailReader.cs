@@ -130,6 +130,7 @@ namespace TORTEZA.Office365Reader
                     {
                         return false;
                     }
+                    return false;
                 }
 
                 mail = null;
@@ -164,6 +165,7 @@ namespace TORTEZA.Office365Reader
                     {
                         ExceptionLogger.logError("Class-> " + m_ClassName + "->RetriveO365MailValues():: ", ex);
                         ExceptionLogger.logError("Stack Trace :: " + ex.StackTrace, null);
+                        return false;
                     }
                 }
 
