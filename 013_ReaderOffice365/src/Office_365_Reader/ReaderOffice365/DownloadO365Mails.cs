@@ -758,6 +758,7 @@ namespace TORTEZA.Office365Reader
                                     else
                                         objMonthly1.EndAfter = true;
                                     objMonthly1.Week_Day = objMonthlyPattern1.DayOfTheWeek.ToString();
+                                    objMonthly1.Week = (int)objMonthlyPattern1.DayOfTheWeekIndex;
                                     objMonthly1.RecSubType = RecSubType.Week_Day;
                                 }
                             }
@@ -1077,7 +1078,7 @@ namespace TORTEZA.Office365Reader
                     {
                         objMail.m_strEMLFilePath = m_DestinationTempPath + "\\" + System.Guid.NewGuid().ToString() + ".eml";
                         FileStream objFileStream = new FileStream(objMail.m_strEMLFilePath, FileMode.CreateNew);
-                        byte[] bytes = Encoding.ASCII.GetBytes(email.MimeContent.ToString());
+                        byte[] bytes = email.MimeContent.Content;
                         objFileStream.Write(bytes, 0, bytes.Length);
                         objFileStream.Flush();
                         objFileStream.Close();
@@ -1243,7 +1244,7 @@ namespace TORTEZA.Office365Reader
 
                         foreach (String cat in email.Categories)
                         {
-                            category += cat;
+                            category += (category == null ? "" : ";") + cat;
                         }
                         if(!string.IsNullOrEmpty(category))
                             objMail.Categories = category;
@@ -3297,7 +3298,7 @@ namespace TORTEZA.Office365Reader
                         lock (eventUpdateDownloadedItemsID)
                         {
                             if (eventUpdateDownloadedItemsID != null && retStatus)
-                                eventUpdateDownloadedItemsID(retStatus, objTask.Task_ID.strTaskID);
+                                eventUpdateDownloadedItemsID(retStatus, task.Id.ToString());
                         }
                     }
                 }
