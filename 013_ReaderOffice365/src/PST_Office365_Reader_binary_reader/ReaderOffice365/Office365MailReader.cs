@@ -356,8 +356,10 @@ namespace TORTEZA.Office365Reader
                                         objMonthly.Occurrence = objMonthlyPattern.NumberOfOccurrences.Value;
                                     if (objMonthlyPattern.HasEnd && null != objMonthlyPattern.EndDate)
                                         objMonthly.EndBy = true;
-                                    else
+                                    else if (null != objMonthlyPattern.NumberOfOccurrences)
                                         objMonthly.EndAfter = true;
+                                    else
+                                        objMonthly.NoEndDate = true;
 
                                     objMonthly.DayOfMonth = objMonthlyPattern.DayOfMonth.ToString();
                                     objMonthly.RecSubType = RecSubType.Day_of_month;
