@@ -15,6 +15,9 @@ namespace TORTEZA.Office365Reader
 {
     partial class Office365MailReader : ICloudReader, IReader2, IReader
     {
+        private readonly object m_StopLock = new object();
+        private bool m_IsScanning;
+
         Guid IReader.GetReaderGuid()
         {
             return m_GUID;
@@ -176,6 +179,7 @@ namespace TORTEZA.Office365Reader
             bool blRet = false;
             bool isImpersonation = m_isImpersonation;
             ExceptionLogger.logError("----In Scan",null);
+            lock (m_StopLock) { m_IsScanning = true; }
             try
             {
                 m_downloadParams = (DownloadParams)p_objScanParams;
@@ -254,6 +258,7 @@ namespace TORTEZA.Office365Reader
             }
             finally
             {
+                lock (m_StopLock) { m_IsScanning = false; }
                 if (m_IsStop)
                 {
                     ExceptionLogger.logError("----Scan Log 1", null);
@@ -308,11 +313,17 @@ namespace TORTEZA.Office365Reader
             {
                 if (!m_IsStop)
                 {
-                    m_IsStop = true;
                     ExceptionLogger.logError("----StopProcess Log 1",null);
-                    StopingEvent = new System.Threading.ManualResetEvent(false);
+                    System.Threading.ManualResetEvent stopEvent = new System.Threading.ManualResetEvent(false);
+                    lock (m_StopLock)
+                    {
+                        StopingEvent = stopEvent;
+                        m_IsStop = true;
+                        if (!m_IsScanning)
+                            stopEvent.Set();
+                    }
                     ExceptionLogger.logError("----StopProcess Log 2",null);
-                    StopingEvent.WaitOne();
+                    stopEvent.WaitOne();
                     ExceptionLogger.logError("----StopProcess Log 3",null);
                 }
             }

@@ -282,7 +282,7 @@ namespace TORTEZA.Office365Reader
 
         bool ICloudReader.Resume()
         {
-            m_IsStop = false;
+            lock (m_StopLock) { m_IsStop = false; m_IsScanning = true; }
             Boolean IsSuccess = false;
             try
             {
@@ -325,6 +325,7 @@ namespace TORTEZA.Office365Reader
             }
             finally
             {
+                lock (m_StopLock) { m_IsScanning = false; }
                 if (m_IsStop)
                 {
                     ExceptionLogger.logError("----Resume Log 1", null);
