@@ -108,20 +108,14 @@ namespace TORTEZA.Office365Reader
                     SerializationStream = System.IO.File.Open(p_strSerialiseFilePath, FileMode.Create);
 
                     SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_GUID);
-                    if (!string.IsNullOrEmpty(this.m_AdminUser))
-                        SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_AdminUser);
-                    if (!string.IsNullOrEmpty(this.m_AdminPass))
-                        SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_AdminPass);
-                    if (!string.IsNullOrEmpty(this.m_UserName))
-                        SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_UserName);
+                    SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_AdminUser ?? "");
+                    SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_AdminPass ?? "");
+                    SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_UserName ?? "");
                     SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_isImpersonation);
 
-                    if (!string.IsNullOrEmpty(this.m_CurrentFolderPath))
-                        SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_CurrentFolderPath);
-                    if (this.m_objMailbox != null)
-                        SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_objMailbox);
-                    if (this.m_downloadParams != null)
-                        SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_downloadParams);
+                    SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_CurrentFolderPath ?? "");
+                    SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_objMailbox ?? new SysMessagingItems.Mailbox());
+                    SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_downloadParams ?? new DownloadParams());
                     if (this.m_O365UserList != null)
                         SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_O365UserList);
                     else
@@ -137,8 +131,7 @@ namespace TORTEZA.Office365Reader
                         SerializeClass_BinaryFormatter.Serialize(SerializationStream, "");
                     }
                     SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_FolderCompltedCNT);
-                    if (!string.IsNullOrEmpty(this.m_DestinationTempPath))
-                        SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_DestinationTempPath);
+                    SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_DestinationTempPath ?? "");
 
                     if (this.m_SysMsgFolderID != null)
                         SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_SysMsgFolderID);
@@ -147,15 +140,12 @@ namespace TORTEZA.Office365Reader
                         this.m_SysMsgFolderID = new SysMessagingItems.FolderID();
                         SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_SysMsgFolderID);
                     }
-                    if (this.m_UserList != null)
-                        SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_UserList);
-                    if (this.m_ItemIdList_To_Resume != null)
-                        SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_ItemIdList_To_Resume);
+                    SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_UserList ?? new Dictionary<string, MailBoxrEntry>());
+                    SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_ItemIdList_To_Resume ?? new Dictionary<string, List<string>>());
                     SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_Calendar);
                     SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_Contacts);
                     SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_Mails);
-                    if (this.m_O365CompltedUsersList != null)
-                        SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_O365CompltedUsersList);
+                    SerializeClass_BinaryFormatter.Serialize(SerializationStream, this.m_O365CompltedUsersList ?? new List<string>());
                     return true;
                 }
                 catch (Exception excp)
