@@ -116,6 +116,8 @@ namespace TORTEZA.Office365Reader
                             m_ConnectionError = true;
                             return;
                         }
+                        else
+                            break;
                     }
                 }
 
@@ -380,6 +382,9 @@ namespace TORTEZA.Office365Reader
                                                 m_ConnectionError = true;
                                                 break;
                                             }
+                                            if (IsConnectionDisconnectedExcpetion(ex))
+                                                m_ConnectionError = true;
+                                            break;
                                         }
                                         if (m_ItemIdList_To_Resume != null && m_ItemIdList_To_Resume.ContainsKey(objfold1.Id.ToString()))
                                         {
