@@ -81,14 +81,14 @@ namespace TORTEZA.Office365Reader
                 {
                     try
                     {
-                        objO365Items = p_O365FolderObj.FindItems(view);
+                        objO365Items = p_O365FolderObj.FindItems(searchFilterCollection, view);
 
                         //Delete the downloaded messages from message id's
-                        lstItems.AddRange(objO365Items.Items.Where(el => !ids.Contains(el.Id.ToString())).ToList());//received items
+                        List<Item> receivedItems = objO365Items.Items.Where(el => !ids.Contains(el.Id.ToString())).ToList();//received items
 
                         // add all items to one list
                         if (lstItems != null)
-                            lstItems.AddRange(objO365Items);
+                            lstItems.AddRange(receivedItems);
                         
                         morerecord = objO365Items.MoreAvailable;
                         if (morerecord)
@@ -107,7 +107,7 @@ namespace TORTEZA.Office365Reader
                             m_ConnectionError = true;
                             break;
                         }
-                        continue;
+                        break;
                     }
                 }
             }
@@ -273,12 +273,15 @@ namespace TORTEZA.Office365Reader
                     m_ManualResetEvent = new ManualResetEvent(false);
                     ParallelOptions parallelOption = new ParallelOptions() { MaxDegreeOfParallelism = m_MaxThreadCount };
                     var sequence = Enumerable.Range(0, ItemResults.Count);
-                    int f_TmpCounter = 0;
                     Parallel.ForEach(sequence, parallelOption, (i, loopState) =>
                     {
 
-                        if (System.Threading.Interlocked.Increment(ref f_TmpCounter) >= m_MaxThreadCount)
-                            m_ManualResetEvent.WaitOne();
+                        while (System.Threading.Interlocked.CompareExchange(ref m_intThreadCounter, 0, 0) >= m_MaxThreadCount && !m_IsStop)
+                        {
+                            m_ManualResetEvent.Reset();
+                            if (System.Threading.Interlocked.CompareExchange(ref m_intThreadCounter, 0, 0) >= m_MaxThreadCount)
+                                m_ManualResetEvent.WaitOne();
+                        }
 
                         if (m_IsStop)
                             return;
