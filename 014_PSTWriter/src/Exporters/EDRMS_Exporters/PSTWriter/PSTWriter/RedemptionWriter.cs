@@ -70,15 +70,15 @@ namespace PSTWriter
                             // Add
                             objEmailResultFilter = ((RDOItems)objFolder.Items).Add(rdoItemType.olMailItem);
                             //Import 
-                            if (objEmailResultFilter != null)
+                            if (objEmailResultFilter != null && !string.IsNullOrEmpty(strRDOFilePath) && File.Exists(strRDOFilePath))
                             {
                                 objEmailResultFilter.Import(strRDOFilePath, PSTFormatsType.olRFC822_Redemption);
                             }
                             // Check Duplicate
                             string strEmailMD5HashExisting = GetNoteMD5Hash(objEmailResultFilter);                        
-                            string ConsDate = createDateTime(objRDOEmail.ReceivedTime.Day, objRDOEmail.ReceivedTime.Month,
-                                                            objRDOEmail.ReceivedTime.Second, objRDOEmail.ReceivedTime.Minute,
-                                                            objRDOEmail.ReceivedTime.Hour, objRDOEmail.ReceivedTime.Year);
+                            string ConsDate = createDateTime(objEmailResultFilter.ReceivedTime.Day, objEmailResultFilter.ReceivedTime.Month,
+                                                            objEmailResultFilter.ReceivedTime.Second, objEmailResultFilter.ReceivedTime.Minute,
+                                                            objEmailResultFilter.ReceivedTime.Hour, objEmailResultFilter.ReceivedTime.Year);
                             string p_SearchField = "ReceivedTime";                        
                             collEmailResult = ((RDOItems)objFolder.Items).Restrict(p_SearchField + " = " + "'" + ConsDate + "'");
                             for (int i = 1; i <= ((RDOItems)collEmailResult).Count; i++)
@@ -107,10 +107,6 @@ namespace PSTWriter
                             isMailAlreadyExported = false;
                             return false;
                         }
-                        // Set the user property
-                        strEmailMD5HashNew = GetNoteMD5Hash(objRDOEmail);
-                        rdoUserProps = objRDOEmail.UserProperties;
-                        ((RDOUserProperty)((RDOUserProperties)rdoUserProps).Add("SysUserProp", rdoUserPropertyType.olText, null, null)).Value = strEmailMD5HashNew;
                         #region Importing Mail Item
                         // Save the mail with all the details.
                         if (null != objRDOEmail)
@@ -346,6 +342,11 @@ namespace PSTWriter
                                 // don't handle this !!
                             }
                         }
+
+                        // Set the user property
+                        strEmailMD5HashNew = GetNoteMD5Hash(objRDOEmail);
+                        rdoUserProps = objRDOEmail.UserProperties;
+                        ((RDOUserProperty)((RDOUserProperties)rdoUserProps).Add("SysUserProp", rdoUserPropertyType.olText, null, null)).Value = strEmailMD5HashNew;
 
                         if (p_sysEmail.Sensitivity > 0)
                         {
