@@ -220,6 +220,8 @@ namespace PSTWriter
                             p_RDOMailObj.HTMLBody = Encoding.UTF8.GetString(Encoding.Convert(Encoding.GetEncoding(strCharSet), Encoding.UTF8, p_EmailItemObj.ByteArrHtmlBody));
                       else if(p_EmailItemObj.InternetCodepage != 0)
                           p_RDOMailObj.set_Fields("http://schemas.microsoft.com/mapi/proptag/0x10130102", p_EmailItemObj.ByteArrHtmlBody);
+                      else if (!String.IsNullOrEmpty(p_EmailItemObj.HTMLBody))
+                          p_RDOMailObj.HTMLBody = p_EmailItemObj.HTMLBody;
                    }
                    else if (!String.IsNullOrEmpty(p_EmailItemObj.HTMLBody))
                        p_RDOMailObj.HTMLBody = p_EmailItemObj.HTMLBody;
