@@ -640,10 +640,10 @@ namespace PSTWriter
 
                                             if (!string.IsNullOrEmpty(objTortezaRecurrenceItem.MonthlyRecurrence.DayOfMonth))
                                             {
-                                                string[] Days = objTortezaRecurrenceItem.MonthlyRecurrence.DayOfMonth.Split(';');
+                                                string[] Days = objTortezaRecurrenceItem.MonthlyRecurrence.DayOfMonth.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                                                 foreach (string Day in Days)
                                                 {
-                                                    objRecPattern.DayOfMonth |= Convert.ToInt32(Day);
+                                                    objRecPattern.DayOfMonth = Convert.ToInt32(Day);
                                                 }
                                             }
 
@@ -813,9 +813,14 @@ namespace PSTWriter
                                             catch (Exception e)
                                             {
                                                 m_objLogFile.LogError("RedemptionWriter", methodName, " Exception(relative) :" + e);
+                                                bool_Status = false;
                                             }
                                         }
 
+                                    }
+                                    else
+                                    {
+                                        bool_Status = false;
                                     }
                                 }
                                 break;
@@ -892,13 +897,13 @@ namespace PSTWriter
                                         objRecPattern.Instance = Convert.ToInt32(WeekOfMonth);
                                         switch (objTortezaRecurrenceItem.YearlyRecurrence.WeekDaysEnum)
                                         {
-                                            case WeekDays.Sunday: objRecPattern.DayOfWeekMask = 0x02; break;
-                                            case WeekDays.Monday: objRecPattern.DayOfWeekMask = 0x04; break;
-                                            case WeekDays.Tuesday: objRecPattern.DayOfWeekMask = 0x08; break;
-                                            case WeekDays.Wednesday: objRecPattern.DayOfWeekMask = 0x10; break;
-                                            case WeekDays.Thursday: objRecPattern.DayOfWeekMask = 0x20; break;
-                                            case WeekDays.Friday: objRecPattern.DayOfWeekMask = 0x40; break;
-                                            case WeekDays.Saturday: objRecPattern.DayOfWeekMask = 0x01; break;
+                                            case WeekDays.Sunday: objRecPattern.DayOfWeekMask = 0x01; break;
+                                            case WeekDays.Monday: objRecPattern.DayOfWeekMask = 0x02; break;
+                                            case WeekDays.Tuesday: objRecPattern.DayOfWeekMask = 0x04; break;
+                                            case WeekDays.Wednesday: objRecPattern.DayOfWeekMask = 0x08; break;
+                                            case WeekDays.Thursday: objRecPattern.DayOfWeekMask = 0x10; break;
+                                            case WeekDays.Friday: objRecPattern.DayOfWeekMask = 0x20; break;
+                                            case WeekDays.Saturday: objRecPattern.DayOfWeekMask = 0x40; break;
                                             case WeekDays.Work_Day: objRecPattern.DayOfWeekMask = 0x3E; break;
                                             case WeekDays.Weekend_Day: objRecPattern.DayOfWeekMask = 0x41; break;
                                             case WeekDays.Day: objRecPattern.DayOfWeekMask = 0x7F; break;
@@ -928,6 +933,10 @@ namespace PSTWriter
                                         }
                                     }
 
+                                }
+                                else
+                                {
+                                    bool_Status = false;
                                 }
                                 break;
                             #endregion
