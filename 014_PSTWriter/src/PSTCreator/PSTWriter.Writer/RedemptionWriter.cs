@@ -74,8 +74,8 @@ namespace PSTWriter
         /// <param name="p_PSTMaxFileSize"></param>
         public RedemptionWriter(Mode p_PSTFileMode, string p_filePath, long p_PSTMaxFileSize)
         {
-            CreatePST(p_filePath, p_PSTFileMode);
             m_pstFileName = p_filePath;
+            CreatePST(p_filePath, p_PSTFileMode);
             m_originalPSTFileName = p_filePath;
             m_PSTMaxFileSize = p_PSTMaxFileSize;
             m_guid = Guid.NewGuid();
@@ -108,6 +108,7 @@ namespace PSTWriter
                         }
                         m_RDOSessionForDest = new RDOSession();
                         m_RDOPstStoreDest = m_RDOSessionForDest.LogonPstStore(p_fileName, 2);
+                        m_pstFileName = p_fileName;
                         m_RDOFolderDest = m_RDOPstStoreDest.IPMRootFolder;
 
                         
@@ -147,6 +148,7 @@ namespace PSTWriter
                             DisplayName = DisplayName.Remove(DisplayName.IndexOf(".pst"), 4);
                         }
                         m_RDOPstStoreDest = m_RDOSessionForDest.LogonPstStore(pstFilePath, 2, DisplayName);
+                        m_pstFileName = pstFilePath;
                         m_RDOPstStoreDest.ValidateIPMTree();
                         m_RDOFolderDest = m_RDOPstStoreDest.IPMRootFolder;
                     }
@@ -355,6 +357,7 @@ namespace PSTWriter
                 foreach (GenericMessageItem f_messageItem in p_objItems)
                 {
                     f_InfoObj = new ItemInfo();
+                    result = false;
                     mailboxId = p_objFolder.m_objFolderID.m_objMailboxId.m_strReaderID;
                     f_InfoObj.FolderPath = FolderPath;
                     f_InfoObj.ReaderID = mailboxId;
@@ -416,6 +419,7 @@ namespace PSTWriter
                     for (int i = 0; i < p_objParams.Length; i++)
                     {
                         f_InfoObj = new ItemInfo();
+                        result = false;
                         
                         mailboxId = p_objFolder.m_objFolderID.m_objMailboxId.m_strReaderID;
                         f_InfoObj.FolderPath = FolderPath;
