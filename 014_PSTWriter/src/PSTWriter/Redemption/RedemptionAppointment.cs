@@ -533,68 +533,78 @@ namespace PSTWriter
                         int n; long iFlags = 0; long lFla = -1; //lFla => Attendee Type Flag
                         for (n = 0; n < apptItem.Recipients.Count; n++)
                         {
-                            DistListEntry item = (DistListEntry)apptItem.Recipients[n];
-                            iFlags = long.Parse(item.flags);
-
-                            ((Redemption.IRDOAppointmentItem)rdoAppObj).Recipients.Add(item.Name);
-                            rdoAppObj.Recipients.get__Item(n + 1).Address = item.EmailID;
-                            #region Store sender information in (n+1)th recipient
-
-                            if ((iFlags & 2L) == 2L)
+                            try
                             {
-                                rdoAppObj.Recipients.get__Item(n + 1).set_Fields("http://schemas.microsoft.com/mapi/proptag/0x5FFD0003", iFlags);
-                                rdoAppObj.Recipients.get__Item(n + 1).set_Fields("http://schemas.microsoft.com/mapi/proptag/0x3003001E",
-                                    (item.EmailID));
-                                rdoAppObj.Recipients.get__Item(n + 1).set_Fields("http://schemas.microsoft.com/mapi/proptag/0x3002000A",
-                                    (item.Type));
-                                rdoAppObj.Recipients.get__Item(n + 1).set_Fields("http://schemas.microsoft.com/mapi/proptag/0x5FF70102",
-                                    item.EntryID);
+                                DistListEntry item = (DistListEntry)apptItem.Recipients[n];
+                                iFlags = long.Parse(item.flags);
 
-                            }
-                            else
-                            {
-                                #region Set Attendee Type Flags
+                                ((Redemption.IRDOAppointmentItem)rdoAppObj).Recipients.Add(item.Name);
+                                int nIdx = rdoAppObj.Recipients.Count;
+                                rdoAppObj.Recipients.get__Item(nIdx).Address = item.EmailID;
+                                #region Store sender information in (n+1)th recipient
 
-                                if (
-                                    apptItem.RequiredAttendees != null &&
-                                    apptItem.RequiredAttendees.IndexOf(item.Name) != -1
-                                )
+                                if ((iFlags & 2L) == 2L)
                                 {
-                                    lFla = (long)Redemption.rdoRecipientType.olTo;
+                                    rdoAppObj.Recipients.get__Item(nIdx).set_Fields("http://schemas.microsoft.com/mapi/proptag/0x5FFD0003", iFlags);
+                                    rdoAppObj.Recipients.get__Item(nIdx).set_Fields("http://schemas.microsoft.com/mapi/proptag/0x3003001E",
+                                        (item.EmailID));
+                                    rdoAppObj.Recipients.get__Item(nIdx).set_Fields("http://schemas.microsoft.com/mapi/proptag/0x3002000A",
+                                        (item.Type));
+                                    rdoAppObj.Recipients.get__Item(nIdx).set_Fields("http://schemas.microsoft.com/mapi/proptag/0x5FF70102",
+                                        item.EntryID);
+
                                 }
-                                else if (
-                                    apptItem.OptionalAttendees != null &&
-                                    apptItem.OptionalAttendees.IndexOf(item.Name) != -1
-                                )
+                                else
                                 {
-                                    lFla = (long)Redemption.rdoRecipientType.olCC;
+                                    #region Set Attendee Type Flags
+
+                                    if (
+                                        apptItem.RequiredAttendees != null &&
+                                        apptItem.RequiredAttendees.IndexOf(item.Name) != -1
+                                    )
+                                    {
+                                        lFla = (long)Redemption.rdoRecipientType.olTo;
+                                    }
+                                    else if (
+                                        apptItem.OptionalAttendees != null &&
+                                        apptItem.OptionalAttendees.IndexOf(item.Name) != -1
+                                    )
+                                    {
+                                        lFla = (long)Redemption.rdoRecipientType.olCC;
+                                    }
+                                    else if (
+                                        apptItem.Resources != null &&
+                                        apptItem.Resources.IndexOf(item.Name) != -1
+                                    )
+                                    {
+                                        lFla = (long)Redemption.rdoRecipientType.olBCC;
+                                    }
+                                    ((Redemption.IRDORecipients)((Redemption.IRDOAppointmentItem)rdoAppObj).Recipients).get__Item(nIdx).set_Fields("http://schemas.microsoft.com/mapi/proptag/0x0C150003", lFla);
+                                    #endregion
+
+                                    if (null != item.EmailID)
+                                    {
+                                        ((Redemption.IRDORecipients)((Redemption.IRDOAppointmentItem)rdoAppObj).Recipients).get__Item(nIdx).set_Fields("http://schemas.microsoft.com/mapi/proptag/0x3003001E", item.EmailID);
+                                    }
+
+                                    if (null != item.Type)
+                                    {
+                                        ((Redemption.IRDORecipients)((Redemption.IRDOAppointmentItem)rdoAppObj).Recipients).get__Item(nIdx).set_Fields("http://schemas.microsoft.com/mapi/proptag/0x3002000A", item.Type);
+                                    }
+
+                                    if (null != item.EntryID)
+                                    {
+                                        ((Redemption.IRDORecipients)((Redemption.IRDOAppointmentItem)rdoAppObj).Recipients).get__Item(nIdx).set_Fields("http://schemas.microsoft.com/mapi/proptag/0x5FF70102", item.EntryID);
+                                    }
                                 }
-                                else if (
-                                    apptItem.Resources != null &&
-                                    apptItem.Resources.IndexOf(item.Name) != -1
-                                )
-                                {
-                                    lFla = (long)Redemption.rdoRecipientType.olBCC;
-                                }
-                                ((Redemption.IRDORecipients)((Redemption.IRDOAppointmentItem)rdoAppObj).Recipients).get__Item(n + 1).set_Fields("http://schemas.microsoft.com/mapi/proptag/0x0C150003", lFla);
                                 #endregion
-
-                                if (null != item.EmailID)
-                                {
-                                    ((Redemption.IRDORecipients)((Redemption.IRDOAppointmentItem)rdoAppObj).Recipients).get__Item(n + 1).set_Fields("http://schemas.microsoft.com/mapi/proptag/0x3003001E", item.EmailID);
-                                }
-
-                                if (null != item.Type)
-                                {
-                                    ((Redemption.IRDORecipients)((Redemption.IRDOAppointmentItem)rdoAppObj).Recipients).get__Item(n + 1).set_Fields("http://schemas.microsoft.com/mapi/proptag/0x3002000A", item.Type);
-                                }
-
-                                if (null != item.EntryID)
-                                {
-                                    ((Redemption.IRDORecipients)((Redemption.IRDOAppointmentItem)rdoAppObj).Recipients).get__Item(n + 1).set_Fields("http://schemas.microsoft.com/mapi/proptag/0x5FF70102", item.EntryID);
-                                }
                             }
-                            #endregion
+                            catch (Exception exRecip)
+                            {
+                                m_objLogFile.LogInformation("In Recipient loop");
+                                m_objLogFile.LogInformation(exRecip.Message);
+                                m_objLogFile.LogInformation(exRecip.StackTrace);
+                            }
                         }
                         rdoAppObj.Recipients.ResolveAll(false, null);
                     }
