@@ -32,7 +32,7 @@ namespace Redemption
 
     public enum rdoRecurrenceType { olRecursDaily = 0, olRecursWeekly = 1, olRecursMonthly = 2, olRecursMonthNth = 3, olRecursYearly = 5, olRecursYearNth = 6 }
 
-    public enum rdoRecurrenceEndKind { olByNoEndDate = 0, olByEndDate = 1, olByOccurrenceCount = 2, rekPatternEndAfterSomeOccurrences = 3 }
+    public enum rdoRecurrenceEndKind { olByNoEndDate = 0, olByEndDate = 1, olByOccurrenceCount = 2 }
 
     public enum rdoUserPropertyType { olText = 1, olNumber = 3, olDateTime = 5, olYesNo = 6, olDuration = 7, olKeywords = 11, olCurrency = 14, olInteger = 20 }
 }

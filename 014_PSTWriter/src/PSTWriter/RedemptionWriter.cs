@@ -427,7 +427,7 @@ namespace PSTWriter
 											{
 												if (objectRecurrence.DailyRecurrence.EndBy)
 												{
-													rDORecurrencePattern.PatternEndKind = rdoRecurrenceEndKind.rekPatternEndAfterSomeOccurrences;
+													rDORecurrencePattern.PatternEndKind = rdoRecurrenceEndKind.olByEndDate;
 													if ((objectRecurrence.RecurrenceEndDate != DateTime.Parse("1/1/4500 12:00:00 AM") && objectRecurrence.RecurrenceEndDate != DateTime.Parse("1/1/0001 12:00:00 AM")))
 													{
 														rDORecurrencePattern.PatternEndDate = objectRecurrence.RecurrenceEndDate;
@@ -472,7 +472,7 @@ namespace PSTWriter
 											{
 												if (objectRecurrence.WeeklyRecurrence.EndBy)
 												{
-													rDORecurrencePattern.PatternEndKind = rdoRecurrenceEndKind.rekPatternEndAfterSomeOccurrences;
+													rDORecurrencePattern.PatternEndKind = rdoRecurrenceEndKind.olByEndDate;
 													if ((objectRecurrence.RecurrenceEndDate != DateTime.Parse("1/1/4500 12:00:00 AM") && objectRecurrence.RecurrenceEndDate != DateTime.Parse("1/1/0001 12:00:00 AM")))
 													{
 														rDORecurrencePattern.PatternEndDate = objectRecurrence.RecurrenceEndDate;
@@ -528,7 +528,7 @@ namespace PSTWriter
 											{
 												if (objectRecurrence.MonthlyRecurrence.EndBy)
 												{
-													rDORecurrencePattern.PatternEndKind = rdoRecurrenceEndKind.rekPatternEndAfterSomeOccurrences;
+													rDORecurrencePattern.PatternEndKind = rdoRecurrenceEndKind.olByEndDate;
 													if ((objectRecurrence.RecurrenceEndDate != DateTime.Parse("1/1/4500 12:00:00 AM") && objectRecurrence.RecurrenceEndDate != DateTime.Parse("1/1/0001 12:00:00 AM")))
 													{
 														rDORecurrencePattern.PatternEndDate = objectRecurrence.RecurrenceEndDate;
@@ -589,7 +589,7 @@ namespace PSTWriter
 											{
 												if (objectRecurrence.YearlyRecurrence.EndBy)
 												{
-													rDORecurrencePattern.PatternEndKind = rdoRecurrenceEndKind.rekPatternEndAfterSomeOccurrences;
+													rDORecurrencePattern.PatternEndKind = rdoRecurrenceEndKind.olByEndDate;
 													if ((objectRecurrence.RecurrenceEndDate != DateTime.Parse("1/1/4500 12:00:00 AM") && objectRecurrence.RecurrenceEndDate != DateTime.Parse("1/1/0001 12:00:00 AM")))
 													{
 														rDORecurrencePattern.PatternEndDate = objectRecurrence.RecurrenceEndDate;
