@@ -74,6 +74,7 @@ namespace PSTWriter
                 catch (Exception ex)
                 {
                     m_objLogFile.LogError("RedemptionWriter", functionName, " Exception :" + ex);
+                    SetContactProperties(contactItem, ref rdoContactItem);
                 }
 
                 while (DiskFullContinue)
