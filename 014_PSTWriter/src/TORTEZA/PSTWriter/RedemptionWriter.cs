@@ -189,11 +189,11 @@ namespace PSTWriter
                 strFolderName = null;
                 strItem = null;
                 aryFolders = null;
-                if (oTempRDOFolder != null)
+                if (oTempRDOFolder != null && oTempRDOFolder != oRetVal && oTempRDOFolder != m_RDOFolderDest)
                 {
                     Marshal.ReleaseComObject(oTempRDOFolder);
-                    oTempRDOFolder = null;
                 }
+                oTempRDOFolder = null;
             }
             return oRetVal;
         }
@@ -366,6 +366,8 @@ namespace PSTWriter
                     if (iCharsetStartIndex != -1)
                     {
                         iCharsetStartIndex += strCharsetHeader.Length;
+                        if (iCharsetStartIndex < p_strHtmlBody.Length && p_strHtmlBody[iCharsetStartIndex] == '"')
+                            iCharsetStartIndex++;
                         iCharsetEndIndex = p_strHtmlBody.IndexOf("\"", iCharsetStartIndex + 1);
                         if (iCharsetEndIndex == -1)
                             iCharsetEndIndex = p_strHtmlBody.IndexOf(";", iCharsetStartIndex + 1);
