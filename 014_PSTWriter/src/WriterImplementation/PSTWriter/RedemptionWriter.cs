@@ -205,11 +205,11 @@ namespace PSTWriter
 
                 f_objRDOContact.ReferredBy = f_contactItem.ReferredBy;
 
-                if (f_contactItem.ExpiryTime > DateTime.MinValue)
+                if (f_contactItem.ExpiryTime > DateTime.MinValue && f_contactItem.ExpiryTime != DateTime.MaxValue)
                     f_objRDOContact.ExpiryTime = f_contactItem.ExpiryTime.AddDays(1);
 
 
-                if (f_contactItem.TaskStartTime > DateTime.MinValue)
+                if (f_contactItem.TaskStartTime > DateTime.MinValue && f_contactItem.TaskStartTime != DateTime.MaxValue)
                     f_objRDOContact.Fields["http://schemas.microsoft.com/mapi/id/{00062003-0000-0000-C000-000000000046}/81040040"] = f_contactItem.TaskStartTime.AddDays(1);
 
                 f_objRDOContact.Fields["http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/8586001F"] = f_contactItem.Contacts;
@@ -274,7 +274,7 @@ namespace PSTWriter
 
                         f_objRDOContact.Fields["http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/85420003"] = 0x03000000;
 
-                        f_objRDOContact.Fields[" http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/85130102"] = f_contactItem.PageDirective;
+                        f_objRDOContact.Fields["http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/85130102"] = f_contactItem.PageDirective;
                         objUserProperty = null;
 
                         foreach (string strCustomPropName in f_contactItem.m_objCustomPropertiesHash.Keys)
