@@ -181,7 +181,7 @@ namespace PSTWriter
                     note.ConversationTopic = noteItem.ConversationTopic;
                     try
                     {
-                        TimeSpan tp = new TimeSpan(5, 30, 00);
+                        TimeSpan tp = TimeZoneInfo.Local.GetUtcOffset(noteItem.CreationTime);
                         if (noteItem.CreationTime != DateTime.MinValue && noteItem.CreationTime != DateTime.MaxValue)
                         {
                             note.set_Fields("DAV:creationdate", noteItem.CreationTime.Subtract(tp));
@@ -643,8 +643,9 @@ namespace PSTWriter
                                     }
                                     tortezaAttachment = null;
                                 }
-                                catch
+                                catch (Exception attachEx)
                                 {
+                                    m_objLogFile.LogError("RedemptionWriter", strMethodName, " Exception while adding attachment :" + attachEx);
                                 }
                                 finally
                                 {
