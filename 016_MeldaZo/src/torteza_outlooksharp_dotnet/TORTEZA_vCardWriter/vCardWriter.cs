@@ -565,7 +565,7 @@ namespace TORTEZA.VcardWriter
                         }
                         else
                         {
-                            Attributes += ";";
+                            Attributes += ";;";
                         }
                         if (!string.IsNullOrEmpty(contact.HomeAddressStreet))
                         {
@@ -630,15 +630,15 @@ namespace TORTEZA.VcardWriter
 
                         if (!string.IsNullOrEmpty(contact.OtherAddressPostOfficeBox))
                         {
-                            Attributes = contact.OtherAddressPostOfficeBox.ToString().TrimEnd('\0').Replace(";", "\\;") + ";";
+                            Attributes = contact.OtherAddressPostOfficeBox.ToString().TrimEnd('\0').Replace(";", "\\;") + ";;";
                         }
                         else
                         {
-                            Attributes += ";";
+                            Attributes += ";;";
                         }
                         if (!string.IsNullOrEmpty(contact.OtherAddressStreet))
                         {
-                            Attributes = Attributes + contact.OtherAddressStreet.ToString().TrimEnd('\0').Replace(";", "\\;") + ";;";
+                            Attributes = Attributes + contact.OtherAddressStreet.ToString().TrimEnd('\0').Replace(";", "\\;") + ";";
                         }
                         else
                         {
@@ -1070,6 +1070,7 @@ namespace TORTEZA.VcardWriter
             {
                 MessageClass.m_ObjLogger.Error("vCardWriter=>SavevCard=>" + ex.Message);
                 MessageClass.m_ObjLogger.Error("vCardWriter=>SavevCard=>" + ex.StackTrace);
+                throw;
             }
             finally
             {
