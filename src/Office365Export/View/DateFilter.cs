@@ -100,7 +100,7 @@ namespace Office365Export.View
             this.AcceptButton = this.btnOK;
             this.CancelButton = this.btnCancel;
             this.BackColor = System.Drawing.Color.White;
-            this.ClientSize = new System.Drawing.Size(410, 130);
+            this.ClientSize = new System.Drawing.Size(410, this.btnOK.Bottom + 15);
             this.Controls.Add(this.lblFrom);
             this.Controls.Add(this.dtPickerFrom);
             this.Controls.Add(this.lblTo);
