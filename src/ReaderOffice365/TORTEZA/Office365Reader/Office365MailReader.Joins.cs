@@ -95,8 +95,8 @@ namespace TORTEZA.Office365Reader
 
                 if (dtFrom != DateTime.MinValue && dtTo != DateTime.MinValue && dtTo != DateTime.MaxValue)
                 {
-                    searchFilterCollection.Add(new SearchFilter.IsGreaterThanOrEqualTo(objProperty, dtFrom.ToString("yyyy-MM-ddT00:00:01")));
-                    searchFilterCollection.Add(new SearchFilter.IsLessThanOrEqualTo(objProperty, dtTo.ToString("yyyy-MM-ddT23:59:59")));
+                    searchFilterCollection.Add(new SearchFilter.IsGreaterThanOrEqualTo(objProperty, dtFrom.ToString("yyyy-MM-ddT00:00:00", System.Globalization.CultureInfo.InvariantCulture)));
+                    searchFilterCollection.Add(new SearchFilter.IsLessThanOrEqualTo(objProperty, dtTo.ToString("yyyy-MM-ddT23:59:59", System.Globalization.CultureInfo.InvariantCulture)));
                     p_blHasFilter = true;
                 }
             }
