@@ -179,17 +179,42 @@ namespace TORTEZA.MessagingHelper
         {
             if (string.IsNullOrEmpty(p_strAddresses))
                 return;
-            foreach (string strPart in p_strAddresses.Split(new char[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries))
+            foreach (string strPart in SplitAddresses(p_strAddresses))
             {
                 string strAddress = strPart.Trim();
                 if (strAddress.Length == 0)
                     continue;
+                int nOpen = strAddress.LastIndexOf('<');
+                if (strAddress.IndexOf(',') >= 0 && nOpen > 0 && strAddress.EndsWith(">"))
+                {
+                    p_objList.Add(new MailboxAddress(strAddress.Substring(0, nOpen).Trim().Trim('"'), strAddress.Substring(nOpen + 1, strAddress.Length - nOpen - 2).Trim()));
+                    continue;
+                }
                 InternetAddress objAddress;
                 if (InternetAddress.TryParse(strAddress, out objAddress))
                     p_objList.Add(objAddress);
+                else if (strAddress.IndexOf(',') >= 0)
+                    AddAddresses(p_objList, strAddress.Replace(',', ';'));
                 else
                     p_objList.Add(new MailboxAddress(strAddress, strAddress));
             }
+        }
+
+        /// <summary>Splits on ';' always, and on ',' only once the current part holds an address ('@').</summary>
+        private ArrayList SplitAddresses(string p_strAddresses)
+        {
+            ArrayList arrParts = new ArrayList();
+            int nStart = 0;
+            for (int i = 0; i <= p_strAddresses.Length; i++)
+            {
+                if (i < p_strAddresses.Length && p_strAddresses[i] != ';'
+                    && (p_strAddresses[i] != ',' || p_strAddresses.IndexOf('@', nStart, i - nStart) < 0))
+                    continue;
+                if (i > nStart)
+                    arrParts.Add(p_strAddresses.Substring(nStart, i - nStart));
+                nStart = i + 1;
+            }
+            return arrParts;
         }
 
         private void AddAttachments(BodyBuilder p_objBuilder, ArrayList p_arrAttachments)
