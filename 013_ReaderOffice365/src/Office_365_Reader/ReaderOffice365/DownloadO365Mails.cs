@@ -193,7 +193,7 @@ namespace TORTEZA.Office365Reader
                     {
                         objAppointment.ICSPath = m_DestinationTempPath + "\\" + System.Guid.NewGuid().ToString() + ".ics";
                         FileStream objFileStream = new FileStream(objAppointment.ICSPath, FileMode.CreateNew);
-                        byte[] bytes = Encoding.ASCII.GetBytes(objExchangeAppointment.MimeContent.ToString());
+                        byte[] bytes = objExchangeAppointment.MimeContent.Content;
                         objFileStream.Write(bytes, 0, bytes.Length);
                         objFileStream.Flush();
                         objFileStream.Close();
@@ -1054,6 +1054,7 @@ namespace TORTEZA.Office365Reader
                     ExceptionLogger.logError("Stack Trace :: " + objEx.StackTrace, null);
                     if (IsConnectionDisconnectedExcpetion(objEx))
                         return false;
+                    return false;
                 }
 
 
@@ -1085,7 +1086,7 @@ namespace TORTEZA.Office365Reader
                     }
                     catch (Exception exc)
                     {
-
+                        return false;
                     }
                 }
 
@@ -2536,7 +2537,7 @@ namespace TORTEZA.Office365Reader
                         string category = null;
                         foreach (String cat in objcontacts.Categories)
                         {
-                            category += cat;
+                            category += (category == null ? "" : ",") + cat;
                         }
                         if (!string.IsNullOrEmpty(category))
                             objcontactitem.Categories = category;
@@ -3076,8 +3077,10 @@ namespace TORTEZA.Office365Reader
                                         objMonthly.Occurrence = (int)objMonthlyPattern.NumberOfOccurrences;
                                     if (objMonthlyPattern.HasEnd && objMonthlyPattern.EndDate != null)
                                         objMonthly.EndBy = true;
-                                    else
+                                    else if (objMonthlyPattern.NumberOfOccurrences != null)
                                         objMonthly.EndAfter = true;
+                                    else
+                                        objMonthly.NoEndDate = true;
                                     objMonthly.DayOfMonth = objMonthlyPattern.DayOfMonth.ToString();
                                     objMonthly.RecSubType = RecSubType.Day;
                                 }
@@ -3109,8 +3112,10 @@ namespace TORTEZA.Office365Reader
                                         objMonthly1.Occurrence = (int)objMonthlyPattern1.NumberOfOccurrences;
                                     if (objMonthlyPattern1.HasEnd && objMonthlyPattern1.EndDate != null)
                                         objMonthly1.EndBy = true;
-                                    else
+                                    else if (objMonthlyPattern1.NumberOfOccurrences != null)
                                         objMonthly1.EndAfter = true;
+                                    else
+                                        objMonthly1.NoEndDate = true;
                                     objMonthly1.Week_Day = objMonthlyPattern1.DayOfTheWeek.ToString();
                                     objMonthly1.Week = (int)objMonthlyPattern1.DayOfTheWeekIndex;
                                     objMonthly1.RecSubType = RecSubType.Week_Day;
