@@ -376,7 +376,7 @@ namespace TORTEZA.Office365Reader
                     {
                         foreach (string category in _emailMessage.Categories)
                         {
-                            Categories += category;
+                            Categories += (Categories == null ? "" : ";") + category;
                         }
                         if (!string.IsNullOrEmpty(Categories))
                             mail.Categories = Categories;

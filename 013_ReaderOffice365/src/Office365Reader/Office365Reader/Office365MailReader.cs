@@ -569,7 +569,7 @@ namespace TORTEZA.Office365Reader
                         string strcategories = null;
                         foreach (var i in contact.Categories)
                         {
-                            strcategories = strcategories + i;
+                            strcategories = strcategories + (strcategories == null ? "" : ",") + i;
                         }
                         if (!string.IsNullOrEmpty(strcategories)) objcontactitem.Categories = strcategories;
                         strcategories = null;

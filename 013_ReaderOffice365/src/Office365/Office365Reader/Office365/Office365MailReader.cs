@@ -181,7 +181,7 @@ namespace TORTEZA.Office365Reader
                         string categories = null;
                         foreach (string cat in objGroup.Categories)
                         {
-                            categories += cat;
+                            categories += (categories == null ? "" : ",") + cat;
                         }
 
                         if (!string.IsNullOrEmpty(categories))
