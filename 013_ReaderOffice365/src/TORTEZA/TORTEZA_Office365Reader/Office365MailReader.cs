@@ -66,8 +66,8 @@ namespace TORTEZA.Office365Reader
                         PropertyDefinitionBase pFrom = ItemSchema.DateTimeReceived;
                         PropertyDefinitionBase pTo = ItemSchema.DateTimeReceived;
 
-                        greaterthansearchFilter = new SearchFilter.IsGreaterThanOrEqualTo(pFrom, Convert.ToDateTime(m_downloadParams.FromFilterDate).ToString("yyyy-MM-ddT00:00:01"));
-                        searchFilter = new SearchFilter.IsLessThanOrEqualTo(pTo, Convert.ToDateTime(m_downloadParams.ToFilterDate).ToString("yyyy-MM-ddT23:59:59"));
+                        greaterthansearchFilter = new SearchFilter.IsGreaterThanOrEqualTo(pFrom, Convert.ToDateTime(m_downloadParams.FromFilterDate).ToString("yyyy-MM-ddT00:00:00", System.Globalization.CultureInfo.InvariantCulture));
+                        searchFilter = new SearchFilter.IsLessThanOrEqualTo(pTo, Convert.ToDateTime(m_downloadParams.ToFilterDate).ToString("yyyy-MM-ddT23:59:59", System.Globalization.CultureInfo.InvariantCulture));
                         searchFilterCollection.Add(greaterthansearchFilter);
                         searchFilterCollection.Add(searchFilter);
                     }
