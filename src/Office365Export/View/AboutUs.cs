@@ -90,7 +90,7 @@ namespace Office365Export.View
             this.btnOK.DialogResult = DialogResult.OK;
             this.AcceptButton = this.btnOK;
             this.BackColor = System.Drawing.Color.White;
-            this.ClientSize = new System.Drawing.Size(420, 232);
+            this.ClientSize = new System.Drawing.Size(420, this.btnOK.Bottom + 15);
             this.Controls.Add(this.btnOK);
             this.Controls.Add(this.lblCopyright);
             this.Controls.Add(this.lnkLblWebSite);
