@@ -112,6 +112,10 @@ namespace Office365Export.Tests.PST
             objTask.ObjectRecurrence = new Recurrence { RecurrencePattern = RecType.Weekly, RecurrenceStartDate = new DateTime(2026, 12, 7),
                 WeeklyRecurrence = new Weekly { Interval = 2, WeekDaysInNumber = 2 | 32, NoEndDate = true } };
             objTask.Attachments.Add(new TORTEZA.SysMessagingItems.Attachment { FileName = "receipts.csv", AsArray = Encoding.UTF8.GetBytes("a,b\n1,2\n") });
+            TaskItem objDated = new TaskItem { Subject = "Water plants", IsRecurring = true, StartDate = new DateTime(2026, 12, 7), DueDate = new DateTime(2026, 12, 7) };
+            objDated.m_objIPMClassType = IPMClassType.ipmTask;
+            objDated.ObjectRecurrence = new Recurrence { RecurrencePattern = RecType.Daily, RecurrenceStartDate = new DateTime(2026, 12, 7),
+                RecurrenceEndDate = new DateTime(2026, 12, 20), DailyRecurrence = new Daily { Interval = 1, EndBy = true } };
             NoteItem objNote = new NoteItem { Subject = "Call back", Body = "Call back Bob", Color = 3 };
             objNote.m_objIPMClassType = IPMClassType.IPM_CLASSCONST_NOTE;
             JournalItem objJournal = new JournalItem { Subject = "Phone call with Bob", Type = "Phone call", Start = new DateTime(2026, 12, 7, 14, 0, 0), Duration = 20 };
@@ -122,6 +126,7 @@ namespace Office365Export.Tests.PST
             Assert.True(objWriter.AddItem(MakeFolder("\\Contacts", FolderType.Contacts), new CreateParams { objGenericMsgItem = objList }));
             Assert.True(objWriter.AddItem(objTeam, new CreateParams { objGenericMsgItem = objAppt }));
             Assert.True(objWriter.AddItem(MakeFolder("\\Tasks", FolderType.Tasks), new CreateParams { objGenericMsgItem = objTask }));
+            Assert.True(objWriter.AddItem(MakeFolder("\\Tasks", FolderType.Tasks), new CreateParams { objGenericMsgItem = objDated }));
             Assert.True(objWriter.AddItem(MakeFolder("\\Notes", FolderType.Notes), new CreateParams { objGenericMsgItem = objNote }));
             Assert.True(objWriter.AddItem(MakeFolder("\\Journal", FolderType.Journal), new CreateParams { objGenericMsgItem = objJournal }));
             objWriter.Release();
@@ -150,6 +155,7 @@ namespace Office365Export.Tests.PST
             Assert.Contains("  Subject: File taxes\n", strTask);
             Assert.Contains("  Recurrence: Weekly every 2 on Monday,Friday from 2026-12-07 no end", strTask);
             Assert.Contains("  Attachment 1: receipts.csv | receipts.csv | 8 bytes", strTask);
+            Assert.Contains("  Recurrence: Daily every 1 from 2026-12-07 until 2026-12-20 (olByEndDate)\n", strStore);
             Assert.Contains("  Subject: Call back\n", Block(strStore, "IPM.StickyNote"));
             Assert.Contains("  Color: olYellow\n", Block(strStore, "IPM.StickyNote"));
             string strJournal = Block(strStore, "IPM.Activity");

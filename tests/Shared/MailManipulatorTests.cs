@@ -77,6 +77,26 @@ namespace Office365Export.Tests.Shared
             Assert.NotEqual(strFirst, objManipulator.GetMD5Value(MakeMail("Annual report")));
             Assert.NotEqual(strFirst, objManipulator.GetMD5Value(objOtherBody));
             Assert.NotEqual(strFirst, objManipulator.GetMD5Value(objOtherAttachment));
+            Assert.NotEqual(objManipulator.GetMD5Value(MakeMail("Größe")), objManipulator.GetMD5Value(MakeMail("Grüße")));
+        }
+
+        [Fact]
+        public void RecipientNameWithComma_WrittenToEml_StaysOneAddress()
+        {
+            string strEml = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".eml");
+            try
+            {
+                Mail objMail = MakeMail("Quarterly report");
+                objMail.To = "Doe, John <john@example.test>; bob@example.test";
+                Assert.True(new MailManipulator().convertEmailItemToEml(ref objMail, strEml, Path.GetTempPath()));
+
+                Assert.Contains("To: \"Doe, John\" <john@example.test>, bob@example.test", File.ReadAllText(strEml));
+            }
+            finally
+            {
+                if (File.Exists(strEml))
+                    File.Delete(strEml);
+            }
         }
     }
 }

@@ -81,7 +81,7 @@ namespace Office365Export.Tests.VCard
             Assert.Equal("END:VCARD", strErin.Last(l => l.Length > 0));
 
             string[] strBob = Lines(Path.Combine(strDest, "Contacts", "Bob Jones.vcf"));
-            Assert.Contains(strBob, l => l.StartsWith("ADR;HOME") && l.Contains("9 Elm Rd") && l.Contains("Leeds"));
+            Assert.Contains(strBob, l => l.StartsWith("ADR;HOME") && l.Contains(":;;9 Elm Rd;Leeds;"));
             Assert.Contains(strBob, l => l.StartsWith("TEL;HOME;VOICE") && l.EndsWith(":+44 113 000"));
             Assert.Contains(strBob, l => l.EndsWith(":bob.jones@home.example"));
             Assert.DoesNotContain(strBob, l => l.StartsWith("BDAY") || l.StartsWith("X-MS-ANNIVERSARY"));
