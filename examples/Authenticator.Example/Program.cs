@@ -1,4 +1,4 @@
-// Example for PrinoVex.Cloud.Authenticator (015): shows AuthConfig's rules, then runs
+// Example for PrinoVex.Cloud.Authenticator: shows AuthConfig's rules, then runs
 // O365Authenticator.Authenticate, which signs in through MSAL; MSAL can't reach a token under Mono, so the
 // program prints MSAL's own failure. Then it asks Graph whether the address is an administrator
 // (IsAdminUser; the Graph stand-in: stubs/graph/start-graph.sh).

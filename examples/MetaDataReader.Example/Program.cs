@@ -1,4 +1,4 @@
-// Example for TORTEZA.MessagingHelper.MetaDataReader (010, in the shared library): prints the metadata of the
+// Example for TORTEZA.MessagingHelper.MetaDataReader (in the shared library): prints the metadata of the
 // file named on the command line (PDF, Office, image, JPEG EXIF or only the basic file properties).
 // Usage: mono bin/MetaDataReader.Example.exe <file>
 using System;

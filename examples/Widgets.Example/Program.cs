@@ -1,4 +1,4 @@
-// Example of 003's widgets as built into Office365Export.exe:
+// Example of the widgets as built into Office365Export.exe:
 // SysBatchBrowse gets two files and a folder dropped on its list, one of them is removed with its Remove
 // button, then a PrinoVex SysMessageAlert asks a question and the answer is printed.
 //   mono bin/Widgets.Example.exe            the alert waits for a click

@@ -1,4 +1,4 @@
-// Namespaces that the first commit's files of 012 import (Common.cs, WriterManager.cs, AppManager.cs) but that
+// Namespaces that the program's files import (Common.cs, WriterManager.cs, AppManager.cs) but that
 // hold nothing the program uses; they are declared here, empty, so that those using directives compile.
 namespace Organisation { }
 namespace TORTEZA.MailExaminerDetails { }

@@ -1,4 +1,4 @@
-// Namespaces that 013's files import with `using` but from which they use no type.
+// Namespaces that the reader's files import with `using` but from which they use no type.
 // Declaring them lets those using lines stand as written.
 namespace MessagingHelper { }
 namespace Reader { }

@@ -1,5 +1,5 @@
 // Stand-in for Aspose.Email.Mapi's contact and distribution list classes (Aspose.Email is paid and not used
-// here). Only the members 011's MSGManagerForAspose.cs calls; the .msg files are written by MsgKit.
+// here). Only the members MSGManagerForAspose.cs calls; the .msg files are written by MsgKit.
 using System;
 using System.Collections.Generic;
 using System.IO;

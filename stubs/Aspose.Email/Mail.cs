@@ -1,5 +1,5 @@
-// Stand-in for Aspose.Email's mail classes (Aspose.Email is paid and not used here). Only the members 011's
-// Writer.cs calls: a MIME message loaded, changed and saved; the MIME work is handed on to MimeKit and the
+// Stand-in for Aspose.Email's mail classes (Aspose.Email is paid and not used here). Only the members the MSG writer's
+// MailToMSGConverter.cs calls: a MIME message loaded, changed and saved; the MIME work is handed on to MimeKit and the
 // .msg output (through MapiMessage) to MsgKit.
 using System;
 using System.Collections.Generic;

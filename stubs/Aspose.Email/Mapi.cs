@@ -1,4 +1,4 @@
-// Stand-in for Aspose.Email.Mapi (Aspose.Email is paid and not used here). Only the members 011's Writer.cs and
+// Stand-in for Aspose.Email.Mapi (Aspose.Email is paid and not used here). Only the members the MSG writer's MailToMSGConverter.cs and
 // MSGManagerForAspose.cs call: a message, a contact and a distribution list saved as Outlook .msg files.
 // The .msg files are written by MsgKit.
 using System;

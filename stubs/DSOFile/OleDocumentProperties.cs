@@ -1,5 +1,5 @@
 // Stand-in for DSOFile (the OLE document properties COM library; Windows only, served by no registry) - not the
-// vendor's code. It holds the members MetaDataReader (010) calls: OleDocumentPropertiesClass.Open/Close,
+// vendor's code. It holds the members MetaDataReader calls: OleDocumentPropertiesClass.Open/Close,
 // SummaryProperties and CustomProperties. Open XML documents (docx, xlsx, pptx, ...) are handed to
 // DocumentFormat.OpenXml, which reads their core, extended (app) and custom properties; binary (OLE2) documents
 // (doc, xls, ppt, vsd, ...) are opened with OpenMcdf and their property set streams read in OlePropertySets.cs.

@@ -1,5 +1,5 @@
 // Stand-in for LevDan.Exif (a JPEG EXIF tag reader; served by no registry) - not the vendor's code. It holds the
-// members MetaDataReader (010) calls: new ExifTagCollection(path), enumerated as ExifTag with FieldName and Value.
+// members MetaDataReader calls: new ExifTagCollection(path), enumerated as ExifTag with FieldName and Value.
 // The file is read by MetadataExtractor; each tag of the IFD0, EXIF and GPS directories is given its EXIF field
 // name (as in the EXIF standard, e.g. "DateTimeOriginal") and its value as text (dates stay "yyyy:MM:dd HH:mm:ss").
 using System;

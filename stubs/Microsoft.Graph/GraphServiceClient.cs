@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.Graph (v4 API) - not the vendor's code. It holds only the members that
-// PrinoVex.Cloud.Authenticator (015) calls: GraphServiceClient(baseUrl, provider).Users[upn].MemberOf.Request().GetAsync(),
+// PrinoVex.Cloud.Authenticator calls: GraphServiceClient(baseUrl, provider).Users[upn].MemberOf.Request().GetAsync(),
 // DelegateAuthenticationProvider, DirectoryObject/DirectoryRole. It sends the same request over HTTP
 // (GET {baseUrl}/users/{upn}/memberOf with the header the provider sets) and reads the JSON answer with Newtonsoft.Json.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for Redemption (Outlook's COM library, Windows only; a real PST file is out of reach here).
-// Only the members the PST writer (014) and SysCheckPrerequisite (007) call.
+// Only the members the PST writer and SysCheckPrerequisite call.
 //
 // THE STORE FILE FORMAT (plain UTF-8 text, one store per file; it grows as folders and items are saved):
 //

@@ -1,5 +1,5 @@
 #!/bin/bash
-# Stand-in for the Microsoft Graph service (for 015 O365Authenticator.IsAdminUser): starts bin/GraphService.exe
+# Stand-in for the Microsoft Graph service (for O365Authenticator.IsAdminUser): starts bin/GraphService.exe
 # (built from this folder with the rest) on 127.0.0.1:443, answering https://graph.microsoft.com/v1.0/users/{upn}/memberOf
 # from the mailbox store's accounts.txt. When missing, it makes a throw-away CA and a certificate for
 # graph.microsoft.com (openssl), has the system and Mono trust the CA (update-ca-certificates, cert-sync) and adds

@@ -1,5 +1,5 @@
 #!/bin/bash
-# Stand-in for Active Directory with Exchange (for 001 CreateExchangeMailBox): starts Debian's OpenLDAP
+# Stand-in for Active Directory with Exchange (for ADExchangeManager's CreateExchangeMailBox): starts Debian's OpenLDAP
 # server (slapd) on 127.0.0.1, loaded with exchange.schema, rootdse.ldif and directory.ldif from this folder.
 # Needs the apt packages slapd and ldap-utils.
 #   stubs/ldap/start-slapd.sh          start (does nothing when the directory already answers)

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Office365Export.Tests.Auth
 {
-    // 015 AuthConfig: the sign-in settings and the rules each setter enforces.
+    // AuthConfig: the sign-in settings and the rules each setter enforces.
     public class AuthConfigTests
     {
         [Fact]

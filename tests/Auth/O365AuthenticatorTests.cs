@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Office365Export.Tests.Auth
 {
-    // 015 O365Authenticator.IsAdminUser: asks Graph for the user's directory roles (the Graph stand-in,
+    // O365Authenticator.IsAdminUser: asks Graph for the user's directory roles (the Graph stand-in,
     // stubs/graph/start-graph.sh, started by .ci/run, answers from the sample store's accounts.txt).
     public class O365AuthenticatorTests
     {

@@ -1,4 +1,4 @@
-// Drives the program's export (issues 9 and 10) as the program joins it: the program runs from bin/ (where its
+// Drives the program's export as the program joins it: the program runs from bin/ (where its
 // XML lists, plug-ins and helper programs are, as installed), in a domain of its own; MainForm's FilterOptions
 // "Next" handler starts MainFormPresenter.Export, which runs an AppManager per mailbox. The test answers the
 // alerts, presses Pause/Resume/Save Report when asked and hands back what the window and the disk show.

@@ -1,4 +1,4 @@
-// Tests of the program's export (issues 9 and 10): each job runs the program from bin/ as it joins the parts
+// Tests of the program's export: each job runs the program from bin/ as it joins the parts
 // (FilterOptions' Next -> MainFormPresenter.Export -> AppManager -> reader plug-in -> writer plug-ins), against the
 // EWS stand-in's sample store; they need a display (xvfb-run).
 using System;

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Office365Export.Tests.Helpers
 {
-    // SysCheckPrerequisite.exe (007) on the Redemption stand-in and Mono's registry
+    // SysCheckPrerequisite.exe on the Redemption stand-in and Mono's registry
     public class PrerequisiteProgramTests
     {
         private static string[] Run(string p_strArgs)

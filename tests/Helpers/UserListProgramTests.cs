@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Office365Export.Tests.Helpers
 {
-    // SysGetOffice365UserList.exe (009), run as the program runs it, against the sample store
+    // SysGetOffice365UserList.exe, run as the program runs it, against the sample store
     public class UserListProgramTests
     {
         private static readonly string m_strBin = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));

@@ -10,7 +10,7 @@ using MsgMessage = MsgReader.Outlook.Storage.Message;
 
 namespace Office365Export.Tests.MSG
 {
-    /// <summary>Issue 11: MSGWriterFactory's other writer, MSGManagerForAspose (subtype TYPE_MSG).</summary>
+    /// <summary>MSGWriterFactory's other writer, MSGManagerForAspose (subtype TYPE_MSG).</summary>
     public class AsposeWriterTests
     {
         [Fact]

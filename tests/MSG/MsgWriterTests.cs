@@ -11,7 +11,7 @@ using MsgMessage = MsgReader.Outlook.Storage.Message;
 
 namespace Office365Export.Tests.MSG
 {
-    /// <summary>Issue 6: the MSG writer plug-in (011, MSGManager) as AppManager drives it.</summary>
+    /// <summary>The MSG writer plug-in (MSGManager) as AppManager drives it.</summary>
     public class MsgWriterTests
     {
         private const string READER = "O365";

@@ -9,7 +9,7 @@ namespace Office365Export.Tests.MSG
 {
     /// <summary>
     /// Creates a writer plug-in as the program does: its entry in the writer XML list (bin/XML/WriterList.xml),
-    /// then 005's WriterManager.GetWriter(dll, factory class, {CreateWriterParams}). The plug-ins and their
+    /// then TORTEZA.WriterManager's GetWriter(dll, factory class, {CreateWriterParams}). The plug-ins and their
     /// libraries live in bin/ (the tests run from bin/tests/), so they are resolved from there.
     /// </summary>
     internal static class WriterPlugin

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Office365Export.Tests.MetaData
 {
-    // 010 MetaDataReader.ReadAttachmentMetaData on files made here: the file's kind picks the reader
+    // MetaDataReader.ReadAttachmentMetaData on files made here: the file's kind picks the reader
     // (iTextSharp for PDF, the DSOFile stand-in for Office, System.Drawing for images, the LevDan.Exif stand-in for JPEG).
     public class MetaDataReaderTests
     {

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Office365Export.Tests.PST
 {
-    /// <summary>The PST writer plug-in (014) loaded by 005's WriterManager from bin/, as the writer XML list names it.</summary>
+    /// <summary>The PST writer plug-in loaded by TORTEZA.WriterManager from bin/, as the writer XML list names it.</summary>
     public class PSTWriterTests : IDisposable
     {
         private readonly string m_strDir = Path.Combine(Path.GetTempPath(), "pstw-" + Guid.NewGuid().ToString("N"));

@@ -14,8 +14,8 @@ using Xunit;
 namespace Office365Export.Tests.Reader
 {
     /// <summary>
-    /// The Office 365 reader plug-in (013) as 012's Office365Export.Model.ReaderManager drives it: the factory and dll
-    /// from the reader XML list, 002's ReaderManager.GetReader, the reader as ICloudReader, Scan/StopProcess/Reset/Resume,
+    /// The Office 365 reader plug-in as the program's Office365Export.Model.ReaderManager drives it: the factory and dll
+    /// from the reader XML list, TORTEZA.ReaderManager's GetReader, the reader as ICloudReader, Scan/StopProcess/Reset/Resume,
     /// over the sample mailbox store (stubs/mailbox) served by the EWS stand-in.
     /// </summary>
     [Collection("UI")]   // O365_STUB_STORE is process-wide: the export tests point it at stores of their own
@@ -35,7 +35,7 @@ namespace Office365Export.Tests.Reader
 
         public void Dispose() { try { Directory.Delete(m_strTemp, true); } catch (Exception) { } }
 
-        /// <summary>What one reader raised, gathered from the events 012's ReaderManager subscribes.</summary>
+        /// <summary>What one reader raised, gathered from the events the program's ReaderManager subscribes.</summary>
         private class Run
         {
             public ICloudReader Reader;

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Office365Export.Tests.Shared
 {
-    // 005's WriterManager takes a writer factory from a plug-in only when its base chain holds the
+    // TORTEZA.WriterManager takes a writer factory from a plug-in only when its base chain holds the
     // abstract class IWriterFactory; a look-alike factory must be refused.
     public class PluginLoaderTests
     {
@@ -46,7 +46,7 @@ namespace Office365Export.Tests.Shared
             public Guid GetWriterID() { return Guid.Empty; }
         }
 
-        // 002's ReaderManager: the Office 365 factory derives from ICloudReaderFactory -> IReaderFactory2,
+        // TORTEZA.ReaderManager: the Office 365 factory derives from ICloudReaderFactory -> IReaderFactory2,
         // which must lead to the abstract IReaderFactory for the reader plug-in to load at all.
         public class TestCloudFactory : TORTEZA.Reader.Reader2.ICloudReader.ICloudReaderFactory
         {

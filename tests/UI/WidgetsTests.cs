@@ -1,4 +1,4 @@
-// Tests of 003's widgets as built into Office365Export.exe (issue 14); they need a display (xvfb-run).
+// Tests of the widgets as built into Office365Export.exe; they need a display (xvfb-run).
 using System;
 using System.IO;
 using System.Reflection;

@@ -1,4 +1,4 @@
-// Tests of the program's window and wizard screens (issue 8), through 012's own MainForm, presenters and the
+// Tests of the program's window and wizard screens, through the program's own MainForm, presenters and the
 // views built for them, against the EWS stand-in's sample store; they need a display (xvfb-run).
 using System;
 using System.Collections.Generic;

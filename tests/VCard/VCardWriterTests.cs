@@ -9,7 +9,7 @@ using Office365Export.Tests.MSG;
 
 namespace Office365Export.Tests.VCard
 {
-    /// <summary>Issue 7: the vCard writer plug-in (016) as AppManager drives it (contacts and groups in MSG mode).</summary>
+    /// <summary>The vCard writer plug-in as AppManager drives it (contacts and groups in MSG mode).</summary>
     public class VCardWriterTests
     {
         private static Folder ContactsFolder(string p_strId, string p_strPath)

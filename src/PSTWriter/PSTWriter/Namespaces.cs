@@ -1,4 +1,4 @@
-// Namespaces that 014's files name in using directives but take no type from; declaring them lets those
+// Namespaces that the PST writer's files name in using directives but take no type from; declaring them lets those
 // using lines stand as written.
 namespace TORTEZA.Logger { }
 namespace SysConvertItems { }

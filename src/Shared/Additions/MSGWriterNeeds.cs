@@ -1,5 +1,5 @@
-// Additions to the item model for the MSG writer (011): MSGManagerForAspose reads the contact's user fields as
-// Custom1..Custom4, the vCard writer (016) as User1..User4; both names are kept, one value each.
+// Additions to the item model for the MSG writer: MSGManagerForAspose reads the contact's user fields as
+// Custom1..Custom4, the vCard writer as User1..User4; both names are kept, one value each.
 namespace TORTEZA.SysMessagingItems
 {
     public partial class ContactItem

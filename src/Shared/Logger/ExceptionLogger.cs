@@ -4,7 +4,7 @@ using log4net;
 namespace Logger
 {
     /// <summary>
-    /// log4net wrapper named after the component that logs (used by 001, 006, 010 and the 014 PST writer).
+    /// log4net wrapper named after the component that logs (used by ADExchangeManager, TORTEZA.MailExaminerCommon, TORTEZA.MessagingHelper and the PST writer).
     /// </summary>
     public partial class ExceptionLogger
     {

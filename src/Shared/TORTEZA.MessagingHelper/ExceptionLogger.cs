@@ -4,8 +4,8 @@ using log4net;
 namespace TORTEZA.MessagingHelper
 {
     /// <summary>
-    /// Logger of the messaging helpers: the static logError is used by the reader (013) as
-    /// MessagingHelper.ExceptionLogger.logError; the instance members by 010's HashCodeCalculator
+    /// Logger of the messaging helpers: the static logError is used by the reader as
+    /// MessagingHelper.ExceptionLogger.logError; the instance members by HashCodeCalculator
     /// (a type in its own namespace wins over its "using Logger;").
     /// </summary>
     public partial class ExceptionLogger

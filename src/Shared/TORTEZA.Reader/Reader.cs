@@ -11,7 +11,7 @@ namespace TORTEZA.Reader
     public delegate void FolderItemsCompletion(TORTEZA.MailExaminerCommon.ClsFolderCompletion p_objFolderCompletion);
     #endregion
 
-    /// <summary>The basic reader contract (012's ReaderManager drives it through IReader2/ICloudReader).</summary>
+    /// <summary>The basic reader contract (the program's ReaderManager drives it through IReader2/ICloudReader).</summary>
     public partial interface IReader
     {
         event MailboxFound eGetMailbox;
@@ -35,7 +35,7 @@ namespace TORTEZA.Reader
     }
 
     /// <summary>
-    /// Base of the reader factories. 002's ReaderManager accepts a factory only when its base chain holds
+    /// Base of the reader factories. TORTEZA.ReaderManager.ReaderManager accepts a factory only when its base chain holds
     /// an abstract class named exactly IReaderFactory.
     /// </summary>
     public abstract partial class IReaderFactory

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace TORTEZA.SysMessagingItems
 {
-    // The item model handed from the reader (013) to the writers (011, 014, 016) and the program (012).
+    // The item model handed from the reader to the writers (PST, MSG, vCard) and the program.
     // The writers and the program dispatch on the exact runtime type name (TORTEZA.SysMessagingItems.<Class>).
     // Members are properties (the MSG writer and HashCodeCalculator read them by reflection), except the m_ members.
 

@@ -2,7 +2,7 @@ using System;
 
 namespace TORTEZA.SysMessagingItems
 {
-    // The kinds of file metadata that TORTEZA.MessagingHelper.MetaDataReader (010) fills, one per kind of file;
+    // The kinds of file metadata that TORTEZA.MessagingHelper.MetaDataReader fills, one per kind of file;
     // only the members MetaDataReader sets.
 
     /// <summary>Summary properties of an Office document (read through DSOFile).</summary>

@@ -29,7 +29,7 @@ namespace TORTEZA.Writer
     }
     #endregion
 
-    /// <summary>The writer contract: implemented by the PST (014), MSG (011) and vCard (016) writers.</summary>
+    /// <summary>The writer contract: implemented by the PST, MSG and vCard writers.</summary>
     public partial interface IWriter
     {
         event ExportSuccess OnExportSuccess;
@@ -48,7 +48,7 @@ namespace TORTEZA.Writer
     }
 
     /// <summary>
-    /// Base of the writer factories. 005's WriterManager accepts a factory only when its direct base is an
+    /// Base of the writer factories. TORTEZA.WriterManager.WriterManager accepts a factory only when its direct base is an
     /// abstract class and its base chain holds a class named exactly IWriterFactory.
     /// </summary>
     public abstract partial class IWriterFactory

@@ -1,4 +1,4 @@
-// The members of Office365MailReader that the pieces of 013 call but none of them declares:
+// The members of Office365MailReader that the other pieces call but none of them declares:
 // the obfuscated callback names au/ar, GetDateFilter, the ICloudReader methods, the stand-ins of the
 // foreign ReadContacts/ReadCalendars/ReadTasks.
 using System;
@@ -112,7 +112,7 @@ namespace TORTEZA.Office365Reader
 
         #region Read Calendars, Contacts and Tasks
         // ReadMails dispatches every item by its type (Fetch* -> Retrive*), so the calendar, contact and
-        // task folders are read by it too (the bodies of the same names in P11 belong to another product).
+        // task folders are read by it too (the bodies of the same names in Office365MailReader.Folders.cs belong to another product).
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void ReadCalendars(List<Item> ItemResults, SysMessagingItems.FolderID folderId, string p_FolderPath)
         {

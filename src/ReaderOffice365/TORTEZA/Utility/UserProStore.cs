@@ -1,4 +1,4 @@
-// Missing class of 013 (TORTEZA/TORTEZA_Office365Reader/Office365MailReader.cs: UserProStore.NickName is
+// Missing class of the reader (Office365MailReader.Fetch.cs: UserProStore.NickName is
 // handed to the Fetch* methods as the id of the user who runs the export).
 using System;
 
