@@ -1,4 +1,4 @@
-// Namespaces that built files of the first commit only name in a using directive (no type of them is used).
+// Namespaces that built files only name in a using directive (no type of them is used).
 // A namespace exists in an assembly only through a type, so each holds one empty internal class.
 
 namespace TORTEZA.Writer.SysMessagingItems

@@ -1,4 +1,4 @@
-// New code for the MSG writer: the destination an item gets when the caller hands it without one.
+// The MSG writer: the destination an item gets when the caller hands it without one.
 // AppManager gives mails <destination>\<folder path>\<name>; tasks and journal items come with no destination,
 // folder name or temporary folder, which every converter refuses. They get the folder AddFolder made for them.
 using System;

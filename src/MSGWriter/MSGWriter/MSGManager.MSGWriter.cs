@@ -1,4 +1,4 @@
-// New code for MSGManager (Header.Cs): the members the abstract MSGWriter declares and Header.Cs lacks
+// MSGManager (Header.Cs): the members the abstract MSGWriter declares and Header.Cs lacks
 // (Release, AddFolderItems over GenericMessageItem[]), written from what the callers need.
 using System;
 using TORTEZA.SysMessagingItems;

@@ -1,4 +1,4 @@
-// New code for MSGManagerForAspose: the members the abstract MSGWriter declares and the file lacks
+// MSGManagerForAspose: the members the abstract MSGWriter declares and the file lacks
 // (Release, AddFolderItems over GenericMessageItem[]), written from what the callers need.
 using System;
 using TORTEZA.SysMessagingItems;

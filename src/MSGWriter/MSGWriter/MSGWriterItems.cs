@@ -1,4 +1,4 @@
-// New code for the abstract MSGWriter: the one way both writers (MSGManager, MSGManagerForAspose) take
+// The abstract MSGWriter: the one way both writers (MSGManager, MSGManagerForAspose) take
 // AddFolderItems over GenericMessageItem[]: each item goes the way AddFolderItems(Folder, CreateParams[]) takes it.
 using System;
 using TORTEZA.SysMessagingItems;

@@ -7,7 +7,7 @@ namespace AssemblyResolution
 internal partial class AssemblyResolver
 {
 	/// <summary>
-	/// The missing part of the resolver (AssemblyResolver.cs registers it): finds an assembly the
+	/// The other part of the resolver (AssemblyResolver.cs registers it): finds an assembly the
 	/// runtime could not, by its simple name, among those already resolved or beside the plug-in.
 	/// </summary>
 	private static Assembly ResolveAssembly(object sender, ResolveEventArgs args)

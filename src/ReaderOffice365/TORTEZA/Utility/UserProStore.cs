@@ -1,4 +1,4 @@
-// Missing class of the reader (Office365MailReader.Fetch.cs: UserProStore.NickName is
+// Class of the reader (Office365MailReader.Fetch.cs: UserProStore.NickName is
 // handed to the Fetch* methods as the id of the user who runs the export).
 using System;
 
