@@ -206,13 +206,13 @@ namespace TORTEZA.Office365Reader
                                             if (m_IncludeFolders.Contains(strFullFolderPath.ToUpper()))
                                             {
                                                 if (!CheckFolderLimitExceeds(objfold1, p_blReadArchive))
-                                                    if (au != null) au(objSysFolder);
+                                                    if (FolderFoundCallback != null) FolderFoundCallback(objSysFolder);
                                             }
                                         }
                                         else
                                         {
                                             if (!CheckFolderLimitExceeds(objfold1, p_blReadArchive))
-                                                if (au != null) au(objSysFolder);
+                                                if (FolderFoundCallback != null) FolderFoundCallback(objSysFolder);
                                         }
                                         objFolderEntry = new FolderEntry();
                                         objFolderEntry.Folder_id = objfold1.Id.ToString();
@@ -447,7 +447,7 @@ namespace TORTEZA.Office365Reader
                                 {
                                     objFolderCompletion.m_objFolderID = objSysFolderID;
                                     objFolderCompletion.m_uiFolderItemsCnt = (uint)intFolderItemCount;
-                                    if (ar != null) ar(objFolderCompletion);
+                                    if (FolderItemsCompletedCallback != null) FolderItemsCompletedCallback(objFolderCompletion);
                                     m_FolderCompltedCNT++;
                                     calculatePercentage();
                                 }

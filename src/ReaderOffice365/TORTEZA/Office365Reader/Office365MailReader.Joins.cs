@@ -1,5 +1,5 @@
 // The members of Office365MailReader that the other pieces call but none of them declares:
-// the obfuscated callback names au/ar, GetDateFilter, the ICloudReader methods, the stand-ins of the
+// GetDateFilter, the ICloudReader methods, the stand-ins of the
 // foreign ReadContacts/ReadCalendars/ReadTasks.
 using System;
 using System.Collections;
@@ -15,20 +15,6 @@ namespace TORTEZA.Office365Reader
 {
     internal partial class Office365MailReader
     {
-        #region Callback names used by Getsubfolders
-        /// <summary>The folder-found callback (raises eGetFolder).</summary>
-        private TORTEZA.Reader.FolderFound au
-        {
-            get { return FolderFoundCallback; }
-        }
-
-        /// <summary>The folder-items-completed callback (raises eFolderItemsCompletion).</summary>
-        private FolderItemsCompletion ar
-        {
-            get { return FolderItemsCompletedCallback; }
-        }
-        #endregion
-
         #region Date Filter
         /// <summary>
         /// Builds the date filter for the items of a folder from the scan parameters: the mail dates
