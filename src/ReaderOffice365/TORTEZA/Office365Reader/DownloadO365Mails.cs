@@ -1572,17 +1572,17 @@ namespace TORTEZA.Office365Reader
             Attachment attachment,
             String p_username, ref String AttchmentPath)
         {
-            String MapiToBinoryfile = null;
+            String attachmentUniqueId = null;
             AttachmentEntry objAttachmentEntry = new AttachmentEntry();
 
             try
             {
                 String str = Path.GetExtension(attachmentName);
-                String str123 = System.Guid.NewGuid().ToString() + str;
+                String tempFileName = System.Guid.NewGuid().ToString() + str;
                 
                 if (!Directory.Exists(tmppath))
                     Directory.CreateDirectory(tmppath);
-                tmppath = tmppath + "\\" + str123;
+                tmppath = tmppath + "\\" + tempFileName;
                 
                 if (File.Exists(tmppath))
                 {
@@ -1602,14 +1602,14 @@ namespace TORTEZA.Office365Reader
                 objFileAttach.Load(tmppath);
                 if(File.Exists(tmppath))
                     attachment.AsArray = System.IO.File.ReadAllBytes(tmppath);
-                MapiToBinoryfile = objAttachID.GetUniqueID();
+                attachmentUniqueId = objAttachID.GetUniqueID();
                 objAttachmentEntry.Attachment_Path = tmppath;
                 AttchmentPath = tmppath;
                 objAttachmentEntry.attachment = attachment;
 
                 if (eventUpdateAttachmentEntry != null)
                 {
-                    eventUpdateAttachmentEntry(MapiToBinoryfile, objAttachmentEntry);
+                    eventUpdateAttachmentEntry(attachmentUniqueId, objAttachmentEntry);
                 }
             }
             catch (Exception objEx)
@@ -2307,11 +2307,11 @@ namespace TORTEZA.Office365Reader
                     if (!(objcontacts.PhysicalAddresses == null))
                     {
                         PhysicalAddressEntry phyaddressEntry = null;
-                        PhysicalAddressDictionary phyAdressDBusi = objcontacts.PhysicalAddresses;
-                        if (phyAdressDBusi.Contains(PhysicalAddressKey.Business)
-                            && phyAdressDBusi[PhysicalAddressKey.Business] != null)
+                        PhysicalAddressDictionary physicalAddresses = objcontacts.PhysicalAddresses;
+                        if (physicalAddresses.Contains(PhysicalAddressKey.Business)
+                            && physicalAddresses[PhysicalAddressKey.Business] != null)
                         {
-                            phyaddressEntry = phyAdressDBusi[PhysicalAddressKey.Business];
+                            phyaddressEntry = physicalAddresses[PhysicalAddressKey.Business];
                             objcontactitem.BusinessAddressCity = phyaddressEntry.City;
                             objcontactitem.BusinessAddressCountry = phyaddressEntry.CountryOrRegion;
                             objcontactitem.BusinessAddressPostalCode = phyaddressEntry.PostalCode;
@@ -2319,10 +2319,10 @@ namespace TORTEZA.Office365Reader
                             objcontactitem.BusinessAddressStreet = phyaddressEntry.Street;
                         }
                         phyaddressEntry = null;
-                        if (phyAdressDBusi.Contains(PhysicalAddressKey.Home)
-                            && phyAdressDBusi[PhysicalAddressKey.Home] != null)
+                        if (physicalAddresses.Contains(PhysicalAddressKey.Home)
+                            && physicalAddresses[PhysicalAddressKey.Home] != null)
                         {
-                            phyaddressEntry = phyAdressDBusi[PhysicalAddressKey.Home];
+                            phyaddressEntry = physicalAddresses[PhysicalAddressKey.Home];
                             objcontactitem.HomeAddressCity = phyaddressEntry.City;
                             objcontactitem.HomeAddressCountry = phyaddressEntry.CountryOrRegion;
                             objcontactitem.HomeAddressPostalCode = phyaddressEntry.PostalCode;
@@ -2330,10 +2330,10 @@ namespace TORTEZA.Office365Reader
                             objcontactitem.HomeAddressStreet = phyaddressEntry.Street;
                         }
                         phyaddressEntry = null;
-                        if (phyAdressDBusi.Contains(PhysicalAddressKey.Other)
-                           && phyAdressDBusi[PhysicalAddressKey.Other] != null)
+                        if (physicalAddresses.Contains(PhysicalAddressKey.Other)
+                           && physicalAddresses[PhysicalAddressKey.Other] != null)
                         {
-                            phyaddressEntry = phyAdressDBusi[PhysicalAddressKey.Other];
+                            phyaddressEntry = physicalAddresses[PhysicalAddressKey.Other];
                             objcontactitem.OtherAddressCity = phyaddressEntry.City;
                             objcontactitem.OtherAddressCountry = phyaddressEntry.CountryOrRegion;
                             objcontactitem.OtherAddressPostalCode = phyaddressEntry.PostalCode;
@@ -2662,51 +2662,51 @@ namespace TORTEZA.Office365Reader
                 {
                 }
 
-                PhoneNumberDictionary _objContacts = null;
+                PhoneNumberDictionary phoneNumbers = null;
                 try
                 {
                     if (objcontacts.PhoneNumbers != null)
-                        _objContacts = objcontacts.PhoneNumbers;
-                    if (_objContacts != null)
+                        phoneNumbers = objcontacts.PhoneNumbers;
+                    if (phoneNumbers != null)
                     {
-                        if (_objContacts.Contains(PhoneNumberKey.BusinessPhone2) && _objContacts[PhoneNumberKey.BusinessPhone2] != null)
-                            objcontactitem.Business2TelephoneNumber = _objContacts[PhoneNumberKey.BusinessPhone2];
-                        if (_objContacts.Contains(PhoneNumberKey.AssistantPhone) && _objContacts[PhoneNumberKey.AssistantPhone] != null)
-                            objcontactitem.AssistantTelephoneNumber = _objContacts[PhoneNumberKey.AssistantPhone];
-                        if (_objContacts.Contains(PhoneNumberKey.BusinessFax) && _objContacts[PhoneNumberKey.BusinessFax] != null)
-                            objcontactitem.BusinessFaxNumber = _objContacts[PhoneNumberKey.BusinessFax];
-                        if (_objContacts.Contains(PhoneNumberKey.BusinessPhone) && _objContacts[PhoneNumberKey.BusinessPhone] != null)
-                            objcontactitem.BusinessTelephoneNumber = _objContacts[PhoneNumberKey.BusinessPhone];
-                        if (_objContacts.Contains(PhoneNumberKey.Callback) && _objContacts[PhoneNumberKey.Callback] != null)
-                            objcontactitem.CallbackTelephoneNumber = _objContacts[PhoneNumberKey.Callback];
-                        if (_objContacts.Contains(PhoneNumberKey.CarPhone) && _objContacts[PhoneNumberKey.CarPhone] != null)
-                            objcontactitem.CarTelephoneNumber = _objContacts[PhoneNumberKey.CarPhone];
-                        if (_objContacts.Contains(PhoneNumberKey.CompanyMainPhone) && _objContacts[PhoneNumberKey.CompanyMainPhone] != null)
-                            objcontactitem.CompanyMainTelephoneNumber = _objContacts[PhoneNumberKey.CompanyMainPhone];
-                        if (_objContacts.Contains(PhoneNumberKey.HomeFax) && _objContacts[PhoneNumberKey.HomeFax] != null)
-                            objcontactitem.HomeFaxNumber = _objContacts[PhoneNumberKey.HomeFax];
-                        if (_objContacts.Contains(PhoneNumberKey.HomePhone) && _objContacts[PhoneNumberKey.HomePhone] != null)
-                            objcontactitem.HomeTelephoneNumber = _objContacts[PhoneNumberKey.HomePhone];
-                        if (_objContacts.Contains(PhoneNumberKey.HomePhone2) && _objContacts[PhoneNumberKey.HomePhone2] != null)
-                            objcontactitem.Home2TelephoneNumber = _objContacts[PhoneNumberKey.HomePhone2];
-                        if (_objContacts.Contains(PhoneNumberKey.Isdn) && _objContacts[PhoneNumberKey.Isdn] != null)
-                            objcontactitem.ISDNNumber = _objContacts[PhoneNumberKey.Isdn];
-                        if (_objContacts.Contains(PhoneNumberKey.MobilePhone) && _objContacts[PhoneNumberKey.MobilePhone] != null)
-                            objcontactitem.MobileTelephoneNumber = _objContacts[PhoneNumberKey.MobilePhone];
-                        if (_objContacts.Contains(PhoneNumberKey.OtherFax) && _objContacts[PhoneNumberKey.OtherFax] != null)
-                            objcontactitem.OtherFaxNumber = _objContacts[PhoneNumberKey.OtherFax];
-                        if (_objContacts.Contains(PhoneNumberKey.OtherTelephone) && _objContacts[PhoneNumberKey.OtherTelephone] != null)
-                            objcontactitem.OtherTelephoneNumber = _objContacts[PhoneNumberKey.OtherTelephone];
-                        if (_objContacts.Contains(PhoneNumberKey.Pager) && _objContacts[PhoneNumberKey.Pager] != null)
-                            objcontactitem.PagerNumber = _objContacts[PhoneNumberKey.Pager];
-                        if (_objContacts.Contains(PhoneNumberKey.PrimaryPhone) && _objContacts[PhoneNumberKey.PrimaryPhone] != null)
-                            objcontactitem.PrimaryTelephoneNumber = _objContacts[PhoneNumberKey.PrimaryPhone];
-                        if (_objContacts.Contains(PhoneNumberKey.RadioPhone) && _objContacts[PhoneNumberKey.RadioPhone] != null)
-                            objcontactitem.RadioTelephoneNumber = _objContacts[PhoneNumberKey.RadioPhone];
-                        if (_objContacts.Contains(PhoneNumberKey.Telex) && _objContacts[PhoneNumberKey.Telex] != null)
-                            objcontactitem.TelexNumber = _objContacts[PhoneNumberKey.Telex];
-                        if (_objContacts.Contains(PhoneNumberKey.TtyTddPhone) && _objContacts[PhoneNumberKey.TtyTddPhone] != null)
-                            objcontactitem.TTYTDDTelephoneNumber = _objContacts[PhoneNumberKey.TtyTddPhone];
+                        if (phoneNumbers.Contains(PhoneNumberKey.BusinessPhone2) && phoneNumbers[PhoneNumberKey.BusinessPhone2] != null)
+                            objcontactitem.Business2TelephoneNumber = phoneNumbers[PhoneNumberKey.BusinessPhone2];
+                        if (phoneNumbers.Contains(PhoneNumberKey.AssistantPhone) && phoneNumbers[PhoneNumberKey.AssistantPhone] != null)
+                            objcontactitem.AssistantTelephoneNumber = phoneNumbers[PhoneNumberKey.AssistantPhone];
+                        if (phoneNumbers.Contains(PhoneNumberKey.BusinessFax) && phoneNumbers[PhoneNumberKey.BusinessFax] != null)
+                            objcontactitem.BusinessFaxNumber = phoneNumbers[PhoneNumberKey.BusinessFax];
+                        if (phoneNumbers.Contains(PhoneNumberKey.BusinessPhone) && phoneNumbers[PhoneNumberKey.BusinessPhone] != null)
+                            objcontactitem.BusinessTelephoneNumber = phoneNumbers[PhoneNumberKey.BusinessPhone];
+                        if (phoneNumbers.Contains(PhoneNumberKey.Callback) && phoneNumbers[PhoneNumberKey.Callback] != null)
+                            objcontactitem.CallbackTelephoneNumber = phoneNumbers[PhoneNumberKey.Callback];
+                        if (phoneNumbers.Contains(PhoneNumberKey.CarPhone) && phoneNumbers[PhoneNumberKey.CarPhone] != null)
+                            objcontactitem.CarTelephoneNumber = phoneNumbers[PhoneNumberKey.CarPhone];
+                        if (phoneNumbers.Contains(PhoneNumberKey.CompanyMainPhone) && phoneNumbers[PhoneNumberKey.CompanyMainPhone] != null)
+                            objcontactitem.CompanyMainTelephoneNumber = phoneNumbers[PhoneNumberKey.CompanyMainPhone];
+                        if (phoneNumbers.Contains(PhoneNumberKey.HomeFax) && phoneNumbers[PhoneNumberKey.HomeFax] != null)
+                            objcontactitem.HomeFaxNumber = phoneNumbers[PhoneNumberKey.HomeFax];
+                        if (phoneNumbers.Contains(PhoneNumberKey.HomePhone) && phoneNumbers[PhoneNumberKey.HomePhone] != null)
+                            objcontactitem.HomeTelephoneNumber = phoneNumbers[PhoneNumberKey.HomePhone];
+                        if (phoneNumbers.Contains(PhoneNumberKey.HomePhone2) && phoneNumbers[PhoneNumberKey.HomePhone2] != null)
+                            objcontactitem.Home2TelephoneNumber = phoneNumbers[PhoneNumberKey.HomePhone2];
+                        if (phoneNumbers.Contains(PhoneNumberKey.Isdn) && phoneNumbers[PhoneNumberKey.Isdn] != null)
+                            objcontactitem.ISDNNumber = phoneNumbers[PhoneNumberKey.Isdn];
+                        if (phoneNumbers.Contains(PhoneNumberKey.MobilePhone) && phoneNumbers[PhoneNumberKey.MobilePhone] != null)
+                            objcontactitem.MobileTelephoneNumber = phoneNumbers[PhoneNumberKey.MobilePhone];
+                        if (phoneNumbers.Contains(PhoneNumberKey.OtherFax) && phoneNumbers[PhoneNumberKey.OtherFax] != null)
+                            objcontactitem.OtherFaxNumber = phoneNumbers[PhoneNumberKey.OtherFax];
+                        if (phoneNumbers.Contains(PhoneNumberKey.OtherTelephone) && phoneNumbers[PhoneNumberKey.OtherTelephone] != null)
+                            objcontactitem.OtherTelephoneNumber = phoneNumbers[PhoneNumberKey.OtherTelephone];
+                        if (phoneNumbers.Contains(PhoneNumberKey.Pager) && phoneNumbers[PhoneNumberKey.Pager] != null)
+                            objcontactitem.PagerNumber = phoneNumbers[PhoneNumberKey.Pager];
+                        if (phoneNumbers.Contains(PhoneNumberKey.PrimaryPhone) && phoneNumbers[PhoneNumberKey.PrimaryPhone] != null)
+                            objcontactitem.PrimaryTelephoneNumber = phoneNumbers[PhoneNumberKey.PrimaryPhone];
+                        if (phoneNumbers.Contains(PhoneNumberKey.RadioPhone) && phoneNumbers[PhoneNumberKey.RadioPhone] != null)
+                            objcontactitem.RadioTelephoneNumber = phoneNumbers[PhoneNumberKey.RadioPhone];
+                        if (phoneNumbers.Contains(PhoneNumberKey.Telex) && phoneNumbers[PhoneNumberKey.Telex] != null)
+                            objcontactitem.TelexNumber = phoneNumbers[PhoneNumberKey.Telex];
+                        if (phoneNumbers.Contains(PhoneNumberKey.TtyTddPhone) && phoneNumbers[PhoneNumberKey.TtyTddPhone] != null)
+                            objcontactitem.TTYTDDTelephoneNumber = phoneNumbers[PhoneNumberKey.TtyTddPhone];
                     }
                 }
                 catch (Exception objEx)

@@ -15,10 +15,10 @@ namespace TORTEZA.Office365Reader
 
         public override ICloudReader CreateInstance(CreateCloudParams p_objCreateInstanceParams, string p_strkey)
         {
-            Office365MailReader purgedEmailData = null;
+            Office365MailReader objReader = null;
             try
             {
-                purgedEmailData = new Office365MailReader(p_objCreateInstanceParams, p_strkey);
+                objReader = new Office365MailReader(p_objCreateInstanceParams, p_strkey);
             }
             catch (Exception ex)
             {
@@ -26,15 +26,15 @@ namespace TORTEZA.Office365Reader
                 ExceptionLogger.logError("Stack Trace :: " + ex.StackTrace, null);
 
             }
-            return purgedEmailData;
+            return objReader;
         }
 
         public override IReader2 CreateInstance(CreateParam p_objCreateInstanceParams, string p_strkey)
         {
-            Office365MailReader PurgedMailReader = null;
+            Office365MailReader objReader = null;
             try
             {
-                PurgedMailReader = new Office365MailReader(p_objCreateInstanceParams, p_strkey);
+                objReader = new Office365MailReader(p_objCreateInstanceParams, p_strkey);
             }
             catch (Exception ex)
             {
@@ -42,7 +42,7 @@ namespace TORTEZA.Office365Reader
                 ExceptionLogger.logError("Stack Trace :: " + ex.StackTrace, null);
 
             }
-            return PurgedMailReader;
+            return objReader;
         }
 
         public Office365Factory()

@@ -25,7 +25,7 @@ namespace TORTEZA.Office365Reader
         {
             bool result = false;
             AppointmentItem item = null;
-            Appointment m_AppItem = null;
+            Appointment objExchangeAppointment = null;
             try
             {
                 Exception excDefault = null;
@@ -79,11 +79,11 @@ namespace TORTEZA.Office365Reader
                 }
                 catch (Exception)
                 { }
-                m_AppItem = (Appointment)p_obj_Item;
+                objExchangeAppointment = (Appointment)p_obj_Item;
                 try
                 {
                     if (m_IsStop) return false;
-                    m_AppItem.Load(proptset);
+                    objExchangeAppointment.Load(proptset);
                 }
                 catch (Microsoft.Exchange.WebServices.Data.ServiceVersionException versionExp)
                 {                    
@@ -92,7 +92,7 @@ namespace TORTEZA.Office365Reader
                     {
                         proptset = new PropertySet(BasePropertySet.FirstClassProperties);
                         
-                        m_AppItem.Load(proptset);
+                        objExchangeAppointment.Load(proptset);
                     }
                     catch (Exception exception)
                     {
@@ -105,7 +105,7 @@ namespace TORTEZA.Office365Reader
                         props[0] = ItemSchema.MimeContent;
 
                         proptset = new PropertySet(props);
-                        m_AppItem.Load(proptset);
+                        objExchangeAppointment.Load(proptset);
                     }
                     catch (Exception exception)
                     {
@@ -125,7 +125,7 @@ namespace TORTEZA.Office365Reader
                         if(reqExp.Message.ToLower()== "the request failed. unable to read data from the transport connection: an existing connection was forcibly closed by the remote host.")
                         {
                             p_ExchnageService.KeepAlive = true;
-                            m_AppItem.Load(proptset);
+                            objExchangeAppointment.Load(proptset);
                         }
                     }
                     catch (Exception exp)
@@ -140,7 +140,7 @@ namespace TORTEZA.Office365Reader
                     {
                         ExceptionLogger.logError(string.Concat("Class-> ", m_ClassName, "->RetriveO365Appointment : ", ex.BackOffMilliseconds.ToString()), null);
                         System.Threading.Thread.Sleep(ex.BackOffMilliseconds);
-                        m_AppItem.Load(proptset);
+                        objExchangeAppointment.Load(proptset);
                     }
                 }
                 catch (Exception loadExp)
@@ -153,7 +153,7 @@ namespace TORTEZA.Office365Reader
                 }
 
                 item = new AppointmentItem();
-                AppointmentID CalenderId = new AppointmentID(folderId.m_objMailboxId.m_strReaderID, folderId.m_objMailboxId.m_strMailboxID, folderId.m_strFolderID, (m_AppItem.Id.UniqueId));
+                AppointmentID CalenderId = new AppointmentID(folderId.m_objMailboxId.m_strReaderID, folderId.m_objMailboxId.m_strMailboxID, folderId.m_strFolderID, (objExchangeAppointment.Id.UniqueId));
                 item.m_objIPMClassType = IPMClassType.Calender;
                 item.Appointment_ID = CalenderId;
 
@@ -161,21 +161,21 @@ namespace TORTEZA.Office365Reader
                 {
                     return false;
                 }
-                if (m_AppItem.IsReminderSet == true)
+                if (objExchangeAppointment.IsReminderSet == true)
                 {
-                    item.ReminderSet = m_AppItem.IsReminderSet;
-                    item.ReminderMinutesBeforeStart = m_AppItem.ReminderMinutesBeforeStart;
-                    if (m_AppItem.ReminderDueBy != DateTime.MaxValue)
+                    item.ReminderSet = objExchangeAppointment.IsReminderSet;
+                    item.ReminderMinutesBeforeStart = objExchangeAppointment.ReminderMinutesBeforeStart;
+                    if (objExchangeAppointment.ReminderDueBy != DateTime.MaxValue)
                     {                        
-                        if (m_AppItem.ReminderDueBy != DateTime.MinValue)
+                        if (objExchangeAppointment.ReminderDueBy != DateTime.MinValue)
                         {
-                            item.ReminderTime = m_AppItem.ReminderDueBy;
+                            item.ReminderTime = objExchangeAppointment.ReminderDueBy;
                         }
                     }
                 }
                 try
                 {
-                    if (m_AppItem.Subject != null) item.Subject = m_AppItem.Subject;
+                    if (objExchangeAppointment.Subject != null) item.Subject = objExchangeAppointment.Subject;
                 }
                 catch (Exception exp)
                 {
@@ -183,8 +183,8 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    int durationDays = m_AppItem.Duration.Days;
-                    item.Duration = Convert.ToInt32(m_AppItem.Duration.TotalMinutes);
+                    int durationDays = objExchangeAppointment.Duration.Days;
+                    item.Duration = Convert.ToInt32(objExchangeAppointment.Duration.TotalMinutes);
                 }
                 catch (Exception exp)
                 {
@@ -192,7 +192,7 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    if (m_AppItem.Location != null) item.Location = m_AppItem.Location;
+                    if (objExchangeAppointment.Location != null) item.Location = objExchangeAppointment.Location;
                 }
                 catch (Exception exp)
                 {
@@ -200,8 +200,8 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    DateTime dd = m_AppItem.AppointmentReplyTime;
-                    item.ReplyTime = m_AppItem.AppointmentReplyTime;
+                    DateTime dd = objExchangeAppointment.AppointmentReplyTime;
+                    item.ReplyTime = objExchangeAppointment.AppointmentReplyTime;
                 }
                 catch (Exception exp)
                 {
@@ -209,8 +209,8 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    DateTime ff = m_AppItem.Flag.DueDate;
-                    if (m_AppItem.Flag.DueDate != DateTime.MinValue) item.FlagDueBy = m_AppItem.Flag.DueDate;
+                    DateTime ff = objExchangeAppointment.Flag.DueDate;
+                    if (objExchangeAppointment.Flag.DueDate != DateTime.MinValue) item.FlagDueBy = objExchangeAppointment.Flag.DueDate;
                 }
                 catch (Exception exp)
                 {
@@ -218,7 +218,7 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    Microsoft.Exchange.WebServices.Data.ItemFlagStatus dd = m_AppItem.Flag.FlagStatus;
+                    Microsoft.Exchange.WebServices.Data.ItemFlagStatus dd = objExchangeAppointment.Flag.FlagStatus;
                     item.FlagStatus = dd.GetHashCode();
                 }
                 catch (Exception exp)
@@ -227,8 +227,8 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    bool dd = m_AppItem.IsAllDayEvent;
-                    item.AllDayEvent = m_AppItem.IsAllDayEvent;
+                    bool dd = objExchangeAppointment.IsAllDayEvent;
+                    item.AllDayEvent = objExchangeAppointment.IsAllDayEvent;
                 }
                 catch (Exception exp)
                 {
@@ -236,7 +236,7 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    if (m_AppItem.MeetingWorkspaceUrl != null) item.MeetingWorkspaceURL = m_AppItem.MeetingWorkspaceUrl;
+                    if (objExchangeAppointment.MeetingWorkspaceUrl != null) item.MeetingWorkspaceURL = objExchangeAppointment.MeetingWorkspaceUrl;
                 }
                 catch (Exception exp)
                 {
@@ -244,7 +244,7 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    item.Sensitivity = m_AppItem.Sensitivity.GetHashCode();
+                    item.Sensitivity = objExchangeAppointment.Sensitivity.GetHashCode();
                 }
                 catch (Exception exp)
                 {
@@ -252,7 +252,7 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    if (m_AppItem.TimeZone != null) item.TimeZone = m_AppItem.TimeZone;
+                    if (objExchangeAppointment.TimeZone != null) item.TimeZone = objExchangeAppointment.TimeZone;
                 }
                 catch (Exception exp)
                 {
@@ -260,10 +260,10 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    if (m_AppItem.Id != null)
+                    if (objExchangeAppointment.Id != null)
                     {
                         
-                        item.EntryID = (m_AppItem.Id.ToString());
+                        item.EntryID = (objExchangeAppointment.Id.ToString());
                     }
 
                 }
@@ -273,9 +273,9 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    if (m_AppItem.IsDirty == true)
+                    if (objExchangeAppointment.IsDirty == true)
                     {
-                        item.IsDeleted = m_AppItem.IsDirty;
+                        item.IsDeleted = objExchangeAppointment.IsDirty;
                     }
                 }
                 catch (Exception exp)
@@ -284,8 +284,8 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    LegacyFreeBusyStatus dd = m_AppItem.LegacyFreeBusyStatus;
-                    item.BusyStatus = (int)m_AppItem.LegacyFreeBusyStatus;
+                    LegacyFreeBusyStatus dd = objExchangeAppointment.LegacyFreeBusyStatus;
+                    item.BusyStatus = (int)objExchangeAppointment.LegacyFreeBusyStatus;
                 }
                 catch (Exception exp)
                 {
@@ -293,7 +293,7 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    item.Size = m_AppItem.Size;
+                    item.Size = objExchangeAppointment.Size;
                 }
                 catch (Exception exp)
                 {
@@ -314,9 +314,9 @@ namespace TORTEZA.Office365Reader
                 #region "RequiredAttendees, OptionalAttendees" 
                 try
                 {
-                    if (m_AppItem.RequiredAttendees != null)
+                    if (objExchangeAppointment.RequiredAttendees != null)
                     {
-                        foreach (Attendee item2 in m_AppItem.RequiredAttendees)
+                        foreach (Attendee item2 in objExchangeAppointment.RequiredAttendees)
                         {
                             try
                             {
@@ -334,9 +334,9 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    if (m_AppItem.OptionalAttendees != null)
+                    if (objExchangeAppointment.OptionalAttendees != null)
                     {
-                        foreach (Attendee item2 in m_AppItem.OptionalAttendees)
+                        foreach (Attendee item2 in objExchangeAppointment.OptionalAttendees)
                         {
                             try
                             {
@@ -359,18 +359,18 @@ namespace TORTEZA.Office365Reader
                 #region "Body, priority and other fields & property info" 
                 try
                 {
-                    if (m_AppItem.Body != null && m_AppItem.Body.BodyType.ToString().ToUpper() == "HTML")
+                    if (objExchangeAppointment.Body != null && objExchangeAppointment.Body.BodyType.ToString().ToUpper() == "HTML")
                     {
-                        if (m_AppItem.Body != null)
+                        if (objExchangeAppointment.Body != null)
                         {
-                            item.HTMLBody = m_AppItem.Body.ToString().TrimStart();
+                            item.HTMLBody = objExchangeAppointment.Body.ToString().TrimStart();
                         }
                     }
                     else
                     {
-                        if (m_AppItem.Body != null)
+                        if (objExchangeAppointment.Body != null)
                         {
-                            item.Body = m_AppItem.Body.Text;
+                            item.Body = objExchangeAppointment.Body.Text;
                         }
                     }
                 }
@@ -381,7 +381,7 @@ namespace TORTEZA.Office365Reader
 
                 try
                 {
-                    switch (m_AppItem.Importance)
+                    switch (objExchangeAppointment.Importance)
                     {
                         case Microsoft.Exchange.WebServices.Data.Importance.High:
                             item.Importance = (int)TORTEZA.SysMessagingItems.ImportanceType.High;
@@ -400,10 +400,10 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    if ((m_AppItem.Categories != null) && (m_AppItem.Categories.Count > 0))
+                    if ((objExchangeAppointment.Categories != null) && (objExchangeAppointment.Categories.Count > 0))
                     {
                         string str = null;
-                        foreach (string str2 in m_AppItem.Categories)
+                        foreach (string str2 in objExchangeAppointment.Categories)
                         {
                             str = str + "," + str2;
                         }
@@ -421,7 +421,7 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    if (m_AppItem.ConversationId != null) item.ConversationIndex = Convert.ToString(m_AppItem.ConversationId);
+                    if (objExchangeAppointment.ConversationId != null) item.ConversationIndex = Convert.ToString(objExchangeAppointment.ConversationId);
                 }
                 catch (Exception exp)
                 {
@@ -429,9 +429,9 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    if (m_AppItem.DateTimeCreated != DateTime.MaxValue)
+                    if (objExchangeAppointment.DateTimeCreated != DateTime.MaxValue)
                     {
-                        if (m_AppItem.DateTimeCreated != DateTime.MinValue) item.CreationTime = m_AppItem.DateTimeCreated;
+                        if (objExchangeAppointment.DateTimeCreated != DateTime.MinValue) item.CreationTime = objExchangeAppointment.DateTimeCreated;
                     }
                 }
                 catch (Exception exp)
@@ -440,9 +440,9 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    if (m_AppItem.DateTimeReceived != DateTime.MinValue)
+                    if (objExchangeAppointment.DateTimeReceived != DateTime.MinValue)
                     {
-                        if (m_AppItem.DateTimeReceived != DateTime.MaxValue) item.ReceivedTime = m_AppItem.DateTimeReceived;
+                        if (objExchangeAppointment.DateTimeReceived != DateTime.MaxValue) item.ReceivedTime = objExchangeAppointment.DateTimeReceived;
                     }
                 }
                 catch (Exception exp)
@@ -451,9 +451,9 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    if (m_AppItem.DateTimeSent != DateTime.MaxValue)
+                    if (objExchangeAppointment.DateTimeSent != DateTime.MaxValue)
                     {
-                        if (m_AppItem.DateTimeSent != DateTime.MaxValue) item.SentOn = m_AppItem.DateTimeSent;
+                        if (objExchangeAppointment.DateTimeSent != DateTime.MaxValue) item.SentOn = objExchangeAppointment.DateTimeSent;
                     }
                 }
                 catch (Exception exp)
@@ -462,8 +462,8 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    DateTime dd = m_AppItem.Start;
-                    item.Start = m_AppItem.Start;
+                    DateTime dd = objExchangeAppointment.Start;
+                    item.Start = objExchangeAppointment.Start;
                 }
                 catch (Exception exp)
                 {
@@ -471,8 +471,8 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    DateTime dd = m_AppItem.End;
-                    item.End = m_AppItem.End;
+                    DateTime dd = objExchangeAppointment.End;
+                    item.End = objExchangeAppointment.End;
                 }
                 catch (Exception exp)
                 {
@@ -480,7 +480,7 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    if (m_AppItem.StartTimeZone != null) item.StartTimeZone = m_AppItem.StartTimeZone.StandardName;
+                    if (objExchangeAppointment.StartTimeZone != null) item.StartTimeZone = objExchangeAppointment.StartTimeZone.StandardName;
                 }
                 catch (Exception exp)
                 {
@@ -488,7 +488,7 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    if (m_AppItem.EndTimeZone != null) item.EndTimeZone = m_AppItem.EndTimeZone.StandardName;
+                    if (objExchangeAppointment.EndTimeZone != null) item.EndTimeZone = objExchangeAppointment.EndTimeZone.StandardName;
                 }
                 catch (Exception exp)
                 {
@@ -496,11 +496,11 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    if (m_AppItem.LastModifiedTime != DateTime.MinValue)
+                    if (objExchangeAppointment.LastModifiedTime != DateTime.MinValue)
                     {
-                        if (m_AppItem.LastModifiedTime != DateTime.MaxValue)
+                        if (objExchangeAppointment.LastModifiedTime != DateTime.MaxValue)
                         {
-                            item.LastModificationTime = m_AppItem.LastModifiedTime;
+                            item.LastModificationTime = objExchangeAppointment.LastModifiedTime;
                         }
                     }
                 }
@@ -510,11 +510,11 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    if (m_AppItem.ReminderDueBy != DateTime.MinValue)
+                    if (objExchangeAppointment.ReminderDueBy != DateTime.MinValue)
                     {
-                        if (m_AppItem.ReminderDueBy != DateTime.MaxValue)
+                        if (objExchangeAppointment.ReminderDueBy != DateTime.MaxValue)
                         {
-                            item.ReminderTime = m_AppItem.ReminderDueBy;
+                            item.ReminderTime = objExchangeAppointment.ReminderDueBy;
                         }
                     }
                 }
@@ -527,9 +527,9 @@ namespace TORTEZA.Office365Reader
                 #region "Get to email Id from InReplyTo"
                 try
                 {
-                    if (m_AppItem.InReplyTo != null)
+                    if (objExchangeAppointment.InReplyTo != null)
                     {
-                        string[] splitInReplyTo = m_AppItem.InReplyTo.Split(';');
+                        string[] splitInReplyTo = objExchangeAppointment.InReplyTo.Split(';');
 
                         if (splitInReplyTo != null && splitInReplyTo.Length > 0)
                         {
@@ -554,25 +554,25 @@ namespace TORTEZA.Office365Reader
 
                 if (String.IsNullOrEmpty(item.To))
                 {
-                    if (m_AppItem.DisplayTo != null)
+                    if (objExchangeAppointment.DisplayTo != null)
                     {
-                        item.To = m_AppItem.DisplayTo;
+                        item.To = objExchangeAppointment.DisplayTo;
                     }
                 }
                 if (String.IsNullOrEmpty(item.CC))
                 {
-                    if (m_AppItem.DisplayCc != null)
-                        item.CC = m_AppItem.DisplayCc;
+                    if (objExchangeAppointment.DisplayCc != null)
+                        item.CC = objExchangeAppointment.DisplayCc;
 
                 }
 
                 #region "Get from email id"
                 try
                 {
-                    if (m_AppItem.Organizer != null)
+                    if (objExchangeAppointment.Organizer != null)
                     {
-                        item.SenderEmailAddress = m_AppItem.Organizer.Address;
-                        item.SenderName = m_AppItem.Organizer.Name;
+                        item.SenderEmailAddress = objExchangeAppointment.Organizer.Address;
+                        item.SenderName = objExchangeAppointment.Organizer.Name;
                     }
 
                 }
@@ -582,7 +582,7 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    if (m_AppItem.InReplyTo != null) item.To = m_AppItem.InReplyTo;
+                    if (objExchangeAppointment.InReplyTo != null) item.To = objExchangeAppointment.InReplyTo;
                 }
                 catch (Exception exp)
                 {
@@ -590,23 +590,23 @@ namespace TORTEZA.Office365Reader
                 }
                 #endregion
 
-                if (m_AppItem.Recurrence != null)
+                if (objExchangeAppointment.Recurrence != null)
                 {
                     TORTEZA.SysMessagingItems.Recurrence rec = new TORTEZA.SysMessagingItems.Recurrence();
-                    string type = m_AppItem.Recurrence.GetType().Name;
+                    string type = objExchangeAppointment.Recurrence.GetType().Name;
 
                     switch (type)
                     {
                         case "DailyPattern":
                             rec.RecurrencePattern = RecType.Daily;
-                            rec.Duration = ((int)m_AppItem.Duration.TotalMinutes);
-                            rec.RecurrenceStartDate = (m_AppItem.Recurrence.StartDate);
-                            if (m_AppItem.Recurrence.EndDate != null)
-                                rec.RecurrenceEndDate = (DateTime)m_AppItem.Recurrence.EndDate;
+                            rec.Duration = ((int)objExchangeAppointment.Duration.TotalMinutes);
+                            rec.RecurrenceStartDate = (objExchangeAppointment.Recurrence.StartDate);
+                            if (objExchangeAppointment.Recurrence.EndDate != null)
+                                rec.RecurrenceEndDate = (DateTime)objExchangeAppointment.Recurrence.EndDate;
                             Daily daily = new Daily();
                             try
                             {
-                                Microsoft.Exchange.WebServices.Data.Recurrence.DailyPattern recType = (Microsoft.Exchange.WebServices.Data.Recurrence.DailyPattern)m_AppItem.Recurrence;
+                                Microsoft.Exchange.WebServices.Data.Recurrence.DailyPattern recType = (Microsoft.Exchange.WebServices.Data.Recurrence.DailyPattern)objExchangeAppointment.Recurrence;
                                 if (recType != null)
                                 {
                                     daily.Interval = recType.Interval;
@@ -637,14 +637,14 @@ namespace TORTEZA.Office365Reader
 
                         case "WeeklyPattern":
                             rec.RecurrencePattern = RecType.Weekly;
-                            rec.Duration = ((int)m_AppItem.Duration.TotalMinutes);
-                            rec.RecurrenceStartDate = (m_AppItem.Recurrence.StartDate);
-                            if (m_AppItem.Recurrence.EndDate != null)
-                                rec.RecurrenceEndDate = (DateTime)m_AppItem.Recurrence.EndDate;
+                            rec.Duration = ((int)objExchangeAppointment.Duration.TotalMinutes);
+                            rec.RecurrenceStartDate = (objExchangeAppointment.Recurrence.StartDate);
+                            if (objExchangeAppointment.Recurrence.EndDate != null)
+                                rec.RecurrenceEndDate = (DateTime)objExchangeAppointment.Recurrence.EndDate;
                             Weekly weekly = new Weekly();
                             try
                             {
-                                Microsoft.Exchange.WebServices.Data.Recurrence.WeeklyPattern recType = (Microsoft.Exchange.WebServices.Data.Recurrence.WeeklyPattern)m_AppItem.Recurrence;
+                                Microsoft.Exchange.WebServices.Data.Recurrence.WeeklyPattern recType = (Microsoft.Exchange.WebServices.Data.Recurrence.WeeklyPattern)objExchangeAppointment.Recurrence;
                                 if (recType != null)
                                 {
                                     weekly.Interval = recType.Interval;
@@ -677,14 +677,14 @@ namespace TORTEZA.Office365Reader
                         case "MonthlyPattern":
                             rec.RecurrencePattern = RecType.Monthly;
 
-                            rec.Duration = ((int)m_AppItem.Duration.TotalMinutes);
-                            rec.RecurrenceStartDate = (m_AppItem.Recurrence.StartDate);
-                            if (m_AppItem.Recurrence.EndDate != null)
-                                rec.RecurrenceEndDate = (DateTime)m_AppItem.Recurrence.EndDate;
+                            rec.Duration = ((int)objExchangeAppointment.Duration.TotalMinutes);
+                            rec.RecurrenceStartDate = (objExchangeAppointment.Recurrence.StartDate);
+                            if (objExchangeAppointment.Recurrence.EndDate != null)
+                                rec.RecurrenceEndDate = (DateTime)objExchangeAppointment.Recurrence.EndDate;
                             Monthly monthly = new Monthly();
                             try
                             {
-                                Microsoft.Exchange.WebServices.Data.Recurrence.MonthlyPattern recType = (Microsoft.Exchange.WebServices.Data.Recurrence.MonthlyPattern)m_AppItem.Recurrence;
+                                Microsoft.Exchange.WebServices.Data.Recurrence.MonthlyPattern recType = (Microsoft.Exchange.WebServices.Data.Recurrence.MonthlyPattern)objExchangeAppointment.Recurrence;
                                 if (recType != null)
                                 {
                                     monthly.Interval = recType.Interval;
@@ -710,14 +710,14 @@ namespace TORTEZA.Office365Reader
                             break;
                         case "RelativeMonthlyPattern":
                             rec.RecurrencePattern = RecType.Monthly;
-                            rec.Duration = ((int)m_AppItem.Duration.TotalMinutes);
-                            rec.RecurrenceStartDate = (m_AppItem.Recurrence.StartDate);
-                            if (m_AppItem.Recurrence.EndDate != null)
-                                rec.RecurrenceEndDate = (DateTime)m_AppItem.Recurrence.EndDate;
+                            rec.Duration = ((int)objExchangeAppointment.Duration.TotalMinutes);
+                            rec.RecurrenceStartDate = (objExchangeAppointment.Recurrence.StartDate);
+                            if (objExchangeAppointment.Recurrence.EndDate != null)
+                                rec.RecurrenceEndDate = (DateTime)objExchangeAppointment.Recurrence.EndDate;
                             Monthly relMonthly = new Monthly();
                             try
                             {
-                                Microsoft.Exchange.WebServices.Data.Recurrence.RelativeMonthlyPattern recType = (Microsoft.Exchange.WebServices.Data.Recurrence.RelativeMonthlyPattern)m_AppItem.Recurrence;
+                                Microsoft.Exchange.WebServices.Data.Recurrence.RelativeMonthlyPattern recType = (Microsoft.Exchange.WebServices.Data.Recurrence.RelativeMonthlyPattern)objExchangeAppointment.Recurrence;
                                 if (recType != null)
                                 {
                                     relMonthly.Interval = recType.Interval;
@@ -744,15 +744,15 @@ namespace TORTEZA.Office365Reader
                             break;
                         case "YearlyPattern":
                             rec.RecurrencePattern = RecType.Yearly;
-                            rec.Duration = ((int)m_AppItem.Duration.TotalMinutes);
-                            rec.RecurrenceStartDate = (m_AppItem.Recurrence.StartDate);
-                            if (m_AppItem.Recurrence.EndDate != null)
-                                rec.RecurrenceEndDate = (DateTime)m_AppItem.Recurrence.EndDate;
+                            rec.Duration = ((int)objExchangeAppointment.Duration.TotalMinutes);
+                            rec.RecurrenceStartDate = (objExchangeAppointment.Recurrence.StartDate);
+                            if (objExchangeAppointment.Recurrence.EndDate != null)
+                                rec.RecurrenceEndDate = (DateTime)objExchangeAppointment.Recurrence.EndDate;
 
                             Yearly yearly = new Yearly();
                             try
                             {
-                                Microsoft.Exchange.WebServices.Data.Recurrence.YearlyPattern recType = (Microsoft.Exchange.WebServices.Data.Recurrence.YearlyPattern)m_AppItem.Recurrence;
+                                Microsoft.Exchange.WebServices.Data.Recurrence.YearlyPattern recType = (Microsoft.Exchange.WebServices.Data.Recurrence.YearlyPattern)objExchangeAppointment.Recurrence;
                                 if (recType != null)
                                 {
                                     if (recType.NumberOfOccurrences != null)
@@ -780,15 +780,15 @@ namespace TORTEZA.Office365Reader
                         case "RelativeYearlyPattern":
 
                             rec.RecurrencePattern = RecType.Yearly;
-                            rec.Duration = ((int)m_AppItem.Duration.TotalMinutes);
-                            rec.RecurrenceStartDate = (m_AppItem.Recurrence.StartDate);
-                            if (m_AppItem.Recurrence.EndDate != null)
-                                rec.RecurrenceEndDate = (DateTime)m_AppItem.Recurrence.EndDate;
+                            rec.Duration = ((int)objExchangeAppointment.Duration.TotalMinutes);
+                            rec.RecurrenceStartDate = (objExchangeAppointment.Recurrence.StartDate);
+                            if (objExchangeAppointment.Recurrence.EndDate != null)
+                                rec.RecurrenceEndDate = (DateTime)objExchangeAppointment.Recurrence.EndDate;
                             Yearly relyearly = new Yearly();
                             try
                             {
 
-                                Microsoft.Exchange.WebServices.Data.Recurrence.RelativeYearlyPattern recType = (Microsoft.Exchange.WebServices.Data.Recurrence.RelativeYearlyPattern)m_AppItem.Recurrence;
+                                Microsoft.Exchange.WebServices.Data.Recurrence.RelativeYearlyPattern recType = (Microsoft.Exchange.WebServices.Data.Recurrence.RelativeYearlyPattern)objExchangeAppointment.Recurrence;
                                 if (recType != null)
                                 {
                                     if (recType.NumberOfOccurrences != null)
@@ -819,13 +819,13 @@ namespace TORTEZA.Office365Reader
                     item.RecurrenceObject = rec;
                 }
 
-                if (m_AppItem.Attachments != null)
+                if (objExchangeAppointment.Attachments != null)
                 {
-                    if (m_AppItem.Attachments.Count > 0)
+                    if (objExchangeAppointment.Attachments.Count > 0)
                     {
                         item.Attachments = new System.Collections.ArrayList();
 
-                        foreach (Microsoft.Exchange.WebServices.Data.Attachment attach in m_AppItem.Attachments)
+                        foreach (Microsoft.Exchange.WebServices.Data.Attachment attach in objExchangeAppointment.Attachments)
                         {
                             if (m_IsStop)
                             {
@@ -865,13 +865,13 @@ namespace TORTEZA.Office365Reader
 
                                     objAttachment.Attachment_ID = objAttachID;
 
-                                    Office365MailReader.TheradAttachmentData threadMain = new Office365MailReader.TheradAttachmentData();
-                                    threadMain.attachmentName = attach.Name;
-                                    threadMain.tmppath = m_DestinationTempPath;
-                                    threadMain.objFileAttach = f1;
-                                    threadMain.objAttachID = objAttachID;
-                                    threadMain.attachment = objAttachment;
-                                    threadMain.username = p_username;
+                                    Office365MailReader.TheradAttachmentData attachmentData = new Office365MailReader.TheradAttachmentData();
+                                    attachmentData.attachmentName = attach.Name;
+                                    attachmentData.tmppath = m_DestinationTempPath;
+                                    attachmentData.objFileAttach = f1;
+                                    attachmentData.objAttachID = objAttachID;
+                                    attachmentData.attachment = objAttachment;
+                                    attachmentData.username = p_username;
                                     string tempFilePath = null;
                                     saveattachment(attach.Name, m_DestinationTempPath, f1, objAttachID, objAttachment, p_username, ref tempFilePath);
 
@@ -924,7 +924,7 @@ namespace TORTEZA.Office365Reader
                 {
                     f_objDownloadMail_eveCalendarFound(item);
                     result = true;
-                    _eventO365ItemStatus(result, m_AppItem.Id.ToString());
+                    _eventO365ItemStatus(result, objExchangeAppointment.Id.ToString());
                 }
 
 
@@ -939,7 +939,7 @@ namespace TORTEZA.Office365Reader
             {
                 if (item != null) item = null;
             }
-            m_AppItem = null;
+            objExchangeAppointment = null;
             return result;
         }
 

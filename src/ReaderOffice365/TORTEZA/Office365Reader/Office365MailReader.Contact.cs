@@ -28,7 +28,7 @@ namespace TORTEZA.Office365Reader
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal bool RetriveContact(Microsoft.Exchange.WebServices.Data.Item p_obj_Item, FolderID folderId, string p_FolderPath, ExchangeService p_ExchnageService, string p_username)
         {
-            bool YesITs = false;
+            bool result = false;
             ContactItem objcontactitem = null;
 
             Contact contact = null;
@@ -835,8 +835,8 @@ namespace TORTEZA.Office365Reader
                 if ((objcontactitem != null))
                 {
                     f_objDownloadMail_eveContactfound(objcontactitem);
-                    YesITs = true;
-                    _eventO365ItemStatus(YesITs, contact.Id.UniqueId.ToString());
+                    result = true;
+                    _eventO365ItemStatus(result, contact.Id.UniqueId.ToString());
 
                 }
             }
@@ -845,7 +845,7 @@ namespace TORTEZA.Office365Reader
                 ExceptionLogger.logError("Class-> " + this.m_ClassName + "->RetriveContact()::", ex);
                 ExceptionLogger.logError("Stack Trace :: " + ex.StackTrace, null);
             }
-            return YesITs;
+            return result;
 
 
         }

@@ -14,7 +14,7 @@ namespace TORTEZA.Office365Reader
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal void RetriveContactgroup(Item p_obj_Item, FolderID folderId, string p_FolderPath, ExchangeService p_ExchnageService, string p_username)
         {
-            DistListItem objAppItem = null;
+            DistListItem objDistListItem = null;
             ContactGroup objGroup = null;
             try
             {
@@ -44,12 +44,12 @@ namespace TORTEZA.Office365Reader
 
                 DistributionListID distributionID = new DistributionListID(folderId.m_objMailboxId.m_strReaderID, folderId.m_objMailboxId.m_strMailboxID, folderId.m_strFolderID, objGroup.Id.UniqueId);
 
-                objAppItem = new DistListItem();
-                objAppItem.DistList_ID = distributionID;
+                objDistListItem = new DistListItem();
+                objDistListItem.DistList_ID = distributionID;
 
                 try
                 {
-                    objAppItem.DLName = objGroup.DisplayName;
+                    objDistListItem.DLName = objGroup.DisplayName;
                 }
                 catch (Exception) { }
 
@@ -62,7 +62,7 @@ namespace TORTEZA.Office365Reader
                 {
                     if (objGroup.HasAttachments == true && (objGroup.Attachments != null))
                     {
-                        objAppItem.Attachments = new ArrayList();
+                        objDistListItem.Attachments = new ArrayList();
                         foreach (Microsoft.Exchange.WebServices.Data.Attachment attach in objGroup.Attachments)
                         {
                             if (m_IsStop == true)
@@ -139,7 +139,7 @@ namespace TORTEZA.Office365Reader
                                     }
 
                                     fileAttachment = null;
-                                    objAppItem.Attachments.Add(objAttachment);
+                                    objDistListItem.Attachments.Add(objAttachment);
                                 }
                             }
                             catch (Exception ex)
@@ -160,14 +160,14 @@ namespace TORTEZA.Office365Reader
                     {
                         if (objGroup.Body != null)
                         {
-                            objAppItem.HTMLBody = objGroup.Body.ToString().TrimStart(new char[] { });
+                            objDistListItem.HTMLBody = objGroup.Body.ToString().TrimStart(new char[] { });
                         }
                     }
                     else
                     {
                         if (objGroup.Body != null)
                         {
-                            objAppItem.Body = objGroup.Body.Text;
+                            objDistListItem.Body = objGroup.Body.Text;
                         }
                     }
                 }
@@ -185,7 +185,7 @@ namespace TORTEZA.Office365Reader
                         }
 
                         if (!string.IsNullOrEmpty(categories))
-                            objAppItem.Categories = categories;
+                            objDistListItem.Categories = categories;
 
                         categories = null;
                     }
@@ -194,50 +194,50 @@ namespace TORTEZA.Office365Reader
 
                 try
                 {
-                    objAppItem.CreationTime = objGroup.DateTimeCreated;
+                    objDistListItem.CreationTime = objGroup.DateTimeCreated;
                 }
                 catch (Exception) { }
 
                 try
                 {
-                    objAppItem.EntryID = objGroup.Id.UniqueId;
+                    objDistListItem.EntryID = objGroup.Id.UniqueId;
                 }
                 catch (Exception) { }
 
                 try
                 {
-                    objAppItem.FileAs = objGroup.FileAs;
+                    objDistListItem.FileAs = objGroup.FileAs;
                 }
                 catch (Exception) { }
 
                 try
                 {
-                    objAppItem.FlagDueBy = objGroup.Flag.DueDate;
+                    objDistListItem.FlagDueBy = objGroup.Flag.DueDate;
                 }
                 catch (Exception) { }
 
                 try
                 {
-                    objAppItem.FlagStatus = (int)objGroup.Flag.FlagStatus;
+                    objDistListItem.FlagStatus = (int)objGroup.Flag.FlagStatus;
                 }
                 catch (Exception) { }
 
                 //Folderpath
                 try
                 {
-                    objAppItem.FolderPath = p_FolderPath;
+                    objDistListItem.FolderPath = p_FolderPath;
                 }
                 catch (Exception) { }
 
                 try
                 {
-                    objAppItem.Importance = (int)objGroup.Importance;
+                    objDistListItem.Importance = (int)objGroup.Importance;
                 }
                 catch (Exception) { }
 
                 try
                 {
-                    objAppItem.IPMClass = objGroup.ItemClass;
+                    objDistListItem.IPMClass = objGroup.ItemClass;
                 }
                 catch (Exception) { }
 
@@ -245,11 +245,11 @@ namespace TORTEZA.Office365Reader
                 {
                     if (objGroup.Members != null)
                     {
-                        objAppItem.MemberCount = objGroup.Members.Count;
+                        objDistListItem.MemberCount = objGroup.Members.Count;
 
                         if (objGroup.Members.Count > 0)
                         {
-                            objAppItem.Members = new ArrayList();
+                            objDistListItem.Members = new ArrayList();
                             foreach (GroupMember member in objGroup.Members)
                             {
                                 try
@@ -265,7 +265,7 @@ namespace TORTEZA.Office365Reader
                                         dle.Name = member.AddressInformation.Name;
                                     }
 
-                                    objAppItem.Members.Add(dle);
+                                    objDistListItem.Members.Add(dle);
                                 }
                                 catch (Exception ex) { }
                             }
@@ -276,7 +276,7 @@ namespace TORTEZA.Office365Reader
 
                 try
                 {
-                    objAppItem.CC = objGroup.DisplayCc;
+                    objDistListItem.CC = objGroup.DisplayCc;
                 }
                 catch (Exception) { }
 
@@ -284,44 +284,44 @@ namespace TORTEZA.Office365Reader
                 {
                     if (objGroup.InReplyTo != null)
                     {
-                        objAppItem.To = objGroup.InReplyTo;
+                        objDistListItem.To = objGroup.InReplyTo;
                     }
                     else
                     {
-                        objAppItem.To = objGroup.DisplayTo;
+                        objDistListItem.To = objGroup.DisplayTo;
                     }
                 }
                 catch (Exception) { }
 
                 try
                 {
-                    objAppItem.ReceivedTime = objGroup.DateTimeReceived;
+                    objDistListItem.ReceivedTime = objGroup.DateTimeReceived;
                 }
                 catch (Exception) { }
 
                 try
                 {
-                    objAppItem.Subject = objGroup.Subject;
+                    objDistListItem.Subject = objGroup.Subject;
                 }
                 catch (Exception) { }
 
                 try
                 {
-                    objAppItem.Size = objGroup.Size;
+                    objDistListItem.Size = objGroup.Size;
                 }
                 catch (Exception) { }
 
                 try
                 {
-                    objAppItem.m_objIPMClassType = IPMClassType.ipmDistList;
+                    objDistListItem.m_objIPMClassType = IPMClassType.ipmDistList;
                 }
                 catch (Exception) { }
 
 
                 //and raising event to insert object
-                if (objAppItem != null)
+                if (objDistListItem != null)
                 {
-                    f_objDownloadMail_eveContactfound(objAppItem);
+                    f_objDownloadMail_eveContactfound(objDistListItem);
                     _eventO365ItemStatus(true, objGroup.Id.UniqueId.ToString());
                 }
             }

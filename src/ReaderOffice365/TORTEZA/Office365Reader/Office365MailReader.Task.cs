@@ -23,9 +23,9 @@ namespace TORTEZA.Office365Reader
                             Microsoft.Exchange.WebServices.Data.ExchangeService p_ExchnageService, string p_username)
         {
             bool isSuceess = false;
-            TORTEZA.SysMessagingItems.TaskItem objMessageProp = null;
+            TORTEZA.SysMessagingItems.TaskItem objTask = null;
 
-            Microsoft.Exchange.WebServices.Data.Task objXPOTask = null;
+            Microsoft.Exchange.WebServices.Data.Task objExchangeTask = null;
             try
             {
                 if (m_IsStop)
@@ -89,14 +89,14 @@ namespace TORTEZA.Office365Reader
                 catch (Exception e)
                 {
                 }
-                objXPOTask = (Microsoft.Exchange.WebServices.Data.Task)p_obj_Item;
+                objExchangeTask = (Microsoft.Exchange.WebServices.Data.Task)p_obj_Item;
 
                 try
                 {
                     if (m_IsStop)
                         return false;
 
-                    objXPOTask.Load(psPropertySet);
+                    objExchangeTask.Load(psPropertySet);
                 }
                 catch (ServiceVersionException svEx)
                 {
@@ -108,58 +108,58 @@ namespace TORTEZA.Office365Reader
                         ExceptionLogger.logError("Class-> " + m_ClassName + "->RetriveO365Task : "
                                                        + sbEx.BackOffMilliseconds.ToString(), null);
                         Thread.Sleep(sbEx.BackOffMilliseconds);
-                        objXPOTask.Load(psPropertySet);
+                        objExchangeTask.Load(psPropertySet);
                     }
                 }//Added for Issue_156 - End
 
                 TaskID objTaskID = new TaskID(folderId.m_objMailboxId.m_strReaderID
                                                     , folderId.m_objMailboxId.m_strMailboxID
                                                     , folderId.m_strFolderID
-                                                    , objXPOTask.Id.UniqueId);
+                                                    , objExchangeTask.Id.UniqueId);
 
 
-                objMessageProp = new TORTEZA.SysMessagingItems.TaskItem();
-                objMessageProp.m_objIPMClassType = IPMClassType.TASK;
+                objTask = new TORTEZA.SysMessagingItems.TaskItem();
+                objTask.m_objIPMClassType = IPMClassType.TASK;
 
-                objMessageProp.Task_ID = objTaskID;
+                objTask.Task_ID = objTaskID;
 
-                if (!String.IsNullOrEmpty(objXPOTask.Subject))
+                if (!String.IsNullOrEmpty(objExchangeTask.Subject))
                 {
-                    objMessageProp.Subject = objXPOTask.Subject;
+                    objTask.Subject = objExchangeTask.Subject;
                 }
-                if (!String.IsNullOrEmpty(objXPOTask.DisplayCc))
+                if (!String.IsNullOrEmpty(objExchangeTask.DisplayCc))
                 {
-                    objMessageProp.CC = objXPOTask.DisplayCc;
+                    objTask.CC = objExchangeTask.DisplayCc;
                 }
-                if (!String.IsNullOrEmpty(objXPOTask.DisplayTo))
+                if (!String.IsNullOrEmpty(objExchangeTask.DisplayTo))
                 {
-                    objMessageProp.To = objXPOTask.DisplayTo;
-                }
-
-                if (objXPOTask.StartDate != null
-                    && DateTime.MinValue != objXPOTask.StartDate)
-
-                {
-                    objMessageProp.StartDate = objXPOTask.StartDate.Value;
-                }
-                if (objXPOTask.DueDate != null
-                    && DateTime.MinValue != objXPOTask.DueDate)
-
-                {
-                    objMessageProp.DueDate = objXPOTask.DueDate.Value;
+                    objTask.To = objExchangeTask.DisplayTo;
                 }
 
-                if (objXPOTask.CompleteDate != null
-                    && DateTime.MinValue != objXPOTask.CompleteDate)
+                if (objExchangeTask.StartDate != null
+                    && DateTime.MinValue != objExchangeTask.StartDate)
 
                 {
-                    objMessageProp.DateCompleted = objXPOTask.CompleteDate.Value;
+                    objTask.StartDate = objExchangeTask.StartDate.Value;
+                }
+                if (objExchangeTask.DueDate != null
+                    && DateTime.MinValue != objExchangeTask.DueDate)
+
+                {
+                    objTask.DueDate = objExchangeTask.DueDate.Value;
+                }
+
+                if (objExchangeTask.CompleteDate != null
+                    && DateTime.MinValue != objExchangeTask.CompleteDate)
+
+                {
+                    objTask.DateCompleted = objExchangeTask.CompleteDate.Value;
                 }
 
                 try
                 {
-                    if (objXPOTask.IsComplete)
-                        objMessageProp.Complete = true;
+                    if (objExchangeTask.IsComplete)
+                        objTask.Complete = true;
                 }
                 catch (Exception esubject)
                 {
@@ -167,38 +167,38 @@ namespace TORTEZA.Office365Reader
                 }
                 //Body
 
-                if (null != objXPOTask.Body)
+                if (null != objExchangeTask.Body)
                 {
-                    if (objXPOTask.Body.BodyType.ToString() == "HTML")
-                        objMessageProp.HTMLBody = objXPOTask.Body.ToString().TrimStart();
+                    if (objExchangeTask.Body.BodyType.ToString() == "HTML")
+                        objTask.HTMLBody = objExchangeTask.Body.ToString().TrimStart();
                     else
-                        objMessageProp.Body = objXPOTask.Body.Text;
+                        objTask.Body = objExchangeTask.Body.Text;
                 }
 
                 //End
-                if (null != objXPOTask.Categories && objXPOTask.Categories.Count > 0)
+                if (null != objExchangeTask.Categories && objExchangeTask.Categories.Count > 0)
                 {
-                    foreach (string Category in objXPOTask.Categories)
+                    foreach (string Category in objExchangeTask.Categories)
                     {
-                        objMessageProp.Categories += Category + ";";
+                        objTask.Categories += Category + ";";
                     }
-                    objMessageProp.Categories = objMessageProp.Categories.TrimEnd(';');
+                    objTask.Categories = objTask.Categories.TrimEnd(';');
                 }
 
-                objMessageProp.Importance = (int)objXPOTask.Importance;
-                objMessageProp.PercentComplete = (int)objXPOTask.PercentComplete;
+                objTask.Importance = (int)objExchangeTask.Importance;
+                objTask.PercentComplete = (int)objExchangeTask.PercentComplete;
 
                 try
                 {
-                    if (objXPOTask.IsReminderSet)
+                    if (objExchangeTask.IsReminderSet)
                     {
                         try
                         {
-                            objMessageProp.ReminderSet = objXPOTask.IsReminderSet;
-                            if (DateTime.MinValue != objXPOTask.ReminderDueBy)
-                                objMessageProp.ReminderTime = objXPOTask.ReminderDueBy;
+                            objTask.ReminderSet = objExchangeTask.IsReminderSet;
+                            if (DateTime.MinValue != objExchangeTask.ReminderDueBy)
+                                objTask.ReminderTime = objExchangeTask.ReminderDueBy;
                             else
-                                objMessageProp.ReminderMinutesBeforeStart = objXPOTask.ReminderMinutesBeforeStart;
+                                objTask.ReminderMinutesBeforeStart = objExchangeTask.ReminderMinutesBeforeStart;
                         }
                         catch (Exception esubject)
                         {
@@ -210,80 +210,80 @@ namespace TORTEZA.Office365Reader
                 {
                 }
 
-                objMessageProp.Sensitivity = (int)objXPOTask.Sensitivity;
+                objTask.Sensitivity = (int)objExchangeTask.Sensitivity;
 
                 Microsoft.Exchange.WebServices.Data.TaskStatus status = Microsoft.Exchange.WebServices.Data.TaskStatus.NotStarted;
-                status = objXPOTask.Status;
+                status = objExchangeTask.Status;
 
                 switch (status.ToString())
                 {
                     case "NotStarted":
-                        objMessageProp.Status = Status.NotStarted;
+                        objTask.Status = Status.NotStarted;
                         break;
                     case "InProgress":
-                        objMessageProp.Status = Status.InProgress;
+                        objTask.Status = Status.InProgress;
                         break;
                     case "Completed":
-                        objMessageProp.Status = Status.Completed;
+                        objTask.Status = Status.Completed;
                         break;
                     case "WaitingOnOthers":
-                        objMessageProp.Status = Status.WaitingOnOthers;
+                        objTask.Status = Status.WaitingOnOthers;
                         break;
                     case "Deferred":
-                        objMessageProp.Status = Status.Deferred;
+                        objTask.Status = Status.Deferred;
                         break;
                 }
 
 
-                if (objXPOTask.ActualWork != null)
+                if (objExchangeTask.ActualWork != null)
                 {
-                    objMessageProp.ActualWork = objXPOTask.ActualWork.Value;
+                    objTask.ActualWork = objExchangeTask.ActualWork.Value;
                 }
-                if (objXPOTask.TotalWork != null)
+                if (objExchangeTask.TotalWork != null)
                 {
-                    objMessageProp.TotalWork = objXPOTask.TotalWork.Value;
+                    objTask.TotalWork = objExchangeTask.TotalWork.Value;
                 }
 
-                if (!String.IsNullOrEmpty(objXPOTask.BillingInformation))
+                if (!String.IsNullOrEmpty(objExchangeTask.BillingInformation))
                 {
-                    objMessageProp.BillingInformation = objXPOTask.BillingInformation;
+                    objTask.BillingInformation = objExchangeTask.BillingInformation;
                 }
-                if (!String.IsNullOrEmpty(objXPOTask.Mileage))
+                if (!String.IsNullOrEmpty(objExchangeTask.Mileage))
                 {
-                    objMessageProp.Mileage = objXPOTask.Mileage;
+                    objTask.Mileage = objExchangeTask.Mileage;
                 }
-                if (null != objXPOTask.Companies && objXPOTask.Companies.Count > 0)
+                if (null != objExchangeTask.Companies && objExchangeTask.Companies.Count > 0)
                 {
-                    foreach (string Company in objXPOTask.Companies)
+                    foreach (string Company in objExchangeTask.Companies)
                     {
-                        objMessageProp.Companies += Company + ";";
+                        objTask.Companies += Company + ";";
                     }
-                    objMessageProp.Companies = objMessageProp.Companies.TrimEnd(';');
+                    objTask.Companies = objTask.Companies.TrimEnd(';');
                 }
 
-                if (!String.IsNullOrEmpty(objXPOTask.Owner))
+                if (!String.IsNullOrEmpty(objExchangeTask.Owner))
                 {
-                    objMessageProp.Owner = objXPOTask.Owner;
+                    objTask.Owner = objExchangeTask.Owner;
                 }
 
                 #region recurrence
 
-                if (null != objXPOTask.Recurrence)
+                if (null != objExchangeTask.Recurrence)
                 {
                     TORTEZA.SysMessagingItems.Recurrence objRecurrence = new TORTEZA.SysMessagingItems.Recurrence();
-                    string strPatternType = objXPOTask.Recurrence.GetType().Name;
+                    string strPatternType = objExchangeTask.Recurrence.GetType().Name;
                     switch (strPatternType)
                     {
                         case "DailyPattern":
                             objRecurrence.RecurrencePattern = RecType.recurFrequencyDaily;
-                            objRecurrence.RecurrenceStartDate = objXPOTask.Recurrence.StartDate;
-                            if (null != objXPOTask.Recurrence.EndDate)
-                                objRecurrence.RecurrenceEndDate = objXPOTask.Recurrence.EndDate.Value;
+                            objRecurrence.RecurrenceStartDate = objExchangeTask.Recurrence.StartDate;
+                            if (null != objExchangeTask.Recurrence.EndDate)
+                                objRecurrence.RecurrenceEndDate = objExchangeTask.Recurrence.EndDate.Value;
 
                             Daily objDaily = new Daily();
                             try
                             {
-                                Microsoft.Exchange.WebServices.Data.Recurrence.DailyPattern objDailyPattern = (Microsoft.Exchange.WebServices.Data.Recurrence.DailyPattern)objXPOTask.Recurrence;
+                                Microsoft.Exchange.WebServices.Data.Recurrence.DailyPattern objDailyPattern = (Microsoft.Exchange.WebServices.Data.Recurrence.DailyPattern)objExchangeTask.Recurrence;
                                 if (null != objDailyPattern)
                                 {
                                     objDaily.Interval = objDailyPattern.Interval;
@@ -305,14 +305,14 @@ namespace TORTEZA.Office365Reader
                             break;
                         case "WeeklyPattern":
                             objRecurrence.RecurrencePattern = RecType.recurFrequencyWeekly;
-                            objRecurrence.RecurrenceStartDate = objXPOTask.Recurrence.StartDate;
-                            if (null != objXPOTask.Recurrence.EndDate)
-                                objRecurrence.RecurrenceEndDate = objXPOTask.Recurrence.EndDate.Value;
+                            objRecurrence.RecurrenceStartDate = objExchangeTask.Recurrence.StartDate;
+                            if (null != objExchangeTask.Recurrence.EndDate)
+                                objRecurrence.RecurrenceEndDate = objExchangeTask.Recurrence.EndDate.Value;
 
                             Weekly objWeekly = new Weekly();
                             try
                             {
-                                Microsoft.Exchange.WebServices.Data.Recurrence.WeeklyPattern objWeeklyPattern = (Microsoft.Exchange.WebServices.Data.Recurrence.WeeklyPattern)objXPOTask.Recurrence;
+                                Microsoft.Exchange.WebServices.Data.Recurrence.WeeklyPattern objWeeklyPattern = (Microsoft.Exchange.WebServices.Data.Recurrence.WeeklyPattern)objExchangeTask.Recurrence;
                                 if (null != objWeeklyPattern)
                                 {
                                     objWeekly.Interval = objWeeklyPattern.Interval;
@@ -341,14 +341,14 @@ namespace TORTEZA.Office365Reader
                             break;
                         case "MonthlyPattern":
                             objRecurrence.RecurrencePattern = RecType.recurFrequencyMonthly;
-                            objRecurrence.RecurrenceStartDate = objXPOTask.Recurrence.StartDate;
-                            if (null != objXPOTask.Recurrence.EndDate)
-                                objRecurrence.RecurrenceEndDate = objXPOTask.Recurrence.EndDate.Value;
+                            objRecurrence.RecurrenceStartDate = objExchangeTask.Recurrence.StartDate;
+                            if (null != objExchangeTask.Recurrence.EndDate)
+                                objRecurrence.RecurrenceEndDate = objExchangeTask.Recurrence.EndDate.Value;
 
                             Monthly objMonthly = new Monthly();
                             try
                             {
-                                Microsoft.Exchange.WebServices.Data.Recurrence.MonthlyPattern objMonthlyPattern = (Microsoft.Exchange.WebServices.Data.Recurrence.MonthlyPattern)objXPOTask.Recurrence;
+                                Microsoft.Exchange.WebServices.Data.Recurrence.MonthlyPattern objMonthlyPattern = (Microsoft.Exchange.WebServices.Data.Recurrence.MonthlyPattern)objExchangeTask.Recurrence;
                                 if (null != objMonthlyPattern)
                                 {
                                     objMonthly.Interval = objMonthlyPattern.Interval;
@@ -371,14 +371,14 @@ namespace TORTEZA.Office365Reader
                             break;
                         case "RelativeMonthlyPattern":
                             objRecurrence.RecurrencePattern = RecType.recurFrequencyMonthly;
-                            objRecurrence.RecurrenceStartDate = objXPOTask.Recurrence.StartDate;
-                            if (null != objXPOTask.Recurrence.EndDate)
-                                objRecurrence.RecurrenceEndDate = objXPOTask.Recurrence.EndDate.Value;
+                            objRecurrence.RecurrenceStartDate = objExchangeTask.Recurrence.StartDate;
+                            if (null != objExchangeTask.Recurrence.EndDate)
+                                objRecurrence.RecurrenceEndDate = objExchangeTask.Recurrence.EndDate.Value;
 
                             Monthly objMonthly1 = new Monthly();
                             try
                             {
-                                Microsoft.Exchange.WebServices.Data.Recurrence.RelativeMonthlyPattern objMonthlyPattern = (Microsoft.Exchange.WebServices.Data.Recurrence.RelativeMonthlyPattern)objXPOTask.Recurrence;
+                                Microsoft.Exchange.WebServices.Data.Recurrence.RelativeMonthlyPattern objMonthlyPattern = (Microsoft.Exchange.WebServices.Data.Recurrence.RelativeMonthlyPattern)objExchangeTask.Recurrence;
                                 if (null != objMonthlyPattern)
                                 {
                                     objMonthly1.Interval = objMonthlyPattern.Interval;
@@ -402,14 +402,14 @@ namespace TORTEZA.Office365Reader
                             break;
                         case "YearlyPattern":
                             objRecurrence.RecurrencePattern = RecType.recurFrequencyYearly;
-                            objRecurrence.RecurrenceStartDate = objXPOTask.Recurrence.StartDate;
-                            if (null != objXPOTask.Recurrence.EndDate)
-                                objRecurrence.RecurrenceEndDate = objXPOTask.Recurrence.EndDate.Value;
+                            objRecurrence.RecurrenceStartDate = objExchangeTask.Recurrence.StartDate;
+                            if (null != objExchangeTask.Recurrence.EndDate)
+                                objRecurrence.RecurrenceEndDate = objExchangeTask.Recurrence.EndDate.Value;
 
                             Yearly objYearly = new Yearly();
                             try
                             {
-                                Microsoft.Exchange.WebServices.Data.Recurrence.YearlyPattern objYearlyPattern = (Microsoft.Exchange.WebServices.Data.Recurrence.YearlyPattern)objXPOTask.Recurrence;
+                                Microsoft.Exchange.WebServices.Data.Recurrence.YearlyPattern objYearlyPattern = (Microsoft.Exchange.WebServices.Data.Recurrence.YearlyPattern)objExchangeTask.Recurrence;
                                 if (null != objYearlyPattern)
                                 {
                                     if (null != objYearlyPattern.NumberOfOccurrences)
@@ -432,14 +432,14 @@ namespace TORTEZA.Office365Reader
                             break;
                         case "RelativeYearlyPattern":
                             objRecurrence.RecurrencePattern = RecType.recurFrequencyYearly;
-                            objRecurrence.RecurrenceStartDate = objXPOTask.Recurrence.StartDate;
-                            if (null != objXPOTask.Recurrence.EndDate)
-                                objRecurrence.RecurrenceEndDate = objXPOTask.Recurrence.EndDate.Value;
+                            objRecurrence.RecurrenceStartDate = objExchangeTask.Recurrence.StartDate;
+                            if (null != objExchangeTask.Recurrence.EndDate)
+                                objRecurrence.RecurrenceEndDate = objExchangeTask.Recurrence.EndDate.Value;
 
                             Yearly objYearly1 = new Yearly();
                             try
                             {
-                                Microsoft.Exchange.WebServices.Data.Recurrence.RelativeYearlyPattern objYearlyPattern = (Microsoft.Exchange.WebServices.Data.Recurrence.RelativeYearlyPattern)objXPOTask.Recurrence;
+                                Microsoft.Exchange.WebServices.Data.Recurrence.RelativeYearlyPattern objYearlyPattern = (Microsoft.Exchange.WebServices.Data.Recurrence.RelativeYearlyPattern)objExchangeTask.Recurrence;
                                 if (null != objYearlyPattern)
                                 {
                                     if (null != objYearlyPattern.NumberOfOccurrences)
@@ -463,16 +463,16 @@ namespace TORTEZA.Office365Reader
                             break;
                     }
 
-                    objMessageProp.IsRecurring = true;
-                    objMessageProp.ObjectRecurrence = objRecurrence;
+                    objTask.IsRecurring = true;
+                    objTask.ObjectRecurrence = objRecurrence;
                 }
                 #endregion
 
-                if (null != objXPOTask.Attachments
-                    && objXPOTask.Attachments.Count > 0)
+                if (null != objExchangeTask.Attachments
+                    && objExchangeTask.Attachments.Count > 0)
                 {
-                    objMessageProp.Attachments = new ArrayList();
-                    foreach (Microsoft.Exchange.WebServices.Data.Attachment objAttach in objXPOTask.Attachments)
+                    objTask.Attachments = new ArrayList();
+                    foreach (Microsoft.Exchange.WebServices.Data.Attachment objAttach in objExchangeTask.Attachments)
                     {
                         if (m_IsStop == true)
                         {
@@ -559,7 +559,7 @@ namespace TORTEZA.Office365Reader
                                 }
                                 fa = null;
 
-                                objMessageProp.Attachments.Add(objAttachment);
+                                objTask.Attachments.Add(objAttachment);
                             }
                         }
                         catch (Exception e)
@@ -572,11 +572,11 @@ namespace TORTEZA.Office365Reader
                     }
                 }
 
-                if (null != objMessageProp)
+                if (null != objTask)
                 {
-                    f_objDownloadMail_eveTaskFound(objMessageProp);
+                    f_objDownloadMail_eveTaskFound(objTask);
                     isSuceess = true;
-                    _eventO365ItemStatus(isSuceess, objMessageProp.Task_ID.strTaskID);
+                    _eventO365ItemStatus(isSuceess, objTask.Task_ID.strTaskID);
                 }
                 isSuceess = true;
             }
