@@ -414,13 +414,13 @@ namespace TORTEZA.Office365Reader
                     switch (objExchangeAppointment.Importance)
                     {
                         case Importance.High:
-                            objAppointment.Importance = 2;
+                            objAppointment.Importance = (int)TORTEZA.SysMessagingItems.ImportanceType.High;
                             break;
                         case Importance.Low:
-                            objAppointment.Importance = 0;
+                            objAppointment.Importance = (int)TORTEZA.SysMessagingItems.ImportanceType.Low;
                             break;
                         case Importance.Normal:
-                            objAppointment.Importance = 1;
+                            objAppointment.Importance = (int)TORTEZA.SysMessagingItems.ImportanceType.Normal;
                             break;
                     }
                 }
@@ -651,7 +651,7 @@ namespace TORTEZA.Office365Reader
                             {
                             }
                             objRecurrence.DailyRecurrence = objDaily;
-                            objAppointment.RecurrenceType = 0;
+                            objAppointment.RecurrenceType = (int)RecurrenceTypeEnm.DailyPattern;
                             break;
 
                         case "WeeklyPattern":
@@ -693,7 +693,7 @@ namespace TORTEZA.Office365Reader
                              
                             }
                             objRecurrence.WeeklyRecurrence = objWeekly;
-                            objAppointment.RecurrenceType = 1;
+                            objAppointment.RecurrenceType = (int)RecurrenceTypeEnm.WeeklyPattern;
                             break;
 
                         case "MonthlyPattern":
@@ -729,7 +729,7 @@ namespace TORTEZA.Office365Reader
                             {
                             }
                             objRecurrence.MonthlyRecurrence = objMonthly;
-                            objAppointment.RecurrenceType = 2;
+                            objAppointment.RecurrenceType = (int)RecurrenceTypeEnm.MonthlyPattern;
                             break;
 
                         case "RelativeMonthlyPattern":
@@ -767,7 +767,7 @@ namespace TORTEZA.Office365Reader
 
                             }
                             objRecurrence.MonthlyRecurrence = objMonthly1;
-                            objAppointment.RecurrenceType = 2;
+                            objAppointment.RecurrenceType = (int)RecurrenceTypeEnm.MonthlyPattern;
                             break;
 
                         case "YearlyPattern":
@@ -803,7 +803,7 @@ namespace TORTEZA.Office365Reader
                             {
                             }
                             objRecurrence.YearlyRecurrence = objYearly;
-                            objAppointment.RecurrenceType = 3;
+                            objAppointment.RecurrenceType = (int)RecurrenceTypeEnm.YearlyPattern;
                             break;
 
                         case "RelativeYearlyPattern":
@@ -840,7 +840,7 @@ namespace TORTEZA.Office365Reader
                             {
                             }
                             objRecurrence.YearlyRecurrence = objYearly1;
-                            objAppointment.RecurrenceType = 3;
+                            objAppointment.RecurrenceType = (int)RecurrenceTypeEnm.YearlyPattern;
                             break;
                     }
                     objAppointment.IsRecurring = true;
@@ -1223,13 +1223,13 @@ namespace TORTEZA.Office365Reader
                     switch (email.Importance)
                     {
                         case Importance.High:
-                            objMail.Importance = 2;
+                            objMail.Importance = (int)TORTEZA.SysMessagingItems.ImportanceType.High;
                             break;
                         case Importance.Low:
-                            objMail.Importance = 0;
+                            objMail.Importance = (int)TORTEZA.SysMessagingItems.ImportanceType.Low;
                             break;
                         case Importance.Normal:
-                            objMail.Importance = 1;
+                            objMail.Importance = (int)TORTEZA.SysMessagingItems.ImportanceType.Normal;
                             break;
                     }
                 }
@@ -2516,13 +2516,13 @@ namespace TORTEZA.Office365Reader
                     switch (objcontacts.Importance)
                     {
                         case Importance.High:
-                            objcontactitem.Importance = 2;
+                            objcontactitem.Importance = (int)TORTEZA.SysMessagingItems.ImportanceType.High;
                             break;
                         case Importance.Low:
-                            objcontactitem.Importance = 0;
+                            objcontactitem.Importance = (int)TORTEZA.SysMessagingItems.ImportanceType.Low;
                             break;
                         case Importance.Normal:
-                            objcontactitem.Importance = 1;
+                            objcontactitem.Importance = (int)TORTEZA.SysMessagingItems.ImportanceType.Normal;
                             break;
                     }
                 }

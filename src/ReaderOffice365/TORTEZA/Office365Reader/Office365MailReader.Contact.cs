@@ -548,13 +548,13 @@ namespace TORTEZA.Office365Reader
                     switch (contact.Importance)
                     {
                         case Microsoft.Exchange.WebServices.Data.Importance.High:
-                            objcontactitem.Importance = 2;
+                            objcontactitem.Importance = (int)TORTEZA.SysMessagingItems.ImportanceType.High;
                             break;
                         case Microsoft.Exchange.WebServices.Data.Importance.Low:
-                            objcontactitem.Importance = 0;
+                            objcontactitem.Importance = (int)TORTEZA.SysMessagingItems.ImportanceType.Low;
                             break;
                         case Microsoft.Exchange.WebServices.Data.Importance.Normal:
-                            objcontactitem.Importance = 1;
+                            objcontactitem.Importance = (int)TORTEZA.SysMessagingItems.ImportanceType.Normal;
                             break;
                     }
                 }

@@ -321,13 +321,13 @@ namespace TORTEZA.Office365Reader
                     switch (_emailMessage.Importance)
                     {
                         case Microsoft.Exchange.WebServices.Data.Importance.High:
-                            mail.Importance = 2;
+                            mail.Importance = (int)TORTEZA.SysMessagingItems.ImportanceType.High;
                             break;
                         case Microsoft.Exchange.WebServices.Data.Importance.Low:
-                            mail.Importance = 0;
+                            mail.Importance = (int)TORTEZA.SysMessagingItems.ImportanceType.Low;
                             break;
                         case Microsoft.Exchange.WebServices.Data.Importance.Normal:
-                            mail.Importance = 1;
+                            mail.Importance = (int)TORTEZA.SysMessagingItems.ImportanceType.Normal;
                             break;
                         default:
                             break;
