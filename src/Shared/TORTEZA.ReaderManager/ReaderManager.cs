@@ -79,7 +79,7 @@ namespace TORTEZA.ReaderManager
             {
                 try
                 {
-                    if (type.Name.ToString().Equals(FactoryClassName))
+                    if (type.Name.Equals(FactoryClassName))
                     {
                         if (type.IsInterface == false && type.IsClass == true &&
                             CheckBaseType(type) == true)

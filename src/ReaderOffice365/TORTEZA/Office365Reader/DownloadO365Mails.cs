@@ -260,7 +260,7 @@ namespace TORTEZA.Office365Reader
                 try
                 {
                     ItemFlagStatus objitem = objExchangeAppointment.Flag.FlagStatus;
-                    objAppointment.FlagStatus = (int)objitem.GetHashCode();
+                    objAppointment.FlagStatus = objitem.GetHashCode();
                 }
                 catch (Exception objEx)
                 {
@@ -268,7 +268,7 @@ namespace TORTEZA.Office365Reader
 
                 try
                 {
-                    objAppointment.AllDayEvent = (Boolean)objExchangeAppointment.IsAllDayEvent;
+                    objAppointment.AllDayEvent = objExchangeAppointment.IsAllDayEvent;
                 }
                 catch (Exception objEx)
                 {
@@ -285,7 +285,7 @@ namespace TORTEZA.Office365Reader
 
                 try
                 {
-                    objAppointment.Sensitivity = (int)objExchangeAppointment.Sensitivity.GetHashCode();
+                    objAppointment.Sensitivity = objExchangeAppointment.Sensitivity.GetHashCode();
                 }
                 catch (Exception objEx)
                 {
@@ -2252,26 +2252,26 @@ namespace TORTEZA.Office365Reader
                 try
                 {
                     if (!(objcontacts.GivenName == null))
-                        objcontactitem.FirstName = (String)objcontacts.GivenName;
+                        objcontactitem.FirstName = objcontacts.GivenName;
                 }
                 catch { }
                 try
                 {
                     if (!(objcontacts.MiddleName == null))
-                        objcontactitem.MiddleName = (String)(objcontacts.MiddleName);
+                        objcontactitem.MiddleName = objcontacts.MiddleName;
                 }
                 catch { }
                 try
                 {
                     if (!(objcontacts.AssistantName == null))
-                        objcontactitem.AssistantName = (String)objcontacts.AssistantName;
+                        objcontactitem.AssistantName = objcontacts.AssistantName;
                 }
                 catch { }
 
                 try
                 {
                     if (!(objcontacts.CompanyName == null))
-                        objcontactitem.CompanyName = (String)objcontacts.CompanyName;
+                        objcontactitem.CompanyName = objcontacts.CompanyName;
                 }
                 catch { }
 

@@ -71,11 +71,10 @@ namespace TORTEZA.Office365Reader
                 props[38] = ItemSchema.IsReminderSet;
                 props[39] = ItemSchema.ReminderMinutesBeforeStart;
                 props[40] = AppointmentSchema.LegacyFreeBusyStatus;
-                PropertyDefinitionBase[] basePropertyArray = props;
                 Microsoft.Exchange.WebServices.Data.PropertySet proptset = null;
                 try
                 {
-                    proptset = new Microsoft.Exchange.WebServices.Data.PropertySet(BasePropertySet.FirstClassProperties, basePropertyArray);
+                    proptset = new Microsoft.Exchange.WebServices.Data.PropertySet(BasePropertySet.FirstClassProperties, props);
                 }
                 catch (Exception)
                 { }
@@ -183,7 +182,6 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    int durationDays = objExchangeAppointment.Duration.Days;
                     item.Duration = Convert.ToInt32(objExchangeAppointment.Duration.TotalMinutes);
                 }
                 catch (Exception exp)
@@ -200,7 +198,6 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    DateTime dd = objExchangeAppointment.AppointmentReplyTime;
                     item.ReplyTime = objExchangeAppointment.AppointmentReplyTime;
                 }
                 catch (Exception exp)
@@ -209,7 +206,6 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    DateTime ff = objExchangeAppointment.Flag.DueDate;
                     if (objExchangeAppointment.Flag.DueDate != DateTime.MinValue) item.FlagDueBy = objExchangeAppointment.Flag.DueDate;
                 }
                 catch (Exception exp)
@@ -227,7 +223,6 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    bool dd = objExchangeAppointment.IsAllDayEvent;
                     item.AllDayEvent = objExchangeAppointment.IsAllDayEvent;
                 }
                 catch (Exception exp)
@@ -284,7 +279,6 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    LegacyFreeBusyStatus dd = objExchangeAppointment.LegacyFreeBusyStatus;
                     item.BusyStatus = (int)objExchangeAppointment.LegacyFreeBusyStatus;
                 }
                 catch (Exception exp)
@@ -462,7 +456,6 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    DateTime dd = objExchangeAppointment.Start;
                     item.Start = objExchangeAppointment.Start;
                 }
                 catch (Exception exp)
@@ -471,7 +464,6 @@ namespace TORTEZA.Office365Reader
                 }
                 try
                 {
-                    DateTime dd = objExchangeAppointment.End;
                     item.End = objExchangeAppointment.End;
                 }
                 catch (Exception exp)

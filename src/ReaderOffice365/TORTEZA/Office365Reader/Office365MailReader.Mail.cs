@@ -705,7 +705,7 @@ namespace TORTEZA.Office365Reader
             {
                 try
                 {
-                    ((IDisposable)mail).Dispose();
+                    mail.Dispose();
                 }
                 catch (Exception ex)
                 {

@@ -315,7 +315,7 @@ namespace TORTEZA.Office365Reader
                     return;
                 }
 
-                objFolder = (Microsoft.Exchange.WebServices.Data.Folder)p_ParentFolder;
+                objFolder = p_ParentFolder;
 
                 // Get folders in the mailbox until all folders are read.
                 bool ismorechildern = true;
@@ -502,9 +502,6 @@ namespace TORTEZA.Office365Reader
         {
             try
             {
-                object tmpAppointment = new object();
-                tmpAppointment = Appointment;
-
                 if (m_IsDemo == true && m_CalCount >= m_DemoItemCount)
                 {
                     m_IsCalCompelte = true;
@@ -513,7 +510,7 @@ namespace TORTEZA.Office365Reader
 
                 m_CalCount++;
                 if (CalendarEntryHandler != null)
-                    CalendarEntryHandler(tmpAppointment, Appointment.Subject, m_UserName);
+                    CalendarEntryHandler(Appointment, Appointment.Subject, m_UserName);
             }
             catch (Exception ex)
             {
@@ -546,7 +543,7 @@ namespace TORTEZA.Office365Reader
                 m_MailCount++;
 
                 if (MailFoundHandler != null)
-                    MailFoundHandler((Mail)tmp_Mail);
+                    MailFoundHandler(tmp_Mail);
 
 
             }

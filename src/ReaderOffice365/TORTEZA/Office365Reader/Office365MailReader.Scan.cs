@@ -303,8 +303,7 @@ namespace TORTEZA.Office365Reader
 
         bool IReader.Serialize(string p_strSerialiseFilePath)
         {
-            bool blRet = Serialize(p_strSerialiseFilePath);
-            return blRet;
+            return Serialize(p_strSerialiseFilePath);
         }
 
         bool IReader.StopProcess()

@@ -172,8 +172,7 @@ namespace TORTEZA.Office365Reader
 
         bool IReader.DeSerialize(string p_strDeSerialiseFilePath)
         {
-            Boolean blDeSerialize = DeSerialize(p_strDeSerialiseFilePath);
-            return blDeSerialize;
+            return DeSerialize(p_strDeSerialiseFilePath);
         }
 
         SysMessagingItems.Attachment IReader.GetAttachment(AttachmentID p_objAttachmentID)

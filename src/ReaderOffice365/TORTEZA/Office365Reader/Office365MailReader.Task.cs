@@ -212,10 +212,7 @@ namespace TORTEZA.Office365Reader
 
                 objTask.Sensitivity = (int)objExchangeTask.Sensitivity;
 
-                Microsoft.Exchange.WebServices.Data.TaskStatus status = Microsoft.Exchange.WebServices.Data.TaskStatus.NotStarted;
-                status = objExchangeTask.Status;
-
-                switch (status.ToString())
+                switch (objExchangeTask.Status.ToString())
                 {
                     case "NotStarted":
                         objTask.Status = Status.NotStarted;
@@ -510,7 +507,7 @@ namespace TORTEZA.Office365Reader
                                 }
 
                                 Microsoft.Exchange.WebServices.Data.FileAttachment fa = null;
-                                fa = (objAttach as Microsoft.Exchange.WebServices.Data.Attachment) as Microsoft.Exchange.WebServices.Data.FileAttachment; 
+                                fa = objAttach as Microsoft.Exchange.WebServices.Data.FileAttachment; 
                                 objAttachment.Attachment_ID = objAttachID;
 
                                 TheradAttachmentData attachmentData = new TheradAttachmentData()
