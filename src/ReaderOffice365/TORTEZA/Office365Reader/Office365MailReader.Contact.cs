@@ -114,7 +114,6 @@ namespace TORTEZA.Office365Reader
                 }
                 catch (Exception ex)
                 {
-                    ex = ex;
                     ExceptionLogger.logError("Class-> " + this.m_ClassName + "->RetriveContact", ex);
                     ExceptionLogger.logError("Stack Trace :: " + ex.StackTrace, null);
                     if (IsConnectionDisconnectedExcpetion(ex)) return false;
@@ -180,7 +179,6 @@ namespace TORTEZA.Office365Reader
                                 }
                                 catch (Exception ex)
                                 {
-                                    ex = ex;
                                 }
                                 FileAttachment objFileAttachnew = null;
                                 objFileAttachnew = objAtt as FileAttachment;
@@ -212,7 +210,6 @@ namespace TORTEZA.Office365Reader
                                         }
                                         catch (Exception ex)
                                         {
-                                            ex = ex;
                                         }
                                     }
                                 }
@@ -223,7 +220,6 @@ namespace TORTEZA.Office365Reader
                         }
                         catch (Exception ex)
                         {
-                            ex = ex;
                             ExceptionLogger.logError("Class-> " + this.m_ClassName + "->retriveO365MailValues():: InsideForeach  Attachments :: ", ex);
                             ExceptionLogger.logError("Stack Trace :: " + ex.StackTrace, null);
                         }
@@ -269,7 +265,6 @@ namespace TORTEZA.Office365Reader
                 }
                 catch (Exception ex)
                 {
-                    ex = ex;
                 }
 
                 try
@@ -430,7 +425,6 @@ namespace TORTEZA.Office365Reader
                             }
                             catch (Exception ex)
                             {
-                                ex = ex;
                             }
                         }
 
@@ -453,7 +447,6 @@ namespace TORTEZA.Office365Reader
                             }
                             catch (Exception ex)
                             {
-                                ex = ex;
                             }
                         }
                     }
@@ -540,7 +533,6 @@ namespace TORTEZA.Office365Reader
                 }
                 catch (Exception ex)
                 {
-                    ex = ex;
                 }
 
                 try
@@ -560,7 +552,6 @@ namespace TORTEZA.Office365Reader
                 }
                 catch (Exception ex)
                 {
-                    ex = ex;
                 }
                 try
                 {
@@ -577,7 +568,6 @@ namespace TORTEZA.Office365Reader
                 }
                 catch (Exception ex)
                 {
-                    ex = ex;
                 }
                 try
                 {
@@ -592,7 +582,6 @@ namespace TORTEZA.Office365Reader
                 }
                 catch (Exception ex)
                 {
-                    ex = ex;
                 }
                 try
                 {
@@ -600,7 +589,6 @@ namespace TORTEZA.Office365Reader
                 }
                 catch (Exception ex)
                 {
-                    ex = ex;
                 }
                 try
                 {
@@ -608,7 +596,6 @@ namespace TORTEZA.Office365Reader
                 }
                 catch (Exception ex)
                 {
-                    ex = ex;
                 }
                 try
                 {
@@ -619,7 +606,6 @@ namespace TORTEZA.Office365Reader
                 }
                 catch (Exception ex)
                 {
-                    ex = ex;
                 }
                 try
                 {
@@ -630,7 +616,6 @@ namespace TORTEZA.Office365Reader
                 }
                 catch (Exception ex)
                 {
-                    ex = ex;
                 }
                 try
                 {
@@ -641,7 +626,6 @@ namespace TORTEZA.Office365Reader
                 }
                 catch (Exception ex)
                 {
-                    ex = ex;
                 }
                 try
                 {
@@ -649,7 +633,6 @@ namespace TORTEZA.Office365Reader
                 }
                 catch (Exception ex)
                 {
-                    ex = ex;
                 }
                 try
                 {
@@ -657,7 +640,6 @@ namespace TORTEZA.Office365Reader
                 }
                 catch (Exception ex)
                 {
-                    ex = ex;
                 }
                 try
                 {
@@ -668,7 +650,6 @@ namespace TORTEZA.Office365Reader
                 }
                 catch (Exception ex)
                 {
-                    ex = ex;
                 }
                 try
                 {
@@ -679,7 +660,6 @@ namespace TORTEZA.Office365Reader
                 }
                 catch (Exception ex)
                 {
-                    ex = ex;
                 }
 
                 try
@@ -691,7 +671,6 @@ namespace TORTEZA.Office365Reader
                 }
                 catch (Exception ex)
                 {
-                    ex = ex;
                 }
 
 
@@ -815,7 +794,6 @@ namespace TORTEZA.Office365Reader
                 }
                 catch (Exception ex)
                 {
-                    ex = ex;
                 }
 
                 try

@@ -102,7 +102,7 @@ namespace TORTEZA.Office365Reader
                 {
                 }
                 catch (Microsoft.Exchange.WebServices.Data.ServerBusyException sbEx)
-                {//Added for Issue_156 - Start
+                {
                     if (sbEx.BackOffMilliseconds > 0)
                     {
                         ExceptionLogger.logError("Class-> " + m_ClassName + "->RetriveO365Task : "
@@ -110,7 +110,7 @@ namespace TORTEZA.Office365Reader
                         Thread.Sleep(sbEx.BackOffMilliseconds);
                         objExchangeTask.Load(psPropertySet);
                     }
-                }//Added for Issue_156 - End
+                }
 
                 TaskID objTaskID = new TaskID(folderId.m_objMailboxId.m_strReaderID
                                                     , folderId.m_objMailboxId.m_strMailboxID
