@@ -382,7 +382,7 @@ namespace MSGWriter
             TORTEZA.SysMessagingItems.AppointmentItem f_objAppointmentItem = null;
             TORTEZA.SysMessagingItems.NoteItem f_objNoteItem = null;
             DiskFullContinue = true;
-            bool flag_Cance_l_Conversion = DiskFullContinue;
+            bool bDiskFullContinue = DiskFullContinue;
                 
             string f_FilePath;
             switch (p_Params.objGenericMsgItem.GetType().ToString().ToLower())
@@ -396,11 +396,11 @@ namespace MSGWriter
                             f_FilePath = System.IO.Path.Combine(p_Params.DestinationFolderPath, p_Params.DestinationFileNameWithoutExtension + MessageClass.FileExtension);
                         }
                     bool isFileNameChanged;
-                    itemCreated = m_objMailToMSGConverter.SaveMail(p_Params, out path,out isFileNameChanged, flag_Cance_l_Conversion);
+                    itemCreated = m_objMailToMSGConverter.SaveMail(p_Params, out path,out isFileNameChanged, bDiskFullContinue);
                     if (!itemCreated)
                     {
                         if (DiskFullContinue)
-                            itemCreated = m_objMailToMSGConverter.SaveMail(p_Params, out path, out isFileNameChanged, flag_Cance_l_Conversion);
+                            itemCreated = m_objMailToMSGConverter.SaveMail(p_Params, out path, out isFileNameChanged, bDiskFullContinue);
 
                     }
                     if (!itemCreated)
@@ -422,11 +422,11 @@ namespace MSGWriter
                     #region Contact
                 case "torteza.sysmessagingitems.contactitem":
 
-                    itemCreated = m_ContactToMSGConverter.SaveContact(p_Params, out path, flag_Cance_l_Conversion);
+                    itemCreated = m_ContactToMSGConverter.SaveContact(p_Params, out path, bDiskFullContinue);
                     if (!itemCreated)
                     {
                         if (DiskFullContinue)
-                            itemCreated = m_ContactToMSGConverter.SaveContact(p_Params, out path, flag_Cance_l_Conversion);
+                            itemCreated = m_ContactToMSGConverter.SaveContact(p_Params, out path, bDiskFullContinue);
                     }
                     if (!itemCreated)
                     {
@@ -442,11 +442,11 @@ namespace MSGWriter
                     #endregion
                     #region Journal
                 case "torteza.sysmessagingitems.journalitem":
-                    itemCreated = m_JournalToMSGConverter.SaveJournal(p_Params, out path, flag_Cance_l_Conversion);
+                    itemCreated = m_JournalToMSGConverter.SaveJournal(p_Params, out path, bDiskFullContinue);
                     if (!itemCreated)
                     {
                         if (DiskFullContinue)
-                            itemCreated = m_JournalToMSGConverter.SaveJournal(p_Params, out path, flag_Cance_l_Conversion);
+                            itemCreated = m_JournalToMSGConverter.SaveJournal(p_Params, out path, bDiskFullContinue);
                     }
                     if (!itemCreated)
                     {
@@ -462,11 +462,11 @@ namespace MSGWriter
                     #endregion
                     #region Task
                 case "torteza.sysmessagingitems.taskitem":
-                    itemCreated = m_TaskToMSGConverter.SaveTask(p_Params, out path, flag_Cance_l_Conversion);
+                    itemCreated = m_TaskToMSGConverter.SaveTask(p_Params, out path, bDiskFullContinue);
                     if (!itemCreated)
                     {
                         if (DiskFullContinue)
-                            itemCreated = m_TaskToMSGConverter.SaveTask(p_Params, out path, flag_Cance_l_Conversion);
+                            itemCreated = m_TaskToMSGConverter.SaveTask(p_Params, out path, bDiskFullContinue);
                     }
                     if (!itemCreated)
                     {
@@ -482,11 +482,11 @@ namespace MSGWriter
                     #endregion
                     #region StickyNote
                 case "torteza.sysmessagingitems.noteitem":
-                    itemCreated = m_StickyNoteToMSGConverter.SaveStickyNotes(p_Params, out path, flag_Cance_l_Conversion);
+                    itemCreated = m_StickyNoteToMSGConverter.SaveStickyNotes(p_Params, out path, bDiskFullContinue);
                     if (!itemCreated)
                     {
                         if (DiskFullContinue)
-                            itemCreated = m_StickyNoteToMSGConverter.SaveStickyNotes(p_Params, out path, flag_Cance_l_Conversion);
+                            itemCreated = m_StickyNoteToMSGConverter.SaveStickyNotes(p_Params, out path, bDiskFullContinue);
                     }
                     if (!itemCreated)
                     {
@@ -502,11 +502,11 @@ namespace MSGWriter
                     #endregion
                     #region Apointment
                 case "torteza.sysmessagingitems.appointmentitem":
-                    itemCreated = m_objCalendarToMSGConverter.SaveCalendar(p_Params, out path, flag_Cance_l_Conversion);
+                    itemCreated = m_objCalendarToMSGConverter.SaveCalendar(p_Params, out path, bDiskFullContinue);
                     if (!itemCreated)
                     {
                         if (DiskFullContinue)
-                            itemCreated = m_objCalendarToMSGConverter.SaveCalendar(p_Params, out path, flag_Cance_l_Conversion);
+                            itemCreated = m_objCalendarToMSGConverter.SaveCalendar(p_Params, out path, bDiskFullContinue);
                     }
                     if (!itemCreated)
                     {

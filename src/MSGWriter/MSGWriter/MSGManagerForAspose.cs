@@ -397,7 +397,7 @@ namespace MSGWriter
 
         private void Add(CreateParams p_Params, ref bool itemCreated,ref bool created, ref ItemInfo f_InfoObj)
         {
-            string strException = null;
+            string strSavedFilePath = null;
             Mail objMailItem;
             AppointmentItem objAppointmentItem;
             JournalItem objJournalItem;
@@ -414,7 +414,7 @@ namespace MSGWriter
             {
                 case "torteza.sysmessagingitems.mail":
                     string sOriginalFilePath = null;
-                    itemCreated = m_objMailToMSGConverter.SaveMailUsingAspose(p_Params, out strException, out isFileNameChanged, bDiskFullContinue, out sOriginalFilePath);
+                    itemCreated = m_objMailToMSGConverter.SaveMailUsingAspose(p_Params, out strSavedFilePath, out isFileNameChanged, bDiskFullContinue, out sOriginalFilePath);
                     if (itemCreated == false)
                     {
                         created = false;
@@ -423,7 +423,7 @@ namespace MSGWriter
                     f_InfoObj.Subject = objMailItem.Subject;
                     f_InfoObj.Type = ItemType.EMAIL;
                     f_InfoObj.EmlPath = objMailItem.m_strEMLFilePath;
-                    f_InfoObj.SavedFilePath = strException;
+                    f_InfoObj.SavedFilePath = strSavedFilePath;
                     f_InfoObj.ReaderID = objMailItem.m_objMail_ID.m_objFolderID.m_objMailboxId.m_strReaderID;
                     f_InfoObj.FileNameChanged = isFileNameChanged;
                     f_InfoObj.OriginalFilePath = sOriginalFilePath;
@@ -469,10 +469,10 @@ namespace MSGWriter
                     break;
 
                 case "torteza.sysmessagingitems.journalitem":
-                    itemCreated = m_JournalToMSGConverter.SaveJournal(p_Params, out strException, bDiskFullContinue);
+                    itemCreated = m_JournalToMSGConverter.SaveJournal(p_Params, out strSavedFilePath, bDiskFullContinue);
                     if (itemCreated == false && DiskFullContinue)
                     {
-                        itemCreated = m_JournalToMSGConverter.SaveJournal(p_Params, out strException, bDiskFullContinue);
+                        itemCreated = m_JournalToMSGConverter.SaveJournal(p_Params, out strSavedFilePath, bDiskFullContinue);
                     }
                     if (itemCreated == false)
                     {
@@ -481,15 +481,15 @@ namespace MSGWriter
                     objJournalItem = (JournalItem)p_Params.objGenericMsgItem;
                     f_InfoObj.Subject = objJournalItem.Subject;
                     f_InfoObj.Type = ItemType.JOURNAL;
-                    f_InfoObj.SavedFilePath = strException;
+                    f_InfoObj.SavedFilePath = strSavedFilePath;
                     f_InfoObj.ReaderID = objJournalItem.Journal_ID.m_objFolderID.m_objMailboxId.m_strReaderID;
                     break;
 
                 case "torteza.sysmessagingitems.taskitem":
-                    itemCreated = m_TaskToMSGConverter.SaveTask(p_Params, out strException, bDiskFullContinue);
+                    itemCreated = m_TaskToMSGConverter.SaveTask(p_Params, out strSavedFilePath, bDiskFullContinue);
                     if (itemCreated == false && DiskFullContinue)
                     {
-                        itemCreated = m_TaskToMSGConverter.SaveTask(p_Params, out strException, bDiskFullContinue);
+                        itemCreated = m_TaskToMSGConverter.SaveTask(p_Params, out strSavedFilePath, bDiskFullContinue);
                     }
                     if (itemCreated == false)
                     {
@@ -498,15 +498,15 @@ namespace MSGWriter
                     objTaskItem = (TaskItem)p_Params.objGenericMsgItem;
                     f_InfoObj.Subject = objTaskItem.Subject;
                     f_InfoObj.Type = ItemType.TASK;
-                    f_InfoObj.SavedFilePath  = strException;
+                    f_InfoObj.SavedFilePath  = strSavedFilePath;
                     f_InfoObj.ReaderID = objTaskItem.Task_ID.m_objFolderID.m_objMailboxId.m_strReaderID;
                     break;
 
                 case "torteza.sysmessagingitems.noteitem":
-                    itemCreated = m_StickyNoteToMSGConverter.SaveStickyNotes(p_Params, out strException, bDiskFullContinue);
+                    itemCreated = m_StickyNoteToMSGConverter.SaveStickyNotes(p_Params, out strSavedFilePath, bDiskFullContinue);
                     if (itemCreated == false && DiskFullContinue)
                     {
-                        itemCreated = m_StickyNoteToMSGConverter.SaveStickyNotes(p_Params, out strException, bDiskFullContinue);
+                        itemCreated = m_StickyNoteToMSGConverter.SaveStickyNotes(p_Params, out strSavedFilePath, bDiskFullContinue);
                     }
                     if (itemCreated == false)
                     {
@@ -515,15 +515,15 @@ namespace MSGWriter
                     objNoteItem = (NoteItem)p_Params.objGenericMsgItem;
                     f_InfoObj.Subject = objNoteItem.Subject;
                     f_InfoObj.Type = ItemType.STICKYNOTE;
-                    f_InfoObj.SavedFilePath = strException;
+                    f_InfoObj.SavedFilePath = strSavedFilePath;
                     f_InfoObj.ReaderID = objNoteItem.Note_ID.m_objFolderID.m_objMailboxId.m_strReaderID;
                     break;
 
                 case "torteza.sysmessagingitems.appointmentitem":
-                    itemCreated = m_objCalendarToMSGConverter.SaveCalendar(p_Params, out strException, bDiskFullContinue);
+                    itemCreated = m_objCalendarToMSGConverter.SaveCalendar(p_Params, out strSavedFilePath, bDiskFullContinue);
                     if (itemCreated == false && DiskFullContinue)
                     {
-                        itemCreated = m_objCalendarToMSGConverter.SaveCalendar(p_Params, out strException, bDiskFullContinue);
+                        itemCreated = m_objCalendarToMSGConverter.SaveCalendar(p_Params, out strSavedFilePath, bDiskFullContinue);
                     }
                     if (itemCreated == false)
                     {
@@ -532,7 +532,7 @@ namespace MSGWriter
                     objAppointmentItem = (AppointmentItem)p_Params.objGenericMsgItem;
                     f_InfoObj.Subject = objAppointmentItem.Subject;
                     f_InfoObj.Type = ItemType.CALENDAR;
-                    f_InfoObj.SavedFilePath = strException;
+                    f_InfoObj.SavedFilePath = strSavedFilePath;
                     f_InfoObj.ReaderID = objAppointmentItem.Appointment_ID.m_objFolderID.m_objMailboxId.m_strReaderID;
                     f_InfoObj.ExportedEntryID = objAppointmentItem.Appointment_ID.GetUniqueID();
                     f_InfoObj.MD5 = objAppointmentItem.MD5;

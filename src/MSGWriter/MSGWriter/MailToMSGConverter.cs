@@ -357,8 +357,8 @@ namespace MSGWriter
 
                 try
                 {
-                    int _mail_Imp = ((Mail)genericMessageItem).Sensitivity;
-                    switch (_mail_Imp)
+                    int _mailSensitivity = ((Mail)genericMessageItem).Sensitivity;
+                    switch (_mailSensitivity)
                     {
                         case 0: mailMsg.Sensitivity = Aspose.Email.MailSensitivity.Normal; break;
                         case 1: mailMsg.Sensitivity = Aspose.Email.MailSensitivity.Personal; break;

@@ -97,7 +97,7 @@ namespace MSGWriter
             bool TempEmlFolderCreationStatus = false;
             string TempEmlFilderPath = null;
             string TempEmlFilderPathName = null;
-            bool UnsupportedCharFoundInShortEmlPath = false;
+            bool IsEmlFileCreated = false;
             string strShortEmlPathName = null;
             bool blLongFilePathFlag = false;
 
@@ -142,18 +142,18 @@ namespace MSGWriter
                         //Create eml file with sticky note properties in html format in temporary eml folder
                         TempEmlFilderPathName = objMethods.CreateTemporaryEmlFileWithHtmlBody(StickyNotePropertiesInHtmlFormat,
                                                                                               ((GenericMessageItem)(NoteItem)ObjParams.objGenericMsgItem).Attachments,
-                                                                                              ObjParams.TempStorageFolderPath, TempEmlFilderPath, ObjParams.DestinationFileNameWithoutExtension, out UnsupportedCharFoundInShortEmlPath);
+                                                                                              ObjParams.TempStorageFolderPath, TempEmlFilderPath, ObjParams.DestinationFileNameWithoutExtension, out IsEmlFileCreated);
                     }
                     catch
                     {
-                        if (!UnsupportedCharFoundInShortEmlPath)
+                        if (!IsEmlFileCreated)
                         {
                             TempEmlFilderPathName = objMethods.CreateTemporaryEmlFileWithHtmlBody(StickyNotePropertiesInHtmlFormat,
                                                                                                   ((GenericMessageItem)(NoteItem)ObjParams.objGenericMsgItem).Attachments,
-                                                                                                  ObjParams.TempStorageFolderPath, TempEmlFilderPath, ObjParams.DestinationFileNameWithoutExtension, out UnsupportedCharFoundInShortEmlPath, false);
+                                                                                                  ObjParams.TempStorageFolderPath, TempEmlFilderPath, ObjParams.DestinationFileNameWithoutExtension, out IsEmlFileCreated, false);
                         }
                     }
-                    if (!UnsupportedCharFoundInShortEmlPath)
+                    if (!IsEmlFileCreated)
                     {
                         MessageClass.ObjLogger.Error("StickyNoteToMSGConverter->convertStickyNoteToMSG :: " + MessageClass.ErrMsg_UnableToCreateEmlFile +
                                                      "Eml File Path: " + ObjParams.TempStorageFolderPath.TrimEnd(new char[] { '\\' }) +

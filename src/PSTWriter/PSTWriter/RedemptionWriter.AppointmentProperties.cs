@@ -263,35 +263,35 @@ namespace PSTWriter
                                         objAttachment.FileName = objAttachment.FileName.Replace("\r", "");
                                         objAttachment.FileName = objAttachment.FileName.Replace("\n", "");
                                     }
-                                    string strExtn = string.Empty;
+                                    string strFileName = string.Empty;
                                     if (!string.IsNullOrEmpty(objAttachment.FileName))
                                     {
-                                        strExtn = objAttachment.FileName;
+                                        strFileName = objAttachment.FileName;
                                     }
                                     else if (!string.IsNullOrEmpty(objAttachment.DisplayName))
                                     {
-                                        strExtn = objAttachment.DisplayName;
+                                        strFileName = objAttachment.DisplayName;
                                     }
                                     else if (!string.IsNullOrEmpty(objAttachment.Extension))
                                     {
-                                        strExtn = "Sys_Recovered" + objAttachment.Extension;
+                                        strFileName = "Sys_Recovered" + objAttachment.Extension;
                                     }
                                     else
                                     {
-                                        strExtn = "Sys_Recovered";
+                                        strFileName = "Sys_Recovered";
                                     }
-                                    strExtn = removeInvalidChar(strExtn);
+                                    strFileName = removeInvalidChar(strFileName);
                                     if (!string.IsNullOrEmpty(objAttachment.FileName))
                                     {
-                                        TempPath = TempPath + System.IO.Path.DirectorySeparatorChar + strExtn;
+                                        TempPath = TempPath + System.IO.Path.DirectorySeparatorChar + strFileName;
                                     }
                                     else if (!string.IsNullOrEmpty(objAttachment.DisplayName))
                                     {
-                                        TempPath = TempPath + System.IO.Path.DirectorySeparatorChar + strExtn;
+                                        TempPath = TempPath + System.IO.Path.DirectorySeparatorChar + strFileName;
                                     }
                                     else
                                     {
-                                        TempPath = TempPath + System.IO.Path.DirectorySeparatorChar + strExtn;
+                                        TempPath = TempPath + System.IO.Path.DirectorySeparatorChar + strFileName;
                                     }
                                     byte[] _MyByteArray = objAttachment.AsArray;
 

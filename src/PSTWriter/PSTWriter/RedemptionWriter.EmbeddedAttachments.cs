@@ -63,7 +63,7 @@ namespace PSTWriter
             Redemption.RDOJournalItem rdoParentJournaly = null;
             Redemption.RDODistListItem rdoParentDistLst = null;
 
-            Redemption.RDOFolder rdoAttachments = null;
+            Redemption.RDOFolder rdoParentFolder = null;
 
             Redemption.RDOMail rdoMail = null;
             Redemption.RDOContactItem rdoContact = null;
@@ -80,7 +80,7 @@ namespace PSTWriter
             TORTEZA.SysMessagingItems.JournalItem embeddedJournal = null;
             TORTEZA.SysMessagingItems.NoteItem embeddedNote = null;
             TORTEZA.SysMessagingItems.DistListItem embeddedDistLst = null;
-            Redemption.RDOItems rdoCurrentFolder = null;
+            Redemption.RDOItems rdoFolderItems = null;
             Redemption.RDOAttachments attachments = null;
 
             string strEmbeddedAttachmentType;
@@ -92,37 +92,37 @@ namespace PSTWriter
                 {
                     case "torteza.sysmessagingitems.mail":
                         rdoParentMail = (Redemption.RDOMail)p_ParentObject;
-                        rdoAttachments = (Redemption.RDOFolder)rdoParentMail.Parent;
+                        rdoParentFolder = (Redemption.RDOFolder)rdoParentMail.Parent;
                         break;
 
                     case "torteza.sysmessagingitems.contactitem":
                         rdoParentContact = (Redemption.RDOContactItem)p_ParentObject;
-                        rdoAttachments = (Redemption.RDOFolder)rdoParentContact.Parent;
+                        rdoParentFolder = (Redemption.RDOFolder)rdoParentContact.Parent;
                         break;
 
                     case "torteza.sysmessagingitems.appointmentitem":
                         rdoParentAppt = (Redemption.RDOAppointmentItem)p_ParentObject;
-                        rdoAttachments = (Redemption.RDOFolder)rdoParentAppt.Parent;
+                        rdoParentFolder = (Redemption.RDOFolder)rdoParentAppt.Parent;
                         break;
 
                     case "torteza.sysmessagingitems.noteitem":
                         rdoParentNote = (Redemption.RDONoteItem)p_ParentObject;
-                        rdoAttachments = (Redemption.RDOFolder)rdoParentNote.Parent;
+                        rdoParentFolder = (Redemption.RDOFolder)rdoParentNote.Parent;
                         break;
 
                     case "torteza.sysmessagingitems.taskitem":
                         rdoParentTask = (Redemption.RDOTaskItem)p_ParentObject;
-                        rdoAttachments = (Redemption.RDOFolder)rdoParentTask.Parent;
+                        rdoParentFolder = (Redemption.RDOFolder)rdoParentTask.Parent;
                         break;
 
                     case "torteza.sysmessagingitems.journalitem":
                         rdoParentJournaly = (Redemption.RDOJournalItem)p_ParentObject;
-                        rdoAttachments = (Redemption.RDOFolder)rdoParentJournaly.Parent;
+                        rdoParentFolder = (Redemption.RDOFolder)rdoParentJournaly.Parent;
                         break;
 
                     case "torteza.sysmessagingitems.distlistitem":
                         rdoParentDistLst = (Redemption.RDODistListItem)p_ParentObject;
-                        rdoAttachments = (Redemption.RDOFolder)rdoParentDistLst.Parent;
+                        rdoParentFolder = (Redemption.RDOFolder)rdoParentDistLst.Parent;
                         break;
 
                 }
@@ -130,11 +130,11 @@ namespace PSTWriter
                 strEmbeddedAttachmentType = attach.EmbeddedMessage.GetType().ToString().ToLower();
 
                 #region Embedded Attchments
-                rdoCurrentFolder = rdoAttachments.Items;
+                rdoFolderItems = rdoParentFolder.Items;
                 switch (strEmbeddedAttachmentType)
                 {
                     case "torteza.sysmessagingitems.mail":
-                        rdoMail = rdoCurrentFolder.Add(rdoItemType.olMailItem);
+                        rdoMail = rdoFolderItems.Add(rdoItemType.olMailItem);
                         embeddedMail = (TORTEZA.SysMessagingItems.Mail)attach.EmbeddedMessage;
                         embeddedMail.UnRead = false;
                         this.EmailItemToRDOMail(embeddedMail, ref rdoMail, false);
@@ -183,7 +183,7 @@ namespace PSTWriter
                         break;
 
                     case "torteza.sysmessagingitems.contactitem":
-                        rdoContact = (Redemption.RDOContactItem)rdoCurrentFolder.Add(rdoItemType.olContactItem);
+                        rdoContact = (Redemption.RDOContactItem)rdoFolderItems.Add(rdoItemType.olContactItem);
                         embeddedContact = (TORTEZA.SysMessagingItems.ContactItem)attach.EmbeddedMessage;
                         embeddedContact.UnRead = false;
                         this.ContactItemToRDOCont(embeddedContact, ref rdoContact);
@@ -230,7 +230,7 @@ namespace PSTWriter
                         break;
 
                     case "torteza.sysmessagingitems.appointmentitem":
-                        rdoAppt = (Redemption.RDOAppointmentItem)rdoCurrentFolder.Add(rdoItemType.olAppointmentItem);
+                        rdoAppt = (Redemption.RDOAppointmentItem)rdoFolderItems.Add(rdoItemType.olAppointmentItem);
                         embeddedAppt = (TORTEZA.SysMessagingItems.AppointmentItem)attach.EmbeddedMessage;
                         embeddedAppt.UnRead = false;
                         this.AppointmentItemToRDOAppt(embeddedAppt, ref rdoAppt);
@@ -278,7 +278,7 @@ namespace PSTWriter
                         break;
 
                     case "torteza.sysmessagingitems.noteitem":
-                        rdoNote = (Redemption.RDONoteItem)rdoCurrentFolder.Add(rdoItemType.olNoteItem);
+                        rdoNote = (Redemption.RDONoteItem)rdoFolderItems.Add(rdoItemType.olNoteItem);
                         embeddedNote = (TORTEZA.SysMessagingItems.NoteItem)attach.EmbeddedMessage;
                         embeddedNote.UnRead = false;
                         this.NoteItemToRDONote(embeddedNote, ref rdoNote);
@@ -325,7 +325,7 @@ namespace PSTWriter
                         break;
 
                     case "torteza.sysmessagingitems.taskitem":
-                        rdoTask = (Redemption.RDOTaskItem)rdoCurrentFolder.Add(rdoItemType.olTaskItem);
+                        rdoTask = (Redemption.RDOTaskItem)rdoFolderItems.Add(rdoItemType.olTaskItem);
                         embeddedTask = (TORTEZA.SysMessagingItems.TaskItem)attach.EmbeddedMessage;
                         embeddedTask.UnRead = false;
                         this.TaskItemToRDOTask(embeddedTask, ref rdoTask);
@@ -372,7 +372,7 @@ namespace PSTWriter
                         break;
 
                     case "torteza.sysmessagingitems.journalitem":
-                        rdoJournal = (Redemption.RDOJournalItem)rdoCurrentFolder.Add(rdoItemType.olJournalItem);
+                        rdoJournal = (Redemption.RDOJournalItem)rdoFolderItems.Add(rdoItemType.olJournalItem);
                         embeddedJournal = (TORTEZA.SysMessagingItems.JournalItem)attach.EmbeddedMessage;
                         embeddedJournal.UnRead = false;
                         this.JournalItemToRDOJrnl(embeddedJournal, ref rdoJournal);
@@ -419,7 +419,7 @@ namespace PSTWriter
                         break;
 
                     case "torteza.sysmessagingitems.distlistitem":
-                        rdoDistLst = (Redemption.RDODistListItem)rdoCurrentFolder.Add(rdoItemType.olDistributionListItem);
+                        rdoDistLst = (Redemption.RDODistListItem)rdoFolderItems.Add(rdoItemType.olDistributionListItem);
                         embeddedDistLst = (TORTEZA.SysMessagingItems.DistListItem)attach.EmbeddedMessage;
                         embeddedDistLst.UnRead = false;
                         this.DistListItemToRDODistLst(embeddedDistLst, ref rdoDistLst);
@@ -514,15 +514,15 @@ namespace PSTWriter
                     Marshal.ReleaseComObject(rdoDistLst);
                 rdoDistLst = null;
 
-                if (rdoCurrentFolder != null)
-                    Marshal.ReleaseComObject(rdoCurrentFolder);
-                rdoCurrentFolder = null;
+                if (rdoFolderItems != null)
+                    Marshal.ReleaseComObject(rdoFolderItems);
+                rdoFolderItems = null;
 
                 if (attachments != null)
                     Marshal.ReleaseComObject(attachments);
                 attachments = null;
 
-                rdoAttachments = null;
+                rdoParentFolder = null;
 
             }
             

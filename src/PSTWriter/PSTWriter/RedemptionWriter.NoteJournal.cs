@@ -181,10 +181,10 @@ namespace PSTWriter
                     note.ConversationTopic = noteItem.ConversationTopic;
                     try
                     {
-                        TimeSpan tp = TimeZoneInfo.Local.GetUtcOffset(noteItem.CreationTime);
+                        TimeSpan utcOffset = TimeZoneInfo.Local.GetUtcOffset(noteItem.CreationTime);
                         if (noteItem.CreationTime != DateTime.MinValue && noteItem.CreationTime != DateTime.MaxValue)
                         {
-                            note.set_Fields("DAV:creationdate", noteItem.CreationTime.Subtract(tp));
+                            note.set_Fields("DAV:creationdate", noteItem.CreationTime.Subtract(utcOffset));
                         }
                     }
                     catch

@@ -700,10 +700,10 @@ namespace PSTWriter
 
                 if (p_EmailObj.HTMLBody != null)
                 {
-                    string abc = p_EmailObj.HTMLBody;
-                    if (abc != null)
+                    string strHtmlBody = p_EmailObj.HTMLBody;
+                    if (strHtmlBody != null)
                     {
-                        string _body = abc.Trim();
+                        string _body = strHtmlBody.Trim();
                         _hashKeysForEML = _hashKeysForEML + "," + createMD5Hash(_body.Replace(" ", string.Empty));
                     }
 

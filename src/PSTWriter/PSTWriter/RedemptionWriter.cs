@@ -516,8 +516,8 @@ namespace PSTWriter
 
                 FileInfo fileInfo = new FileInfo(m_pstFileName);
                 fileInfo.Refresh();
-                long safetyMargin1MBInBytes = 1024 * 1024 * 100;
-                long maxPstfileSize = m_PSTMaxFileSize * 1024 * 1024 * 1024 - safetyMargin1MBInBytes;
+                long safetyMargin100MBInBytes = 1024 * 1024 * 100;
+                long maxPstfileSize = m_PSTMaxFileSize * 1024 * 1024 * 1024 - safetyMargin100MBInBytes;
                 if (fileInfo.Length + folderSize >= maxPstfileSize)
                 {
                     try
