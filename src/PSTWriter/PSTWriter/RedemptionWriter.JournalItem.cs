@@ -45,9 +45,9 @@ namespace PSTWriter
                             }
                             if (attachItem.IsEmbeded && attachItem.EmbeddedMessage != null)
                             {
-                                string subject = "torteza.sysmessagingitems.journal";
+                                string strClassName = "torteza.sysmessagingitems.journal";
                                 object message = rdoJrnlObj;
-                                MapToRDOEmbeddedAttachmentObject(subject, ref message, ref rdoAttachment, attachItem);
+                                MapToRDOEmbeddedAttachmentObject(strClassName, ref message, ref rdoAttachment, attachItem);
                                 continue;
                             }
                             else

@@ -329,15 +329,15 @@ namespace PSTWriter
                                     }
                                     else
                                     {
-                                        Object note2 = note;
-                                        Redemption.RDOAttachment reddoatch = null;
-                                        this.MapToRDOEmbeddedAttachmentObject("torteza.sysmessagingitems.noteitem", ref note2, ref reddoatch, tortezaAttachment);
-                                        if (reddoatch != null)
+                                        Object objNote = note;
+                                        Redemption.RDOAttachment rdoNoteAttachment = null;
+                                        this.MapToRDOEmbeddedAttachmentObject("torteza.sysmessagingitems.noteitem", ref objNote, ref rdoNoteAttachment, tortezaAttachment);
+                                        if (rdoNoteAttachment != null)
                                         {
-                                            Marshal.ReleaseComObject(reddoatch);
-                                            reddoatch = null;
+                                            Marshal.ReleaseComObject(rdoNoteAttachment);
+                                            rdoNoteAttachment = null;
                                         }
-                                        note2 = null;
+                                        objNote = null;
 
                                     }
                                 }
@@ -636,9 +636,9 @@ namespace PSTWriter
                                         }
                                         else if ( tortezaAttachment.IsEmbeded == true && tortezaAttachment.IsOLEObject == false)
                                         {
-                                            Object journalItem1 = rdoJournalItem;
-                                            this.MapToRDOEmbeddedAttachmentObject("torteza.sysmessagingitems.journalitem", ref journalItem1, ref rdoAttachment, tortezaAttachment);
-                                            journalItem1 = null;
+                                            Object objJournal = rdoJournalItem;
+                                            this.MapToRDOEmbeddedAttachmentObject("torteza.sysmessagingitems.journalitem", ref objJournal, ref rdoAttachment, tortezaAttachment);
+                                            objJournal = null;
                                         }
                                     }
                                     tortezaAttachment = null;

@@ -314,35 +314,35 @@ namespace PSTWriter
 													item.FileName = item.FileName.Replace("\r", "");
 													item.FileName = item.FileName.Replace("\n", "");
 												}
-												string empty = string.Empty;
+												string strFileName = string.Empty;
 												if (!string.IsNullOrEmpty(item.FileName))
 												{
-													empty = item.FileName;
+													strFileName = item.FileName;
 												}
 												else if (!string.IsNullOrEmpty(item.DisplayName))
 												{
-													empty = item.DisplayName;
+													strFileName = item.DisplayName;
 												}
 												else if (!string.IsNullOrEmpty(item.Extension))
 												{
-													empty = string.Concat("Sys_Recovered", item.Extension);
+													strFileName = string.Concat("Sys_Recovered", item.Extension);
 												}
 												else
 												{
-													empty = "Sys_Recovered";
+													strFileName = "Sys_Recovered";
 												}
-												empty = removeInvalidChar(empty);
+												strFileName = removeInvalidChar(strFileName);
 												if (!string.IsNullOrEmpty(item.FileName))
 												{
-													mStrTempFolderPath = string.Concat(mStrTempFolderPath, Path.DirectorySeparatorChar, empty);
+													mStrTempFolderPath = string.Concat(mStrTempFolderPath, Path.DirectorySeparatorChar, strFileName);
 												}
 												else if (!string.IsNullOrEmpty(item.DisplayName))
 												{
-													mStrTempFolderPath = string.Concat(mStrTempFolderPath, Path.DirectorySeparatorChar, empty);
+													mStrTempFolderPath = string.Concat(mStrTempFolderPath, Path.DirectorySeparatorChar, strFileName);
 												}
 												else
 												{
-													mStrTempFolderPath = string.Concat(mStrTempFolderPath, Path.DirectorySeparatorChar, empty);
+													mStrTempFolderPath = string.Concat(mStrTempFolderPath, Path.DirectorySeparatorChar, strFileName);
 												}
 												byte[] asArray = item.AsArray;
 												File.WriteAllBytes(mStrTempFolderPath, asArray);
@@ -547,8 +547,8 @@ namespace PSTWriter
 											{
 												break;
 											}
-											int num = 0;
-											int num1 = 0;
+											int instance = 0;
+											int dayOfWeekMask = 0;
 											if (objectRecurrence.YearlyRecurrence.RecSubType == TORTEZA.SysMessagingItems.RecSubType.MonthlyByDate)
 											{
 												rDORecurrencePattern.RecurrenceType = rdoRecurrenceType.olRecursYearNth;
@@ -578,13 +578,13 @@ namespace PSTWriter
 											{
 												rDORecurrencePattern.DayOfMonth = int.Parse(objectRecurrence.YearlyRecurrence.DayOfMonth);
 											}
-											setInstanceValue(ref num, objectRecurrence.YearlyRecurrence.WeekEnum);
-											if ((num > 0 && num < 6))
+											setInstanceValue(ref instance, objectRecurrence.YearlyRecurrence.WeekEnum);
+											if ((instance > 0 && instance < 6))
 											{
-												rDORecurrencePattern.Instance = num;
+												rDORecurrencePattern.Instance = instance;
 											}
-											setWeekDayValue(ref num1, objectRecurrence.YearlyRecurrence.WeekDaysEnum);
-											rDORecurrencePattern.DayOfWeekMask = num1;
+											setWeekDayValue(ref dayOfWeekMask, objectRecurrence.YearlyRecurrence.WeekDaysEnum);
+											rDORecurrencePattern.DayOfWeekMask = dayOfWeekMask;
 											try
 											{
 												if (objectRecurrence.YearlyRecurrence.EndBy)
