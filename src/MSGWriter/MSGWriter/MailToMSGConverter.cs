@@ -343,9 +343,9 @@ namespace MSGWriter
                     int _MSGImportance = ((Mail)genericMessageItem).Importance;
                     switch (_MSGImportance)
                     {
-                        case 0: mailMsg.Priority = Aspose.Email.MailPriority.Low; break;
-                        case 1: mailMsg.Priority = Aspose.Email.MailPriority.Normal; break;
-                        case 2: mailMsg.Priority = Aspose.Email.MailPriority.High; break;
+                        case (int)ImportanceType.Low: mailMsg.Priority = Aspose.Email.MailPriority.Low; break;
+                        case (int)ImportanceType.Normal: mailMsg.Priority = Aspose.Email.MailPriority.Normal; break;
+                        case (int)ImportanceType.High: mailMsg.Priority = Aspose.Email.MailPriority.High; break;
                     }
                 }
                 catch (Exception exc)

@@ -312,7 +312,6 @@ namespace MSGWriter
         {
             LongPath = false;
             string _origDestFilePath = DestinationFilePath;
-            string _returnValue = null;
             string _fileName = null;
             string _extension = null;
             string _origFolderPath = null;
@@ -383,8 +382,7 @@ namespace MSGWriter
                 MessageClass.ObjLogger.Error("Methods->GetShortFilePathIfExceedsLongPath :: " + Ex.Message);
                 MessageClass.ObjLogger.Error("Stack Strace :: " + Ex.StackTrace);
             }
-            _returnValue = DestinationFilePath;
-            return _returnValue;
+            return DestinationFilePath;
         }
 
         /// <summary>

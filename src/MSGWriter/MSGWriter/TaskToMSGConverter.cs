@@ -266,8 +266,7 @@ namespace MSGWriter
             object valFromReflection = null;
             try
             {
-                string PropertyName = objPropDetails.Name.ToLower();
-                switch (PropertyName)
+                switch (objPropDetails.Name.ToLower())
                 {
                     case "actualwork":
                         Isfound = true;

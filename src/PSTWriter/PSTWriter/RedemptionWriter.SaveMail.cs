@@ -532,7 +532,7 @@ namespace PSTWriter
                         try
                         {
                             int iDisplayPosition = 0;
-                            ((RDOAttachments)p_objDestMail.Attachments).Add(attachPath, 1, iDisplayPosition + 1, "");
+                            ((RDOAttachments)p_objDestMail.Attachments).Add(attachPath, rdoAttachmentType.olByValue, iDisplayPosition + 1, "");
                             File.Delete(attachPath);
                         }
                         catch (Exception exp)

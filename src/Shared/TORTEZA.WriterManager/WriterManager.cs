@@ -84,8 +84,7 @@ namespace TORTEZA.WriterManager
                                 {
                                     if (type.BaseType.IsAbstract)
                                     {
-                                        objWriter = Process(type, type.Name, "CreateInstance", p_objParams);
-                                        return objWriter;
+                                        return Process(type, type.Name, "CreateInstance", p_objParams);
                                     }
                                 }
                             }
