@@ -100,7 +100,6 @@ namespace PSTWriter
                                                 /// Hide the attachment when its inline.
                                                 /// Need to also check the scenario where the Inline attachement is not part of the actual body.
                                                 /// Some of the outlook client seem to add attchments as Inline attachment irrespective of its presence in body.
-                                                /// Bug: 6/5/2015: 160547 - Inline images from notes emails not mapping to email body.
                                                 if (p_EmailItemObj.HTMLBody == null || (p_EmailItemObj.HTMLBody != null && p_EmailItemObj.HTMLBody.IndexOf(attach.ContentID) != -1))
                                                 {
                                                     rdoAttach.Hidden = true;
@@ -314,7 +313,7 @@ namespace PSTWriter
                else if (!String.IsNullOrEmpty(p_EmailItemObj.SenderEmailAddress))
                    p_RDOMailObj.set_Fields(strSenderName, p_EmailItemObj.SenderEmailAddress);
                
-               //Bug: 2/4/2015: #150318 - PST loader is loading Contacts/Calendar as seen from OutLook Normal Email.
+               //Mails outside Drafts are marked sent
                if (!p_bIsDraft)
                    p_RDOMailObj.Sent = true;
 

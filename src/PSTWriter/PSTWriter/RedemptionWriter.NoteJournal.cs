@@ -577,7 +577,7 @@ namespace PSTWriter
                                     TORTEZA.SysMessagingItems.Attachment tortezaAttachment = (TORTEZA.SysMessagingItems.Attachment)journalItem.Attachments[attachmentIndex];
                                     if (tortezaAttachment != null)
                                     {
-                                        //Changes to handle inline images [NOTES-9TWQDQ] 16-Mar-2017
+                                        //Inline images (OLE objects) are added as files
                                         if (tortezaAttachment.IsEmbeded == false || tortezaAttachment.IsOLEObject == true)
                                         {
                                             String TempFilePath = m_strTempFolderPath;
