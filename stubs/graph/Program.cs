@@ -1,5 +1,5 @@
 // Stand-in for the Microsoft Graph service - not the vendor's server. It answers the one request that
-// PrinoVex.Cloud.Authenticator (015) sends, GET /v1.0/users/{upn}/memberOf, over HTTPS on 127.0.0.1 with the
+// PrinoVex.Cloud.Authenticator sends, GET /v1.0/users/{upn}/memberOf, over HTTPS on 127.0.0.1 with the
 // certificate given, from the accounts.txt of the mailbox store named by O365_STUB_STORE: an "admin" account
 // holds the directory role "Global Administrator", a "user" account none, an unknown address is not found.
 // The bearer token is not checked. Started and stopped by start-graph.sh beside this file.

@@ -15,11 +15,11 @@ namespace Office365Export.View
         private string CLASS_NAME;
         public static log4net.ILog m_objLogFile;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private StopReader m;
+        private StopReader m_eveStopReader;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private StopReader n;
+        private StopReader m_eveResumeReader;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private StopReader p;
+        private StopReader m_eveCloseApplication;
         private IContainer components;
         private TableLayoutPanel tableLayoutPanel1;
         private Panel panel1;
@@ -49,26 +49,26 @@ namespace Office365Export.View
             add
             {
                 StopReader reader2;
-                StopReader m = this.m;
+                StopReader reader = this.m_eveStopReader;
                 do
                 {
-                    reader2 = m;
+                    reader2 = reader;
                     StopReader reader3 = (StopReader)System.Delegate.Combine(reader2, value);
-                    m = System.Threading.Interlocked.CompareExchange<StopReader>(ref this.m, reader3, reader2);
+                    reader = System.Threading.Interlocked.CompareExchange<StopReader>(ref this.m_eveStopReader, reader3, reader2);
                 }
-                while (m != reader2);
+                while (reader != reader2);
             }
             remove
             {
                 StopReader reader2;
-                StopReader m = this.m;
+                StopReader reader = this.m_eveStopReader;
                 do
                 {
-                    reader2 = m;
+                    reader2 = reader;
                     StopReader reader3 = (StopReader)System.Delegate.Remove(reader2, value);
-                    m = System.Threading.Interlocked.CompareExchange<StopReader>(ref this.m, reader3, reader2);
+                    reader = System.Threading.Interlocked.CompareExchange<StopReader>(ref this.m_eveStopReader, reader3, reader2);
                 }
-                while (m != reader2);
+                while (reader != reader2);
             }
         }
 
@@ -77,26 +77,26 @@ namespace Office365Export.View
             add
             {
                 StopReader reader2;
-                StopReader n = this.n;
+                StopReader reader = this.m_eveResumeReader;
                 do
                 {
-                    reader2 = n;
+                    reader2 = reader;
                     StopReader reader3 = (StopReader)System.Delegate.Combine(reader2, value);
-                    n = System.Threading.Interlocked.CompareExchange<StopReader>(ref this.n, reader3, reader2);
+                    reader = System.Threading.Interlocked.CompareExchange<StopReader>(ref this.m_eveResumeReader, reader3, reader2);
                 }
-                while (n != reader2);
+                while (reader != reader2);
             }
             remove
             {
                 StopReader reader2;
-                StopReader n = this.n;
+                StopReader reader = this.m_eveResumeReader;
                 do
                 {
-                    reader2 = n;
+                    reader2 = reader;
                     StopReader reader3 = (StopReader)System.Delegate.Remove(reader2, value);
-                    n = System.Threading.Interlocked.CompareExchange<StopReader>(ref this.n, reader3, reader2);
+                    reader = System.Threading.Interlocked.CompareExchange<StopReader>(ref this.m_eveResumeReader, reader3, reader2);
                 }
-                while (n != reader2);
+                while (reader != reader2);
             }
         }
 
@@ -105,26 +105,26 @@ namespace Office365Export.View
             add
             {
                 StopReader reader2;
-                StopReader p = this.p;
+                StopReader reader = this.m_eveCloseApplication;
                 do
                 {
-                    reader2 = p;
+                    reader2 = reader;
                     StopReader reader3 = (StopReader)System.Delegate.Combine(reader2, value);
-                    p = System.Threading.Interlocked.CompareExchange<StopReader>(ref this.p, reader3, reader2);
+                    reader = System.Threading.Interlocked.CompareExchange<StopReader>(ref this.m_eveCloseApplication, reader3, reader2);
                 }
-                while (p != reader2);
+                while (reader != reader2);
             }
             remove
             {
                 StopReader reader2;
-                StopReader p = this.p;
+                StopReader reader = this.m_eveCloseApplication;
                 do
                 {
-                    reader2 = p;
+                    reader2 = reader;
                     StopReader reader3 = (StopReader)System.Delegate.Remove(reader2, value);
-                    p = System.Threading.Interlocked.CompareExchange<StopReader>(ref this.p, reader3, reader2);
+                    reader = System.Threading.Interlocked.CompareExchange<StopReader>(ref this.m_eveCloseApplication, reader3, reader2);
                 }
-                while (p != reader2);
+                while (reader != reader2);
             }
         }
 
@@ -148,7 +148,7 @@ namespace Office365Export.View
             {
                 if (Common.ShowAlert(ResourceFile.PRODUCT_NAME, ResourceFile.CLOSE_APPLICATION_WARNING, Common.Choice.YESNO, Common.IconType.QUESTION) == DialogResult.Yes)
                 {
-                    if (this.p != null) { this.p(); }
+                    if (this.m_eveCloseApplication != null) { this.m_eveCloseApplication(); }
                 }
             }
             catch (Exception ex)
@@ -177,7 +177,7 @@ namespace Office365Export.View
             BackgroundWorker worker = null;
             try
             {
-                if ((this.m != null))
+                if ((this.m_eveStopReader != null))
                 {
                     btnPause.Enabled = false;
                     worker = new BackgroundWorker();
@@ -210,7 +210,7 @@ namespace Office365Export.View
             BackgroundWorker worker = null;
             try
             {
-                if ((this.n != null))
+                if ((this.m_eveResumeReader != null))
                 {
                     this.btnResume.Enabled = false;
                     this.btnResume.Visible = false;
@@ -361,7 +361,7 @@ namespace Office365Export.View
         private void f_objResumeBgWorker_DoWork(object sender, DoWorkEventArgs e)
         {
             //Invoke the parent form's resume reader method
-            if (this.n != null) { this.n(); }
+            if (this.m_eveResumeReader != null) { this.m_eveResumeReader(); }
         }
 
         private void f_objResumeBgWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -377,7 +377,7 @@ namespace Office365Export.View
         private void f_objStopBgWorker_DoWork(object sender, DoWorkEventArgs e)
         {
             //Invoke the parent form's stop reader method
-            if (this.m != null) { this.m(); }
+            if (this.m_eveStopReader != null) { this.m_eveStopReader(); }
         }
 
         private void f_objStopBgWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -652,7 +652,7 @@ namespace Office365Export.View
         private void stopReader()
         {
             //If the parent from has stop reader event, then stop the task export process
-            if (this.m != null) { this.m(); }
+            if (this.m_eveStopReader != null) { this.m_eveStopReader(); }
         }
 
         public delegate void StopReader();
