@@ -316,7 +316,7 @@ namespace Office365Export.Model
                     fSize = GetFileSize(m_CurrentFilePath);
                     //stop the stopwatch
                     long lngMiliSec = m_objStopWatch.ElapsedMilliseconds;
-                    long lngSec = Convert.ToInt64((lngMiliSec / 1000));
+                    long lngSec = lngMiliSec / 1000;
                     m_objStopWatch.Stop();
 
                     updateFinalProgressbar(m_CurrentFilePath, lngSec , fSize);
@@ -816,7 +816,7 @@ namespace Office365Export.Model
             try
             {
                 long lngMiliSec = m_objStopWatch.ElapsedMilliseconds;
-                long lngSec = Convert.ToInt64((lngMiliSec / 1000));
+                long lngSec = lngMiliSec / 1000;
 
                 //fetching  items from different account.
                 strUserID = m_CurrentFilePath;
@@ -901,7 +901,7 @@ namespace Office365Export.Model
                                 {
                                     objFolder = m_objFolderDictionary[objMail.m_objMail_ID.m_objFolderID.m_strFolderID];
                                 }
-                                addMailItem((Mail)objTemp, objFolder);
+                                addMailItem(objMail, objFolder);
                                 break;
 
                             //-------Calendar Item -------
@@ -912,7 +912,7 @@ namespace Office365Export.Model
                                 {
                                     objFolder = m_objFolderDictionary[objCal.Appointment_ID.m_objFolderID.m_strFolderID];
                                 }
-                                addCalendarItem((AppointmentItem)objTemp, objFolder);
+                                addCalendarItem(objCal, objFolder);
                                 break;
 
                             //-------Contact Item-------
@@ -923,7 +923,7 @@ namespace Office365Export.Model
                                 {
                                     objFolder = m_objFolderDictionary[objContact.Contact_ID.m_objFolderID.m_strFolderID];
                                 }
-                                addContactItem((ContactItem)objTemp, objFolder);
+                                addContactItem(objContact, objFolder);
                                 break;
                             
                             //-------Task Item-------
@@ -934,7 +934,7 @@ namespace Office365Export.Model
                                 {
                                     objFolder = m_objFolderDictionary[objTask.Task_ID.m_objFolderID.m_strFolderID];
                                 }
-                                addTaskItem((TaskItem)objTemp, objFolder);
+                                addTaskItem(objTask, objFolder);
                                 break;
 
                             //-------Journal Item-------
@@ -945,7 +945,7 @@ namespace Office365Export.Model
                                 {
                                     objFolder = m_objFolderDictionary[objJournal.Journal_ID.m_objFolderID.m_strFolderID];
                                 }
-                                addJournalItem((JournalItem)objTemp, objFolder);
+                                addJournalItem(objJournal, objFolder);
                                 break;
 
                             //-------Distribution Item-------
@@ -956,7 +956,7 @@ namespace Office365Export.Model
                                 {
                                     objFolder = m_objFolderDictionary[objDisList.DistList_ID.m_objFolderID.m_strFolderID];
                                 }
-                                addContactGroupItem((DistListItem)objTemp, objFolder);
+                                addContactGroupItem(objDisList, objFolder);
                                 break;
 
                             case "TORTEZA.SYSMESSAGINGITEMS.NOTEITEM":
@@ -1029,7 +1029,7 @@ namespace Office365Export.Model
                     
                     //updation the status during export.
                     lngMiliSec = m_objStopWatch.ElapsedMilliseconds;
-                    lngSec = Convert.ToInt64((lngMiliSec / 1000));
+                    lngSec = lngMiliSec / 1000;
                     updateCount(m_iContactCnt, "Contacts", m_CurrentFilePath, lngSec);
 
                     m_objFoldExportReport.UpdateCount(p_objFolder.m_objFolderID.m_strFolderID, 0, 1, 0);
@@ -1238,7 +1238,7 @@ namespace Office365Export.Model
 
                     //updation the status during export.
                     lngMiliSec = m_objStopWatch.ElapsedMilliseconds;
-                    lngSec = Convert.ToInt64((lngMiliSec / 1000));
+                    lngSec = lngMiliSec / 1000;
                     updateCount(m_iCalCnt, "Calendars", m_CurrentFilePath, lngSec);
                     m_objFoldExportReport.UpdateCount(p_objFolder.m_objFolderID.m_strFolderID, 0, 1, 0);
 
@@ -1282,7 +1282,7 @@ namespace Office365Export.Model
 
                     //updation the status during export.
                     lngMiliSec = m_objStopWatch.ElapsedMilliseconds;
-                    lngSec = Convert.ToInt64((lngMiliSec / 1000));
+                    lngSec = lngMiliSec / 1000;
                     updateCount(m_iTaskCnt, "Tasks", m_CurrentFilePath, lngSec);
                     m_objFoldExportReport.UpdateCount(p_objFolder.m_objFolderID.m_strFolderID, 0, 1, 0);
                 }
@@ -1367,7 +1367,7 @@ namespace Office365Export.Model
 
                     //updation the status during export.
                     lngMiliSec = m_objStopWatch.ElapsedMilliseconds;
-                    lngSec = Convert.ToInt64((lngMiliSec / 1000));
+                    lngSec = lngMiliSec / 1000;
                     updateCount(m_iMailCnt, "Mails", m_CurrentFilePath, lngSec);
                     m_objFoldExportReport.UpdateCount(p_objFolder.m_objFolderID.m_strFolderID, 0, 1, 0);
 				
@@ -1449,7 +1449,7 @@ namespace Office365Export.Model
 
                     //updation the status during export.
                     lngMiliSec = m_objStopWatch.ElapsedMilliseconds;
-                    lngSec = Convert.ToInt64((lngMiliSec / 1000));
+                    lngSec = lngMiliSec / 1000;
                     updateCount(m_iContactCnt, "Contacts", m_CurrentFilePath, lngSec);
                     m_objFoldExportReport.UpdateCount(p_objFolder.m_objFolderID.m_strFolderID, 0, 1, 0);
                 }
@@ -1489,7 +1489,7 @@ namespace Office365Export.Model
 
                     //updation the status during export.
                     lngMiliSec = m_objStopWatch.ElapsedMilliseconds;
-                    lngSec = Convert.ToInt64((lngMiliSec / 1000));
+                    lngSec = lngMiliSec / 1000;
                     updateCount(m_iJournalCnt, "Journals", m_CurrentFilePath, lngSec);
                     m_objFoldExportReport.UpdateCount(p_objFolder.m_objFolderID.m_strFolderID, 0, 1, 0);
                 }
