@@ -42,7 +42,7 @@ namespace SysGetOffice365UserList
                 var iss = InitialSessionState.CreateDefault();
                 iss.ImportPSModule(new[] { "MSOnline" });
 
-                PSCredential objPSCredential = new PSCredential(p_UserName, (SecureString)p_Password);
+                PSCredential objPSCredential = new PSCredential(p_UserName, p_Password);
 
                 Command objConnectCmd = new Command("Connect-MsolService");
                 objConnectCmd.Parameters.Add(new CommandParameter("Credential", objPSCredential));
@@ -99,8 +99,8 @@ namespace SysGetOffice365UserList
 
                     foreach (PSObject user in p_objUserList)
                     {
-                        var printcool = user.Properties["UserPrincipalName"].Value.ToString();
-                        swriter.WriteLine(printcool);
+                        var strUserPrincipalName = user.Properties["UserPrincipalName"].Value.ToString();
+                        swriter.WriteLine(strUserPrincipalName);
                     }
 
                 }
