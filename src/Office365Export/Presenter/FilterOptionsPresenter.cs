@@ -46,24 +46,24 @@ namespace Office365Export.Presenter
         /// <returns>Returns settings data</returns>
         public ExportThreadParams GetSelectedFilters()
         {
-            ExportThreadParams objReadEMailThread = null;
+            ExportThreadParams objExportParams = null;
             try
             {
-                objReadEMailThread = new ExportThreadParams();
+                objExportParams = new ExportThreadParams();
 
                 #region "selected saveas option"
 
                 if (m_objSourceView.rdBtnPST.Checked)//save as pst
                 {
-                    objReadEMailThread.ExportAS = Common.Writer.PST;
-                    objReadEMailThread.ISSplitPST = m_objSourceView.chkBoxSplitPST.Checked;
-                    if (objReadEMailThread.ISSplitPST)
+                    objExportParams.ExportAS = Common.Writer.PST;
+                    objExportParams.ISSplitPST = m_objSourceView.chkBoxSplitPST.Checked;
+                    if (objExportParams.ISSplitPST)
                     {
-                        objReadEMailThread.SplitType = m_objSourceView.cmbSplitType.SelectedItem.ToString();
+                        objExportParams.SplitType = m_objSourceView.cmbSplitType.SelectedItem.ToString();
                         if (!String.IsNullOrEmpty(m_objSourceView.numericUpDownSplitLimit.Text.ToString()))
-                            objReadEMailThread.Splitlimit = Int32.Parse(m_objSourceView.numericUpDownSplitLimit.Text.ToString());
+                            objExportParams.Splitlimit = Int32.Parse(m_objSourceView.numericUpDownSplitLimit.Text.ToString());
 
-                        if (objReadEMailThread.ISSplitPST && objReadEMailThread.Splitlimit == 0)
+                        if (objExportParams.ISSplitPST && objExportParams.Splitlimit == 0)
                         {
                             Office365Export.Classes.Common.ShowAlert(ResourceFile.PRODUCT_NAME, ResourceFile.ENTER_SPLIT_VALUE, Office365Export.Classes.Common.Choice.OK, Office365Export.Classes.Common.IconType.INFORMATION);
                             return null;
@@ -71,9 +71,9 @@ namespace Office365Export.Presenter
                     }
                 }
                 else if (m_objSourceView.rdBtnMSG.Checked)//save as msg
-                    objReadEMailThread.ExportAS = Common.Writer.MSG;
+                    objExportParams.ExportAS = Common.Writer.MSG;
                 else if (m_objSourceView.rdBtnEML.Checked)//save as eml
-                    objReadEMailThread.ExportAS = Common.Writer.EML;
+                    objExportParams.ExportAS = Common.Writer.EML;
                 #endregion
                 #region "Category selection"
                 if (m_objSourceView.rdBtnPST.Checked)
@@ -94,16 +94,16 @@ namespace Office365Export.Presenter
 
                 }
 
-                objReadEMailThread.m_SelectedCategories = new ItemType();
-                objReadEMailThread.m_SelectedCategories.IsMails = m_objSourceView.chkBoxMail.Checked;
+                objExportParams.m_SelectedCategories = new ItemType();
+                objExportParams.m_SelectedCategories.IsMails = m_objSourceView.chkBoxMail.Checked;
 
-                objReadEMailThread.blReadArchive = m_objSourceView.chkBoxArchive.Checked;
+                objExportParams.blReadArchive = m_objSourceView.chkBoxArchive.Checked;
 
                 if (m_objSourceView.rdBtnPST.Checked)
                 {
-                    objReadEMailThread.m_SelectedCategories.IsTasks = m_objSourceView.chkBoxTasks.Checked;
-                    objReadEMailThread.m_SelectedCategories.IsCalendars = m_objSourceView.chkBoxCalendars.Checked;
-                    objReadEMailThread.m_SelectedCategories.IsContacts = m_objSourceView.chkBoxContacts.Checked;
+                    objExportParams.m_SelectedCategories.IsTasks = m_objSourceView.chkBoxTasks.Checked;
+                    objExportParams.m_SelectedCategories.IsCalendars = m_objSourceView.chkBoxCalendars.Checked;
+                    objExportParams.m_SelectedCategories.IsContacts = m_objSourceView.chkBoxContacts.Checked;
                 }
                 #endregion
 
@@ -116,9 +116,9 @@ namespace Office365Export.Presenter
                         return null;
                     }
 
-                    objReadEMailThread.IsMailFilter = true;
-                    objReadEMailThread.MailFromDate = m_objSourceView.MailFromDate;
-                    objReadEMailThread.MailToDate = m_objSourceView.MailToDate;
+                    objExportParams.IsMailFilter = true;
+                    objExportParams.MailFromDate = m_objSourceView.MailFromDate;
+                    objExportParams.MailToDate = m_objSourceView.MailToDate;
                 }
                 if (m_objSourceView.chkBoxArchive.Checked && m_objSourceView.chkBoxArchiveDtFilter.Checked)
                 {
@@ -128,9 +128,9 @@ namespace Office365Export.Presenter
                         return null;
                     }
 
-                    objReadEMailThread.IsArchiveFilter = m_objSourceView.IsArchiveFilter;
-                    objReadEMailThread.ArchiveFromDate = m_objSourceView.ArchiveFromDate;
-                    objReadEMailThread.ArchiveToDate = m_objSourceView.ArchiveToDate;
+                    objExportParams.IsArchiveFilter = m_objSourceView.IsArchiveFilter;
+                    objExportParams.ArchiveFromDate = m_objSourceView.ArchiveFromDate;
+                    objExportParams.ArchiveToDate = m_objSourceView.ArchiveToDate;
 
                 }
 
@@ -145,9 +145,9 @@ namespace Office365Export.Presenter
                             return null;
                         }
 
-                        objReadEMailThread.IsCalFilter = m_objSourceView.IsCalFilter;
-                        objReadEMailThread.CalFromDate = m_objSourceView.CalFromDate;
-                        objReadEMailThread.CalToDate = m_objSourceView.CalToDate;
+                        objExportParams.IsCalFilter = m_objSourceView.IsCalFilter;
+                        objExportParams.CalFromDate = m_objSourceView.CalFromDate;
+                        objExportParams.CalToDate = m_objSourceView.CalToDate;
 
                     }
                     if (m_objSourceView.chkBoxTasks.Checked && m_objSourceView.chkBoxTaskDtFilter.Checked)
@@ -159,9 +159,9 @@ namespace Office365Export.Presenter
                             return null;
                         }
 
-                        objReadEMailThread.IsTaskFilter = m_objSourceView.IsTaskFilter;
-                        objReadEMailThread.TaskFromDate = m_objSourceView.TaskFromDate;
-                        objReadEMailThread.TaskToDate = m_objSourceView.TaskToDate;
+                        objExportParams.IsTaskFilter = m_objSourceView.IsTaskFilter;
+                        objExportParams.TaskFromDate = m_objSourceView.TaskFromDate;
+                        objExportParams.TaskToDate = m_objSourceView.TaskToDate;
                     }
                 }
                 #endregion
@@ -191,16 +191,16 @@ namespace Office365Export.Presenter
 
                 }
 
-                objReadEMailThread.m_strDestFoldPath = m_objSourceView.txtBoxDestFoldPath.Text;
+                objExportParams.m_strDestFoldPath = m_objSourceView.txtBoxDestFoldPath.Text;
                 #endregion
 
                 #region "Naming convention selection"
-                if (objReadEMailThread.ExportAS == Common.Writer.MSG || objReadEMailThread.ExportAS == Common.Writer.EML)
+                if (objExportParams.ExportAS == Common.Writer.MSG || objExportParams.ExportAS == Common.Writer.EML)
                 {
                     if (m_objSourceView.cmbNamingConventions.SelectedIndex >= 0)
                     {
-                        objReadEMailThread.NamingConventionPattern = m_objSourceView.cmbNamingConventions.SelectedItem.ToString();
-                        objReadEMailThread.IsNamingConvetion = true;
+                        objExportParams.NamingConventionPattern = m_objSourceView.cmbNamingConventions.SelectedItem.ToString();
+                        objExportParams.IsNamingConvetion = true;
                     }
                     else
                     {
@@ -213,10 +213,10 @@ namespace Office365Export.Presenter
             catch (Exception ex)
             {
                 m_objLogFile.Error(CLASS_NAME + "->GetSelectedFilters: " + ex.Message);
-                objReadEMailThread = null;
+                objExportParams = null;
                 m_objLogFile.Error("StackTrace: " + ex.StackTrace);
             }
-            return objReadEMailThread;
+            return objExportParams;
         }
 
         private bool HasWritePermissionOnDir(string p_strDestinationPath)

@@ -39,12 +39,12 @@ namespace Office365Export.Presenter
         public void Export(object p_objArr)
         {
             DataTable objData = null;
-            ExportThreadParams objReadEMailThread = null;
+            ExportThreadParams objExportParams = null;
             object[] arrThreadParemeters = null;
             try
             {
                 arrThreadParemeters = (object[])p_objArr;
-                objReadEMailThread = (ExportThreadParams)arrThreadParemeters[0];
+                objExportParams = (ExportThreadParams)arrThreadParemeters[0];
                 objData = (DataTable)arrThreadParemeters[1];
                 if (m_objSourceView.m_IsDemoVersion)
                 {
@@ -55,24 +55,24 @@ namespace Office365Export.Presenter
 
                 foreach (DataRow row in objData.Rows)
                 {
-                    m_objAppManager = new AppManager(objReadEMailThread.ExportAS, m_objSourceView.m_IsDemoVersion);
+                    m_objAppManager = new AppManager(objExportParams.ExportAS, m_objSourceView.m_IsDemoVersion);
 
                     m_objAppManager.eUpdateCount += new AppManager.UpdateCountDelegate(f_objAppManager_eUpdateCount);
                     m_objAppManager.eUpdatePercentage += new AppManager.UpdatePercentageDel(f_objAppManager_eUpdatePercentage);
                     m_objAppManager.eUpdateStatus += new AppManager.UpdateStatus(f_objAppManager_eUpdateStatus);
                     m_objAppManager.eUpdateFileRecord += new AppManager.UpdateFileRecord(f_objAppManager_eUpdateFileRecord);
 
-                    if (objReadEMailThread.m_objOffice365Credentials.IsAdminCredential)
+                    if (objExportParams.m_objOffice365Credentials.IsAdminCredential)
                     {
-                        objReadEMailThread.m_objOffice365Credentials.Office365UserID = row["Office365UserID"].ToString();
-                        objReadEMailThread.m_objOffice365Credentials.Office365UserList = new List<string>() { row["Office365UserID"].ToString() };
+                        objExportParams.m_objOffice365Credentials.Office365UserID = row["Office365UserID"].ToString();
+                        objExportParams.m_objOffice365Credentials.Office365UserList = new List<string>() { row["Office365UserID"].ToString() };
                     }
                     else
                     {
-                        objReadEMailThread.m_objOffice365Credentials.Office365UserList = new List<string>() { row["Office365UserID"].ToString() };
+                        objExportParams.m_objOffice365Credentials.Office365UserList = new List<string>() { row["Office365UserID"].ToString() };
                     }
-                    objReadEMailThread.SourceFilePath = objReadEMailThread.m_objOffice365Credentials.Office365UserID;
-                    m_objAppManager.StartMigration(objReadEMailThread);
+                    objExportParams.SourceFilePath = objExportParams.m_objOffice365Credentials.Office365UserID;
+                    m_objAppManager.StartMigration(objExportParams);
                 }
 
                 if (!m_objSourceView.m_IsStopProcess)

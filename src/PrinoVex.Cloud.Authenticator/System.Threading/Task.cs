@@ -5,11 +5,11 @@ namespace System.Threading
 {
     class Task
     {
-        private Func<Microsoft.Identity.Client.AuthenticationResult> p;
+        private Func<Microsoft.Identity.Client.AuthenticationResult> m_funcResult;
 
-        public Task(Func<Microsoft.Identity.Client.AuthenticationResult> p)
+        public Task(Func<Microsoft.Identity.Client.AuthenticationResult> p_funcResult)
         {
-            this.p = p;
+            this.m_funcResult = p_funcResult;
         }
     }
 }

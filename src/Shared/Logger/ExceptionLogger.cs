@@ -47,9 +47,9 @@ namespace Logger
             m_objLog.Debug(p_strMessage);
         }
 
-        public void LogInfo(string p_str1, string p_str2, string p_str3, string p_str4, string p_str5, string p_str6)
+        public void LogInfo(string p_strClassName, string p_strMethodName, string p_strItemType, string p_strSubject, string p_strPropertyName, string p_strValue)
         {
-            m_objLog.Info(string.Join(" | ", new string[] { p_str1, p_str2, p_str3, p_str4, p_str5, p_str6 }));
+            m_objLog.Info(string.Join(" | ", new string[] { p_strClassName, p_strMethodName, p_strItemType, p_strSubject, p_strPropertyName, p_strValue }));
         }
         #endregion
     }
