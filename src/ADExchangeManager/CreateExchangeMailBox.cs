@@ -43,10 +43,10 @@ namespace TORTEZA.ADExchangeManager
         [MethodImpl(MethodImplOptions.NoInlining)]
         public UserInfo()
         {
-            f_strUserName = (string)null;
-            f_strUserPrincipalName = (string)null;
-            f_strProxyAddresse = (string)null;
-            f_strmsExchHomeServerName = (string)null;
+            f_strUserName = null;
+            f_strUserPrincipalName = null;
+            f_strProxyAddresse = null;
+            f_strmsExchHomeServerName = null;
         }
     }
 
@@ -62,7 +62,7 @@ namespace TORTEZA.ADExchangeManager
           string DomainName,
           string propertyName)
         {
-            string str = (string)null;
+            string str = null;
             try
             {
                 if (string.IsNullOrEmpty(DomainName))
@@ -95,9 +95,9 @@ namespace TORTEZA.ADExchangeManager
           string AdminPassword,
           string DomainName)
         {
-            string path = (string)null;
+            string path = null;
             string[] Conditions = (string[])null;
-            DirectoryEntry directoryEntry = (DirectoryEntry)null;
+            DirectoryEntry directoryEntry = null;
             try
             {
                 if (string.IsNullOrEmpty(DomainName))
@@ -159,7 +159,7 @@ namespace TORTEZA.ADExchangeManager
           SearchScope Scope,
           DirectoryEntry FromDirectoryEntry)
         {
-            string Filter = (string)null;
+            string Filter = null;
             try
             {
                 Filter = this.CreateFilterAND(Conditions, "");
@@ -178,7 +178,7 @@ namespace TORTEZA.ADExchangeManager
           DirectoryEntry FromDirectoryEntry)
         {
             DirectorySearcher directorySearcher = new DirectorySearcher();
-            SearchResultCollection collection = (SearchResultCollection)null;
+            SearchResultCollection collection = null;
             int PageSize = 0;
             try
             {
@@ -221,7 +221,7 @@ namespace TORTEZA.ADExchangeManager
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string CreateFilter(string[] Conditions, string StringPreFilter)
         {
-            string str = (string)null;
+            string str = null;
             try
             {
                 if (Conditions != null && Conditions.Length != 0)
@@ -251,10 +251,10 @@ namespace TORTEZA.ADExchangeManager
           string MSExchangeServerPath,
           out bool Status)
         {
-            string str = (string)null;
+            string str = null;
             Status = true;
-            DirectoryEntry directoryEntry1 = (DirectoryEntry)null;
-            DirectoryEntry directoryEntry2 = (DirectoryEntry)null;
+            DirectoryEntry objUserEntry = null;
+            DirectoryEntry objMailStoreEntry = null;
             try
             {
                 if (string.IsNullOrEmpty(MailID))
@@ -272,40 +272,39 @@ namespace TORTEZA.ADExchangeManager
                 if (string.IsNullOrEmpty(MSExchangeServerPath))
                     throw new Exception("MSExchange server path is null.");
 
-                directoryEntry1 = new DirectoryEntry(UserLDAPPath);
-                directoryEntry1.Username = AdminUserName;
-                directoryEntry1.Password = AdminPassword;
+                objUserEntry = new DirectoryEntry(UserLDAPPath);
+                objUserEntry.Username = AdminUserName;
+                objUserEntry.Password = AdminPassword;
                 if (string.IsNullOrEmpty(MailNickName))
                     throw new Exception("Mail nickname is empty.");
 
-                string str1 = (string)directoryEntry1.Properties["sAMAccountName"][0];
-                if (!directoryEntry1.Properties.Contains("msExchMailboxGuid"))
+                string strSamAccountName = (string)objUserEntry.Properties["sAMAccountName"][0];
+                if (!objUserEntry.Properties.Contains("msExchMailboxGuid"))
                 {
-                    if (!directoryEntry1.Properties.Contains("displayName"))
+                    if (!objUserEntry.Properties.Contains("displayName"))
                     {
-                        directoryEntry1.Properties["displayName"].Add((object)str1);
+                        objUserEntry.Properties["displayName"].Add(strSamAccountName);
                     }
                     else
                     {
-                        if (directoryEntry1.Properties["displayName"].Value == null)
-                            directoryEntry1.Properties["displayName"].Value = (object)str1;
+                        if (objUserEntry.Properties["displayName"].Value == null)
+                            objUserEntry.Properties["displayName"].Value = strSamAccountName;
                     }
-                    directoryEntry2 = new DirectoryEntry(pathOfMailStore);
-                    directoryEntry2.Username = AdminUserName;
-                    directoryEntry2.Password = AdminPassword;
-                    string str2 = (string)directoryEntry2.Properties["distinguishedName"][0];
-                    string str3 = MSExchangeServerPath;
-                    string str4 = str3.Substring(0, str3.IndexOf("cn=")) + "cn=Recipients/cn=" + str1;
-                    directoryEntry1.Properties["homeMDB"].Value = (object)str2;
-                    directoryEntry1.Properties["proxyAddresses"].Value = (object)("SMTP:" + MailID);
-                    directoryEntry1.Properties["msExchHomeServerName"].Value = (object)str3;
-                    directoryEntry1.Properties["mailNickName"].Value = (object)MailNickName;
-                    directoryEntry1.Properties["legacyExchangeDN"].Value = (object)str4;
-                    directoryEntry1.Properties["mail"].Value = (object)MailID;
-                    directoryEntry1.Properties["mDBUseDefaults"].Value = (object)true;
+                    objMailStoreEntry = new DirectoryEntry(pathOfMailStore);
+                    objMailStoreEntry.Username = AdminUserName;
+                    objMailStoreEntry.Password = AdminPassword;
+                    string strMailStoreDN = (string)objMailStoreEntry.Properties["distinguishedName"][0];
+                    string strLegacyExchangeDN = MSExchangeServerPath.Substring(0, MSExchangeServerPath.IndexOf("cn=")) + "cn=Recipients/cn=" + strSamAccountName;
+                    objUserEntry.Properties["homeMDB"].Value = strMailStoreDN;
+                    objUserEntry.Properties["proxyAddresses"].Value = "SMTP:" + MailID;
+                    objUserEntry.Properties["msExchHomeServerName"].Value = MSExchangeServerPath;
+                    objUserEntry.Properties["mailNickName"].Value = MailNickName;
+                    objUserEntry.Properties["legacyExchangeDN"].Value = strLegacyExchangeDN;
+                    objUserEntry.Properties["mail"].Value = MailID;
+                    objUserEntry.Properties["mDBUseDefaults"].Value = true;
                     Guid guid = Guid.NewGuid();
-                    directoryEntry1.Properties["msExchMailboxGuid"].Add((object)guid.ToByteArray());
-                    directoryEntry1.CommitChanges();
+                    objUserEntry.Properties["msExchMailboxGuid"].Add(guid.ToByteArray());
+                    objUserEntry.CommitChanges();
                 }
                 else
                     throw new Exception("Mailbox already exists.");
@@ -318,15 +317,15 @@ namespace TORTEZA.ADExchangeManager
             }
             finally
             {
-                if (directoryEntry2 != null)
+                if (objMailStoreEntry != null)
                 {
-                    directoryEntry2.Close();
-                    directoryEntry2 = (DirectoryEntry)null;
+                    objMailStoreEntry.Close();
+                    objMailStoreEntry = null;
                 }
-                if (directoryEntry1 != null)
+                if (objUserEntry != null)
                 {
-                    directoryEntry1.Close();
-                    directoryEntry1 = (DirectoryEntry)null;
+                    objUserEntry.Close();
+                    objUserEntry = null;
                 }
             }
             return str;
@@ -339,8 +338,8 @@ namespace TORTEZA.ADExchangeManager
           string DomainName)
         {
             Dictionary<string, ArrayList> dictionary = new Dictionary<string, ArrayList>();
-            string key = (string)null;
-            ArrayList arrayList = (ArrayList)null;
+            string key = null;
+            ArrayList arrayList = null;
             try
             {
                 if (string.IsNullOrEmpty(DomainName))
@@ -441,7 +440,7 @@ namespace TORTEZA.ADExchangeManager
                                                         string str = o.ToString();
                                                         string s = str.Substring(str.IndexOf(',') + 1);
                                                         string Val = "LDAP://" + DomainName + "/" + s;
-                                                        arrayList.Add((object)Val);
+                                                        arrayList.Add(Val);
                                                     }
                                                 }
                                                 dictionary.Add(key, arrayList);
@@ -475,7 +474,7 @@ namespace TORTEZA.ADExchangeManager
         public string GetExchangeServerVersionFromDirectoryEntry(
           DirectoryEntry ExchangeServerDirEntry)
         {
-            string str1 = (string)null;
+            string strVersion = null;
             try
             {
                 if (ExchangeServerDirEntry != null)
@@ -483,24 +482,24 @@ namespace TORTEZA.ADExchangeManager
                     object obj = ExchangeServerDirEntry.Properties["SerialNumber"].Value;
                     if (obj != null)
                     {
-                        string str2 = obj.ToString();
-                        string str3 = str2.Substring(0, str2.IndexOf('.'));
-                        if (!string.IsNullOrEmpty(str3))
+                        string strSerialNumber = obj.ToString();
+                        string strMajorVersion = strSerialNumber.Substring(0, strSerialNumber.IndexOf('.'));
+                        if (!string.IsNullOrEmpty(strMajorVersion))
                         {
-                            if (str3.Contains("14"))
+                            if (strMajorVersion.Contains("14"))
                             {
-                                str1 = "Exchange 2010";
+                                strVersion = "Exchange 2010";
                             }
-                            else if (str3.Contains("8"))
+                            else if (strMajorVersion.Contains("8"))
                             {
-                                str1 = "Exchange 2007";
+                                strVersion = "Exchange 2007";
                             }
-                            else if (str3.Contains("6"))
+                            else if (strMajorVersion.Contains("6"))
                             {
-                                str1 = "Exchange 2003";
+                                strVersion = "Exchange 2003";
                             }
                             else
-                                str1 = (string)null;
+                                strVersion = null;
                         }
                     }
                 }
@@ -510,7 +509,7 @@ namespace TORTEZA.ADExchangeManager
             catch (Exception)
             {
             }
-            return str1;
+            return strVersion;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -522,7 +521,7 @@ namespace TORTEZA.ADExchangeManager
         {
             ShortAndFullExchServerPath = new Dictionary<string, string>();
             ExchServFullPathAndMailStoreShortAndFullPath = new Dictionary<string, Dictionary<string, string>>();
-            Dictionary<string, string> dictionary = (Dictionary<string, string>)null;
+            Dictionary<string, string> dictionary = null;
 
             try
             {
@@ -531,15 +530,14 @@ namespace TORTEZA.ADExchangeManager
                     try
                     {
                         string key = serverNameAndMailStorePath.Key;
-                        string str1 = key;
-                        int num1 = str1.IndexOf("/o=");
-                        string str2 = str1.Substring(num1 + 3).Replace("/ou=", "/");
-                        string str3 = str2.Substring(0, str2.IndexOf('/'));
+                        int num1 = key.IndexOf("/o=");
+                        string str2 = key.Substring(num1 + 3).Replace("/ou=", "/");
+                        string strOrganisation = str2.Substring(0, str2.IndexOf('/'));
                         string str4 = str2.Substring(str2.IndexOf('/') + 1);
-                        string str5 = str4.Substring(0, str4.IndexOf('/'));
+                        string strAdminGroup = str4.Substring(0, str4.IndexOf('/'));
                         string str6 = str2.Substring(str2.LastIndexOf('/'));
-                        string Key1 = str3 + "/" + str5 + str6;
-                        ShortAndFullExchServerPath.Add(Key1, serverNameAndMailStorePath.Key);
+                        string strShortServerPath = strOrganisation + "/" + strAdminGroup + str6;
+                        ShortAndFullExchServerPath.Add(strShortServerPath, serverNameAndMailStorePath.Key);
                         ArrayList array = serverNameAndMailStorePath.Value;
                         if (array.Count > 0)
                         {
@@ -554,10 +552,10 @@ namespace TORTEZA.ADExchangeManager
                                         string str8 = System.Text.RegularExpressions.Regex.Replace(str7, System.Text.RegularExpressions.Regex.Escape("LDAP://" + DomainName + "/") + "|CN=", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                                         int num2 = str8.IndexOf(',');
                                         string str9 = str8.Substring(num2 + 1);
-                                        string str10 = str9.Substring(0, str9.IndexOf(','));
-                                        string str11 = str8.Substring(0, str8.IndexOf(','));
-                                        string Key2 = str10 + "/" + str11;
-                                        dictionary.Add(Key2, Convert.ToString(array[index]));
+                                        string strStorageGroup = str9.Substring(0, str9.IndexOf(','));
+                                        string strStoreName = str8.Substring(0, str8.IndexOf(','));
+                                        string strShortStorePath = strStorageGroup + "/" + strStoreName;
+                                        dictionary.Add(strShortStorePath, Convert.ToString(array[index]));
                                         ExchServFullPathAndMailStoreShortAndFullPath[serverNameAndMailStorePath.Key] = dictionary;
                                     }
                                 }
@@ -585,7 +583,7 @@ namespace TORTEZA.ADExchangeManager
           Dictionary<string, string> ShortAndFullExchServPath,
           string ShortExchServerPath)
         {
-            string str = (string)null;
+            string str = null;
             try
             {
                 if (string.IsNullOrEmpty(ShortExchServerPath))
@@ -609,7 +607,7 @@ namespace TORTEZA.ADExchangeManager
           string ShortMailStorePath,
           string FullExchServerPath)
         {
-            string str = (string)null;
+            string str = null;
             try
             {
                 if (string.IsNullOrEmpty(FullExchServerPath))
