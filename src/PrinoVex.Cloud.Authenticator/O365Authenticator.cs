@@ -58,8 +58,7 @@ namespace PrinoVex.Cloud.Authenticator
                {
                     requestMessage.Headers.Authorization = new AuthenticationHeaderValue("bearer", AuthToken);
                });
-            GraphServiceClient graphServiceClient = new GraphServiceClient(Constants.ServerGraphResource+"/"+ Constants.ServerGraphResourceVersion, authProvider);
-            return graphServiceClient;
+            return new GraphServiceClient(Constants.ServerGraphResource+"/"+ Constants.ServerGraphResourceVersion, authProvider);
         }
     }
 }

@@ -90,8 +90,7 @@ namespace PelneFen
                     p_strName = p_strName.Replace(")", "");
                 }
                 CultureInfo p_objCultureInfo = new CultureInfo(p_strSelectedLanguage);
-                string strTemp = p_objResourceManager.GetString(p_strName, p_objCultureInfo);                
-                return strTemp;
+                return p_objResourceManager.GetString(p_strName, p_objCultureInfo);
             }
             catch (Exception)
             {                
