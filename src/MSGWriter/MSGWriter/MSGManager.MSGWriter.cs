@@ -1,4 +1,4 @@
-// MSGManager (Header.Cs): the members the abstract MSGWriter declares and Header.Cs lacks
+// MSGManager: the members the abstract MSGWriter declares and MSGManager.cs lacks
 // (Release, AddFolderItems over GenericMessageItem[]), written from what the callers need.
 using System;
 using TORTEZA.SysMessagingItems;
