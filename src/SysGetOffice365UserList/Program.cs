@@ -18,10 +18,12 @@ namespace SysGetOffice365UserList
         static void Main(string[] args)
         {
 
-            if (args.Length == 3 && !string.IsNullOrEmpty(args[0].ToString()) && args[0].ToString() == "GetOffice365UserList" && !string.IsNullOrEmpty(args[1].ToString()) && !string.IsNullOrEmpty(args[2].ToString()))
+            // the password is read from the standard input, so that it is not seen in the command line
+            string strPassword = null;
+            if (args.Length == 2 && !string.IsNullOrEmpty(args[0].ToString()) && args[0].ToString() == "GetOffice365UserList" && !string.IsNullOrEmpty(args[1].ToString()) && !string.IsNullOrEmpty(strPassword = Console.In.ReadLine()))
             {
                 SecureString psWord = new SecureString();   
-                foreach (char c in args[2].ToString())
+                foreach (char c in strPassword)
                 {
                     psWord.AppendChar(c);
                    

@@ -222,10 +222,16 @@ namespace Office365Export.Tests.Export
         /// </summary>
         private static void AdminWizard(MainForm p_objMain, ExportJob p_objJob, ExportOutcome p_objOut)
         {
-            System.Diagnostics.ProcessStartInfo objStart = new System.Diagnostics.ProcessStartInfo("mono", "SysGetOffice365UserList.exe GetOffice365UserList " + ADMIN + " Admin#2026");
+            System.Diagnostics.ProcessStartInfo objStart = new System.Diagnostics.ProcessStartInfo("mono", "SysGetOffice365UserList.exe GetOffice365UserList " + ADMIN);
             objStart.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory;   // bin/ in the program's domain
             objStart.UseShellExecute = false;
-            System.Diagnostics.Process.Start(objStart).WaitForExit();
+            objStart.RedirectStandardInput = true;
+            using (System.Diagnostics.Process objHelper = System.Diagnostics.Process.Start(objStart))
+            {
+                objHelper.StandardInput.WriteLine("Admin#2026");
+                objHelper.StandardInput.Close();
+                objHelper.WaitForExit();
+            }
             List<string> lstUsers = new List<string>(System.Linq.Enumerable.Where(System.Linq.Enumerable.Select(File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Office365UserList.csv")), l => l.Trim()), l => l.Length > 0));
             typeof(MainForm).GetMethod("m_objOffice365Login_eveLoadNextControl", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(p_objMain, new object[] { new object[] { ADMIN, "Admin#2026", lstUsers }, true });

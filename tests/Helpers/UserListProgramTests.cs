@@ -14,13 +14,19 @@ namespace Office365Export.Tests.Helpers
         private static string[] Run(string p_strUser, string p_strPassword)
         {
             File.Delete(m_strCsv);
-            ProcessStartInfo objInfo = new ProcessStartInfo("mono", "SysGetOffice365UserList.exe GetOffice365UserList \"" + p_strUser + "\" \"" + p_strPassword + "\"")
+            ProcessStartInfo objInfo = new ProcessStartInfo("mono", "SysGetOffice365UserList.exe GetOffice365UserList \"" + p_strUser + "\"")
             {
                 WorkingDirectory = m_strBin,
-                UseShellExecute = false
+                UseShellExecute = false,
+                RedirectStandardInput = true
             };
             objInfo.EnvironmentVariables["O365_STUB_STORE"] = Path.Combine(m_strBin, "..", "stubs", "mailbox");
-            using (Process objProcess = Process.Start(objInfo)) objProcess.WaitForExit();
+            using (Process objProcess = Process.Start(objInfo))
+            {
+                objProcess.StandardInput.WriteLine(p_strPassword);   // as the program hands the password on
+                objProcess.StandardInput.Close();
+                objProcess.WaitForExit();
+            }
             return File.Exists(m_strCsv) ? File.ReadAllLines(m_strCsv) : new string[0];
         }
 

@@ -259,10 +259,14 @@ namespace Office365Export.Classes
 
                 oProcess.StartInfo.UseShellExecute = false;
                 oProcess.StartInfo.RedirectStandardOutput = true;
+                oProcess.StartInfo.RedirectStandardInput = true;
                 oProcess.StartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
                 oProcess.StartInfo.FileName = strApplicationPath;
-                oProcess.StartInfo.Arguments = "GetOffice365UserList" + " " + QuoteArgument(p_strOffice365ID) + " " + QuoteArgument(p_strPassword);
+                oProcess.StartInfo.Arguments = "GetOffice365UserList" + " " + QuoteArgument(p_strOffice365ID);
                 oProcess.Start();
+                // the password goes through the standard input, so that other processes do not see it in the command line
+                oProcess.StandardInput.WriteLine(p_strPassword);
+                oProcess.StandardInput.Close();
 
                 if (System.IO.File.Exists(strApplicationPath))
                 {
