@@ -37,6 +37,10 @@ namespace TORTEZA.VcardWriter
         /// </summary>
         private bool m_FlagToSameFile = false;
         /// <summary>
+        /// The vcf file into which all the vcards are saved.
+        /// </summary>
+        private string m_SingleVcfPath = null;
+        /// <summary>
         /// To store paths of the folders which are created.
         /// </summary>
         private string m_ShortFilePath;
@@ -1011,11 +1015,9 @@ namespace TORTEZA.VcardWriter
                     {
                         Directory.CreateDirectory(_saveFileToFolderPath);
                     }
-                    string[] files = Directory.GetFiles(_saveFileToFolderPath, "*.vcf");
-
-                    if (files.Length > 0)
+                    if (m_SingleVcfPath != null && Path.GetDirectoryName(m_SingleVcfPath) == _saveFileToFolderPath)
                     {
-                        string vcfName = files[0];
+                        string vcfName = m_SingleVcfPath;
                         using (StreamWriter w = File.AppendText(vcfName))
                         {
                             w.WriteLine(f_strVCardData);
@@ -1023,6 +1025,7 @@ namespace TORTEZA.VcardWriter
                     }
                     else
                     {
+                        m_SingleVcfPath = p_DestinationbPath;
                         if (!File.Exists(p_DestinationbPath))
                         {
                             fileStream = File.Create(p_DestinationbPath);

@@ -106,6 +106,16 @@ namespace Office365Export.Tests.VCard
             Assert.True(File.Exists(Path.Combine(strDest, "Contacts", "Ann.vcf")));
             Assert.True(File.Exists(Path.Combine(strDest, "Contacts", "Ann(1).vcf")));
             Assert.True(File.Exists(Path.Combine(strDest, "Contacts", "Friends", "Ann.vcf")));
+
+            // all the contacts in one vcf: a vcf already in the folder is left alone
+            string strSingle = WriterPlugin.NewFolder("vcfsingle");
+            File.WriteAllText(Path.Combine(strSingle, "a-other.vcf"), "");
+            objWriter = WriterPlugin.Create("VCard", WriterSubTypes.VCard, strDest);
+            CreateParamsEx objAll = new CreateParamsEx { objGenericMsgItem = objContact, DestinationFileNameWithoutExtension = "All", m_DestinationPath = strSingle };
+            Assert.True(objWriter.AddItem(objContacts, objAll));
+            Assert.True(objWriter.AddItem(objContacts, objAll));
+            Assert.Equal("", File.ReadAllText(Path.Combine(strSingle, "a-other.vcf")));
+            Assert.Equal(2, Lines(Path.Combine(strSingle, "All.vcf")).Count(l => l == "BEGIN:VCARD"));
         }
 
         [Fact]
