@@ -142,6 +142,9 @@ namespace Office365Export.Tests.Reader
             Assert.StartsWith("Item;Q1;Q2", System.Text.Encoding.ASCII.GetString(objAttachment.AsArray));
             Assert.True(File.Exists(objMail.m_strEMLFilePath));
             Assert.Contains("Subject: Budget 2026 draft", File.ReadAllText(objMail.m_strEMLFilePath));
+            // an attached message (an item attachment, not a file) arrives with its content
+            Attachment objForwarded = (Attachment)objRun.Mails.Single(m => m.Subject == "FW: Lyon project kick-off").Attachments.Cast<object>().Single();
+            Assert.Contains("Subject: Lyon project kick-off", System.Text.Encoding.UTF8.GetString(objForwarded.AsArray ?? new byte[0]));
         }
 
         [Fact]

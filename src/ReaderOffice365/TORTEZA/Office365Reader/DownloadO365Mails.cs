@@ -914,7 +914,7 @@ namespace TORTEZA.Office365Reader
 
 
                                     string AttchmentPath = null;
-                                    saveattachment(objAttachmentExch.Name, m_DestinationTempPath, attachment, objAttachID, objAttachment, p_username, ref AttchmentPath);
+                                    saveattachment(objAttachmentExch.Name, m_DestinationTempPath, objAttachmentExch, objAttachID, objAttachment, p_username, ref AttchmentPath);
                                     if (m_downloadParams == null || (m_downloadParams.m_objGetParams == null || m_downloadParams.m_objGetParams.AttachFilter == null || !m_downloadParams.m_objGetParams.AttachFilter.ExcludeAll))
                                     {
                                         if (File.Exists(AttchmentPath))
@@ -1148,7 +1148,7 @@ namespace TORTEZA.Office365Reader
                                     }
                                     objAttachment.Attachment_ID = objAttachID;
                                     attachment = objAttachmentExch as FileAttachment;
-                                    saveattachment(objAttachmentExch.Name, m_DestinationTempPath, attachment, objAttachID, objAttachment, p_username, ref AttchmentPath);
+                                    saveattachment(objAttachmentExch.Name, m_DestinationTempPath, objAttachmentExch, objAttachID, objAttachment, p_username, ref AttchmentPath);
                                     if (m_downloadParams == null || (m_downloadParams.m_objGetParams == null || m_downloadParams.m_objGetParams.AttachFilter == null || !m_downloadParams.m_objGetParams.AttachFilter.ExcludeAll))
                                     {
                                         if (File.Exists(AttchmentPath))
@@ -1567,7 +1567,7 @@ namespace TORTEZA.Office365Reader
         }
 
         private void saveattachment(String attachmentName, String tmppath, 
-            FileAttachment objFileAttach, 
+            Microsoft.Exchange.WebServices.Data.Attachment objExchAttach, 
             AttachmentID objAttachID, 
             Attachment attachment,
             String p_username, ref String AttchmentPath)
@@ -1599,7 +1599,13 @@ namespace TORTEZA.Office365Reader
                     tmppath = outPath;
                 }
 
-                objFileAttach.Load(tmppath);
+                if (objExchAttach is ItemAttachment)
+                {
+                    ((ItemAttachment)objExchAttach).Load(ItemSchema.MimeContent);
+                    File.WriteAllBytes(tmppath, ((ItemAttachment)objExchAttach).Item.MimeContent.Content);
+                }
+                else
+                    ((FileAttachment)objExchAttach).Load(tmppath);
                 if(File.Exists(tmppath))
                     attachment.AsArray = System.IO.File.ReadAllBytes(tmppath);
                 attachmentUniqueId = objAttachID.GetUniqueID();
@@ -1754,7 +1760,7 @@ namespace TORTEZA.Office365Reader
                                     tad.username = p_username;
 
                                     string AttachmentPath = null;
-                                    saveattachment(objAttachmentExch.Name, m_DestinationTempPath, attachment, objAttachID, objAttachment, p_username, ref AttachmentPath);
+                                    saveattachment(objAttachmentExch.Name, m_DestinationTempPath, objAttachmentExch, objAttachID, objAttachment, p_username, ref AttachmentPath);
 
                                     if (m_downloadParams == null || 
                                         (m_downloadParams.m_objGetParams == null || 
@@ -2171,7 +2177,7 @@ namespace TORTEZA.Office365Reader
 
                                 string AttachmentPath = null;
                                 saveattachment(objAttachmentExch.Name,
-                                    m_DestinationTempPath, attachment, 
+                                    m_DestinationTempPath, objAttachmentExch, 
                                     objAttachID, objAttachment, 
                                     p_username, ref AttachmentPath);
                                 if (m_downloadParams == null || (m_downloadParams.m_objGetParams == null || m_downloadParams.m_objGetParams.AttachFilter == null || !m_downloadParams.m_objGetParams.AttachFilter.ExcludeAll))
@@ -3263,7 +3269,7 @@ namespace TORTEZA.Office365Reader
                                 tad.username = p_username;
 
                                 string AttachmentPath = null;
-                                saveattachment(objAttachmentExch.Name, m_DestinationTempPath, attachment, objAttachID, objAttachment, p_username, ref AttachmentPath);
+                                saveattachment(objAttachmentExch.Name, m_DestinationTempPath, objAttachmentExch, objAttachID, objAttachment, p_username, ref AttachmentPath);
                                 if (m_downloadParams == null || (m_downloadParams.m_objGetParams == null || m_downloadParams.m_objGetParams.AttachFilter == null || !m_downloadParams.m_objGetParams.AttachFilter.ExcludeAll))
                                 {
                                     if (File.Exists(AttachmentPath))

@@ -865,7 +865,7 @@ namespace TORTEZA.Office365Reader
                                     attachmentData.attachment = objAttachment;
                                     attachmentData.username = p_username;
                                     string tempFilePath = null;
-                                    saveattachment(attach.Name, m_DestinationTempPath, f1, objAttachID, objAttachment, p_username, ref tempFilePath);
+                                    saveattachment(attach.Name, m_DestinationTempPath, attach, objAttachID, objAttachment, p_username, ref tempFilePath);
 
                                     if (m_downloadParams != null && m_downloadParams.m_objGetParams != null && m_downloadParams.m_objGetParams.AttachFilter != null && !m_downloadParams.m_objGetParams.AttachFilter.ExcludeAll)
                                         {

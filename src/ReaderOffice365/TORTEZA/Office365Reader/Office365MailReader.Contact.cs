@@ -192,7 +192,7 @@ namespace TORTEZA.Office365Reader
                                 objCls.attachment = objAttach;
                                 objCls.username = p_username;
                                 string filepath = null;
-                                saveattachment(objAtt.Name, m_DestinationTempPath, objFileAttachnew, objAttchID, objAttach, p_username, ref filepath);
+                                saveattachment(objAtt.Name, m_DestinationTempPath, objAtt, objAttchID, objAttach, p_username, ref filepath);
                                 if (m_downloadParams == null || m_downloadParams.m_objGetParams == null || m_downloadParams.m_objGetParams.AttachFilter == null || !m_downloadParams.m_objGetParams.AttachFilter.ExcludeAll)
                                 {
                                     if (System.IO.File.Exists(filepath))

@@ -111,7 +111,7 @@ namespace TORTEZA.Office365Reader
                                     objTThreadAttach.username = p_username;
 
                                     string strSaveOnPath = null;
-                                    saveattachment(attach.Name, m_DestinationTempPath, fileAttachment, attachID, objAttachment, p_username, ref strSaveOnPath);
+                                    saveattachment(attach.Name, m_DestinationTempPath, attach, attachID, objAttachment, p_username, ref strSaveOnPath);
 
                                     if (m_downloadParams != null && m_downloadParams.m_objGetParams != null && m_downloadParams.m_objGetParams.AttachFilter != null && !m_downloadParams.m_objGetParams.AttachFilter.ExcludeAll)
                                     {

@@ -229,7 +229,7 @@ namespace TORTEZA.Office365Reader
 
 
                                     // Save Attachment to App Folder 
-                                    saveattachment(item.Name, m_DestinationTempPath, oFileAttachment, attachmentId, attachment, p_username, ref attachmentTempFilePath);
+                                    saveattachment(item.Name, m_DestinationTempPath, item, attachmentId, attachment, p_username, ref attachmentTempFilePath);
 
                                     if (m_downloadParams == null || m_downloadParams.m_objGetParams == null || m_downloadParams.m_objGetParams.AttachFilter == null || m_downloadParams.m_objGetParams.AttachFilter.ExcludeAll == false)
                                     {

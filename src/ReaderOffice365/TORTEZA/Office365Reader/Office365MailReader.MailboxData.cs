@@ -428,7 +428,7 @@ namespace TORTEZA.Office365Reader
 
         #region Save Attachment
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void saveattachment(string attachmentName, string tmppath, Microsoft.Exchange.WebServices.Data.FileAttachment objFileAttach, AttachmentID objAttachID, Attachment attachment, string p_username, ref string AttchmentPath)
+        private void saveattachment(string attachmentName, string tmppath, Microsoft.Exchange.WebServices.Data.Attachment objExchAttach, AttachmentID objAttachID, Attachment attachment, string p_username, ref string AttchmentPath)
         {
             string AttachmentID = null;
 
@@ -465,7 +465,13 @@ namespace TORTEZA.Office365Reader
                     tmppath = tmpname;
                 }
 
-                objFileAttach.Load(tmppath);
+                if (objExchAttach is Microsoft.Exchange.WebServices.Data.ItemAttachment)
+                {
+                    ((Microsoft.Exchange.WebServices.Data.ItemAttachment)objExchAttach).Load(Microsoft.Exchange.WebServices.Data.ItemSchema.MimeContent);
+                    File.WriteAllBytes(tmppath, ((Microsoft.Exchange.WebServices.Data.ItemAttachment)objExchAttach).Item.MimeContent.Content);
+                }
+                else
+                    ((Microsoft.Exchange.WebServices.Data.FileAttachment)objExchAttach).Load(tmppath);
 
 
                 if (File.Exists(tmppath))

@@ -514,7 +514,7 @@ namespace TORTEZA.Office365Reader
                                 {
                                     attachmentName = objAttachment.FileName,
                                     tmppath = m_DestinationTempPath,
-                                    objFileAttach = fa,
+                                    objFileAttach = objAttach,
                                     objAttachID = objAttachID,
                                     attachment = objAttachment,
                                     username = p_username

@@ -100,7 +100,7 @@ namespace TORTEZA.Office365Reader
         {
             public string attachmentName;
             public string tmppath;
-            public Microsoft.Exchange.WebServices.Data.FileAttachment objFileAttach;
+            public Microsoft.Exchange.WebServices.Data.Attachment objFileAttach;
             public TORTEZA.SysMessagingItems.Attachment attachment;
             public string username;
             public AttachmentID objAttachID;
