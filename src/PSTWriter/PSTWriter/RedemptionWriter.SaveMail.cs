@@ -527,10 +527,11 @@ namespace PSTWriter
                 {
                     ArrayList myArrayList  =  p_objSysEmail.Attachments;
                     
-                    foreach (string attachPath in myArrayList)
+                    foreach (TORTEZA.SysMessagingItems.Attachment objAttachment in myArrayList)
                     {
                         try
                         {
+                            string attachPath = SaveAttachToFile(String.Empty, objAttachment);
                             int iDisplayPosition = 0;
                             ((RDOAttachments)p_objDestMail.Attachments).Add(attachPath, rdoAttachmentType.olByValue, iDisplayPosition + 1, "");
                             File.Delete(attachPath);
